@@ -1,0 +1,8 @@
+namespace Veldevel.Database.Dao
+{
+    public interface IDao
+    {
+        void initTable(string connStr);
+        void deleteTable();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Security;
+
+namespace Veldevel.EVTELIN.Common
+{
+    public interface IHavePassword
+    {
+        SecureString Password { get; }
+    }
+}

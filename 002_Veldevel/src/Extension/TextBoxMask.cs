@@ -1,0 +1,8 @@
+namespace Veldevel.Extension
+{
+    public enum TextBoxMask
+    {
+        None,
+        Currency7Digit
+    }
+}

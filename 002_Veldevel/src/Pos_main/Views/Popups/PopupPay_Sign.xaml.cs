@@ -1,0 +1,73 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using EVTELIN.Common.Utility;
+using PosApi.Const;
+using EVTELINLib.SerialDevice.Pay.NVCat;
+using POSNetwork11.Authenticate;
+using POSNetwork11.Entities;
+using POSNetwork11.AsyncResult;
+using POSNetwork11.Const;
+using POSNetwork11;
+using Veldevel.TBSPrint;
+using Veldevel.Custom.ViewModel;
+using Veldevel.Properties;
+using Veldevel.Database;
+using PosApi.Res;
+using PosApi.Dto;
+using EVTELIN.Common.Constants;
+using Veldevel.Common;
+using EVTELIN.Common.Enums;
+using Veldevel.Views.Controls;
+using Veldevel.Settings;
+
+
+namespace Veldevel.Views.Popups
+{
+    /// <summary>
+    /// PopupPay_Sign.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class PopupPay_Sign : PopupBase
+    {
+        
+        public string MessageText
+        {
+            get
+            {
+                return "서명을 요청하였습니다";
+            }
+        }
+
+        /// <summary>
+        /// 대기창 생성자
+        /// </summary>
+        public PopupPay_Sign()
+        {
+            InitializeComponent();
+            this.DataContext = this;
+        }
+
+        /// <summary>
+        /// 대기창 생성자
+        /// </summary>
+        public PopupPay_Sign(Window parent, int maxValue = 60)
+        {
+
+            InitializeComponent();
+            this.DataContext = this;
+
+            if (parent == null)
+                this.Owner = (Window)(PosMain)Application.Current.MainWindow;
+            else this.Owner = parent;
+
+        }
+
+        private void Button_Ok_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void Button_Cancel_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Veldevel.ViewModel.Pages
+{
+    public class SplashPageViewModel : ViewModelBase
+    {
+        public SplashPageViewModel()
+        {
+
+        }
+    }
+}

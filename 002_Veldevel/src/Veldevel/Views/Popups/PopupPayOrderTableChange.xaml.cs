@@ -1,0 +1,31 @@
+using Veldevel.Common;
+using Veldevel.Custom.ViewModel;
+using Veldevel.Database;
+using Veldevel.Properties;
+using Veldevel.TBSPrint;
+using Veldevel.ViewModel;
+using EVTELIN.Common.Enums;
+using EVTELIN.Common.Utility;
+using EVTELINLib.SerialDevice.Pay.NVCat;
+using PosApi.Const;
+using PosApi.Dto;
+using PosApi.Entity;
+using PosApi.Res;
+using System.Windows;
+
+namespace Veldevel.Views.Popups
+{
+    /// <summary>
+    /// PopupPayOrder_TableSetting.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class PopupPayOrder_TableSetting : PopupBase
+    {
+        public string PayOrderSeq { get; set; }
+        public PopupPayOrder_TableSetting()
+        {
+            InitializeComponent();
+            this.DataContext = this;
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Veldevel.ViewModel.User
+{
+    public enum UserType
+    {
+        Supervisor,
+        Normal
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+using Veldevel.Managers;
+using Veldevel.ViewModel.Sales;
+using Veldevel.Views.Popups;
+
+namespace Veldevel.Views.Item.Sales
+{
+    public partial class UCOrderProductOptionItem : UserControl
+    {
+        public UCOrderProductOptionItem()
+        {
+            InitializeComponent();
+        }
+    }
+}

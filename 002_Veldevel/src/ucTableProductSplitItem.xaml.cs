@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+using Veldevel.Managers;
+using Veldevel.ViewModel.Sales;
+
+namespace Veldevel.Views.Item.Sales
+{
+    public partial class UCTableProductSplitItem : UserControl
+    {
+        public UCTableProductSplitItem()
+        {
+            InitializeComponent();
+        }
+    }
+}
