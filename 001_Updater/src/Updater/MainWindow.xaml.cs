@@ -27,8 +27,8 @@ namespace Updater
             installerPath = "https://pos-downloads.example/installer/";
             installFile = "VELDEVEL_Install.exe";
 
-            Instance = new MainWindow();
             Src.Utils.loadLocaleResource();
+            Instance = new MainWindow();
 
             MessageBox.Show(Src.Utils.localeResource.GetString("POS_STOP_ANNOUNCE"));
         }
