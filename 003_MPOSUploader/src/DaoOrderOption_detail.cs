@@ -1,4 +1,4 @@
-using MPOSUploader.DBModel;
+using Veldevel.Database.Model;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

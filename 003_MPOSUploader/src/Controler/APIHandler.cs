@@ -1,5 +1,5 @@
 using MPOSUploader.API;
-using MPOSUploader.DBModel;
+using Veldevel.Database.Model;
 using MPOSUploader.Resources;
 using Newtonsoft.Json;
 using System;
@@ -10,6 +10,7 @@ using System.Net;
 using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
+using Veldevel.Common;
 
 using static MPOSUploader.API.ServerAPIClass;
 
@@ -513,7 +514,7 @@ namespace MPOSUploader.Controler
         /// <summary>
         /// 영수증 업로드 데이터 읽기
         /// </summary>
-        public static string UploadPOSOrderData(DBModel.UploadData uploadData)
+        public static string UploadPOSOrderData(UploadData uploadData)
         {
             var returnstring = "UploadPOSOrderData Upload : ";
             try
@@ -553,7 +554,7 @@ namespace MPOSUploader.Controler
         /// <summary>
         /// 외부 주문 업로드 데이터 읽기
         /// </summary>
-        public static string UploadPOSExternOrderData(DBModel.UploadData uploadData)
+        public static string UploadPOSExternOrderData(UploadData uploadData)
         {
             var returnstring = "UploadPOSExternOrderData Upload : ";
             try

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using MPOSUploader.DBModel;
+using Veldevel.Database.Model;
 
 namespace MPOSUploader.Dao
 {

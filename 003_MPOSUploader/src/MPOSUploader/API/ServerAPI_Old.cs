@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MPOSUploader.Dao;
-using MPOSUploader.DBModel;
+using Veldevel.Database.Model;
 
 namespace MPOSUploader.API
 {

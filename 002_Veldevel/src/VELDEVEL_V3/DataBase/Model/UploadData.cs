@@ -27,7 +27,7 @@ namespace Veldevel.Database.Model
         /// 외부주문순번
         /// </summary>
         [JsonProperty("exorderseq")]
-        public int Exorderseq { get; set; }
+        public string Exorderseq { get; set; }
 
         /// <summary>
         /// 데이터타입

@@ -70,7 +70,7 @@ namespace Veldevel.Database.Dao
 								Uploadseq = Convert.ToInt32(reader["uploadseq"]),
 								Companynum = reader["companynum"].ToString(),
 								Ordercode = reader["ordercode"].ToString(),
-								Exorderseq = Convert.ToInt32(reader["exorderseq"]),
+								Exorderseq = reader["exorderseq"].ToString(),
 								Datatype = Convert.ToInt32(reader["datatype"]),
 								Status = Convert.ToInt32(reader["status"]),
 								Add_date = reader["add_date"].ToString(),
