@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Veldevel.Managers;
 using Veldevel.ViewModel.Sales;
 using Veldevel.Views.Popups;
 

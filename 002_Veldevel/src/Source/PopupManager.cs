@@ -1,4 +1,5 @@
 using Veldevel.Views;
+using Veldevel.Views.Popups;
 
 namespace Veldevel.Common
 {

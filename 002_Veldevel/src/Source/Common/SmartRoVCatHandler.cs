@@ -12,7 +12,6 @@ using Veldevel.Views.Popups;
 
 namespace Veldevel.Common
 {
-    using static SmartroVCommon;
 
     public class SmartRoVCatHandler
     {

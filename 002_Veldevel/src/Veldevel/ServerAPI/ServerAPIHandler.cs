@@ -6,7 +6,6 @@ using Veldevel.GolfAPI;
 using Veldevel.Properties;
 using Veldevel.Resources;
 using Veldevel.ViewModel.Pages;
-using Veldevel.WinApi;
 using Newtonsoft.Json;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;

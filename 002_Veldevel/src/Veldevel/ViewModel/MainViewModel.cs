@@ -1,6 +1,5 @@
 using Veldevel.Common;
 using Veldevel.Views.Pages;
-using Veldevel.Views.Windows;
 
 namespace Veldevel.ViewModel
 {

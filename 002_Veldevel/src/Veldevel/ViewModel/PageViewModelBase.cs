@@ -1,7 +1,5 @@
 using Veldevel.Common;
-using Veldevel.Views.Custom;
 using Veldevel.Views.Pages;
-using Veldevel.Views.Windows;
 using EVTELIN.Common.Utility;
 using System.Windows;
 using System.Windows.Controls;

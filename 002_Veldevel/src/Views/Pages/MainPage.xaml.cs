@@ -14,7 +14,7 @@ using Veldevel.Database;
 using Veldevel.Database.Model;
 using Veldevel.Globalization;
 using Veldevel.ServerAPI;
-using Veldevel.ServerAPI.ServerAPIClass;
+using static Veldevel.ServerAPI.ServerAPIClass;
 using Veldevel.ViewModel.Pages;
 using Veldevel.Views.Popups;
 using EVTELIN.ApiModel.Res;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using EVTELIN.ui;
 using Veldevel.Common;
 using WindowsInput;
 using WindowsInput.Native;

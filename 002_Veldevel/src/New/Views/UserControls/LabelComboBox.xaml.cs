@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using EVTELIN.ui;
 
 namespace Veldevel.Views.UserControls
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using EVTELIN.ui;
 using Veldevel.Extension;
 using EVTELIN.Common.Utility;
 using System.Text.RegularExpressions;

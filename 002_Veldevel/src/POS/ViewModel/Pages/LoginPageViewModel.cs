@@ -13,13 +13,10 @@ using Veldevel.EVTELIN.Common;
 using Veldevel.Globalization;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.Printer;
 using Veldevel.ServerAPI;
-using Veldevel.ServerAPI.ServerAPIType;
 using Veldevel.Views.Popups;
 using Veldevel.Views.Pages;
 
-using EVTELIN.Common.POP3;
 using EVTELIN.Common.Utility;
 using static Veldevel.Common.MakeLog;
 using static Veldevel.ServerAPI.ServerAPIHandler;

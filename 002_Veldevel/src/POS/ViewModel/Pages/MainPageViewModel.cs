@@ -9,26 +9,16 @@ using System.Windows.Input;
 
 using Veldevel.Views.Pages;
 using Veldevel.Views.Popups;
-using Veldevel.Views.Pages.Main;
 using Veldevel.Common;
 using Veldevel.EVTELIN.Common;
-using Veldevel.Converters;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.Database.Model.UIModel;
 using Veldevel.ServerAPI;
-using Veldevel.ServerAPI.ServerAPIType;
-using Veldevel.Type;
-using Veldevel.UpdateMng.UpdateType;
-using Veldevel.UpdateMng;
-using Veldevel.Printer.Type;
 
 using System.Windows.Controls;
 
 using EVTELIN.Common.Utility;
 using EVTELIN.Common.DllApi;
-using EVTELIN.Common.POP3;
-using MessageType = EVTELIN.Common.DllApi.MessageType;
 using static Veldevel.Common.MakeLog;
 
 namespace Veldevel.ViewModel.Pages

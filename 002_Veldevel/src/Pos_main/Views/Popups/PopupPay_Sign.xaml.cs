@@ -2,24 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using EVTELIN.Common.Utility;
-using PosApi.Const;
-using EVTELINLib.SerialDevice.Pay.NVCat;
-using POSNetwork11.Authenticate;
-using POSNetwork11.Entities;
-using POSNetwork11.AsyncResult;
-using POSNetwork11.Const;
-using POSNetwork11;
-using Veldevel.TBSPrint;
-using Veldevel.Custom.ViewModel;
 using Veldevel.Properties;
 using Veldevel.Database;
-using PosApi.Res;
-using PosApi.Dto;
-using EVTELIN.Common.Constants;
 using Veldevel.Common;
-using EVTELIN.Common.Enums;
-using Veldevel.Views.Controls;
-using Veldevel.Settings;
 
 
 namespace Veldevel.Views.Popups

@@ -8,7 +8,6 @@ using System.Windows;
 using EVTELIN.Common.Utility;
 using System.ComponentModel;
 using WinApiNet;
-using EVTELIN.Common.Database.Mapper;
 using System.Text.RegularExpressions;
 using Veldevel;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using Veldevel.Common;
 using Veldevel.Database.Model;
-using Veldevel.Properties;
 using Sentry;
 using System;
 using System.Collections.Generic;

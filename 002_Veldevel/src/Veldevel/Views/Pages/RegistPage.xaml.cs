@@ -2,7 +2,6 @@ using Veldevel.Common;
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.Pages;
 using Veldevel.Views.Popups;
-using EVTELIN.Common.WpfPosEvent;
 using System.Windows;
 using System.Windows.Controls;
 

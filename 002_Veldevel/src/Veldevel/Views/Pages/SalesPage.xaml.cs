@@ -1,6 +1,4 @@
 using Veldevel.Common;
-using Veldevel.Enums;
-using Veldevel.ViewModel.Popups;
 using Veldevel.Views.Popups;
 using EVTELIN.Common.Utility;
 using System;

@@ -1,7 +1,6 @@
 using Veldevel.Common;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.ViewModel.Master.Zenvizo;
 using Veldevel.ViewModel.Sales;
 using EVTELIN.Common.Utility;
 using System;

@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
 using Veldevel.Common;
-using Veldevel.Config.ToProperties;
 
 namespace Veldevel.Views.Popups
 {

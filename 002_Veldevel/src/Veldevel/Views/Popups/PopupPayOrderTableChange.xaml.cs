@@ -1,16 +1,8 @@
 using Veldevel.Common;
-using Veldevel.Custom.ViewModel;
 using Veldevel.Database;
 using Veldevel.Properties;
-using Veldevel.TBSPrint;
 using Veldevel.ViewModel;
-using EVTELIN.Common.Enums;
 using EVTELIN.Common.Utility;
-using EVTELINLib.SerialDevice.Pay.NVCat;
-using PosApi.Const;
-using PosApi.Dto;
-using PosApi.Entity;
-using PosApi.Res;
 using System.Windows;
 
 namespace Veldevel.Views.Popups

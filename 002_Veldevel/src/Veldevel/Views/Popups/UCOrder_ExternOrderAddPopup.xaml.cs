@@ -6,7 +6,7 @@ namespace Veldevel.Views.Popups
     using Veldevel.Views.Item.Sales;
     using Veldevel.Views.Pages;
     using Veldevel.Views.UserControls;
-    using EVTELIN.Common.Utility;
+    using global::EVTELIN.Common.Utility;
     using System.ComponentModel;
     using System.Text.RegularExpressions;
     using System.Windows;

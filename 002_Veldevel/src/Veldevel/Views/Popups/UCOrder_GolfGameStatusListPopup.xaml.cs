@@ -4,7 +4,7 @@ namespace Veldevel.Views.Popups
     using Veldevel.Database.Model;
     using Veldevel.Views.Pages;
     using Veldevel.Views.UserControls;
-    using EVTELIN.Common.Utility;
+    using global::EVTELIN.Common.Utility;
     using System;
     using System.Collections.ObjectModel;
     using System.ComponentModel;

@@ -1,8 +1,6 @@
 namespace Veldevel.Views.Popups
 {
     using Veldevel.Common;
-    using Veldevel.Common.Enums;
-    using Veldevel.Common.Model;
     using Veldevel.Database.Model;
     using Veldevel.Views.Pages;
     using Veldevel.Views.UserControls;

@@ -1,11 +1,7 @@
 using Veldevel.Common;
 using Veldevel.ViewModel;
 using Newtonsoft.Json;
-using EVTELIN.Common.Enums;
 using EVTELIN.Common.Utility;
-using EVTELIN.Network;
-using EVTELIN.Network.Referral.Responses;
-using EVTELIN.StateMachines;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -17,18 +13,9 @@ using System.Windows.Media;
 using Veldevel.Database;
 using Veldevel.Database.Model;
 using Veldevel.Views.UserControls;
-using PosApi.Const;
-using PosApi.Dto;
-using PosApi.Entity;
-using POSNetwork11.AsyncResult;
-using POSNetwork11.Bill;
-using POSNetwork11.Const;
 using System.ComponentModel;
 using System.Dynamic;
 using Veldevel.Properties;
-using PosApi.Res;
-using Veldevel.LegacyMgr;
-using Veldevel.TBSPrint;
 
 namespace Veldevel.Views.Popups
 {

@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Veldevel.Common;
 using Veldevel.Database.Model;
-using Veldevel.Model;
 using Veldevel.ViewModel.Sales;
 using EVTELIN.Common.Utility;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Veldevel.Extension;
-using Veldevel.Process;
 
 namespace Veldevel.Views.UserControls
 {

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Veldevel.Faces.Environment;
-using Veldevel.Faces.Table;
-using Veldevel.Models.DB;
-using Veldevel.Process;
 
 namespace Veldevel.Views.UserControls
 {

@@ -1,4 +1,3 @@
-using Veldevel.Common.Common.Pos;
 using Veldevel.Views.UserControls;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Veldevel.ViewModel;
-using Veldevel.Common.Common.Pos;
 
 namespace Veldevel.Views.Item.ProductSetting
 {

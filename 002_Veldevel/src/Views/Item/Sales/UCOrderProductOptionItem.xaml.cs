@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Veldevel.Managers;
 using Veldevel.ViewModel.Sales;
 using Veldevel.Views.Popups;
 

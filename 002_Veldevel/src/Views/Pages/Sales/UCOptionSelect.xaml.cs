@@ -4,18 +4,12 @@ using System.Windows.Controls;
 using Veldevel.Common;
 using Veldevel.Views.UserControls; // 공통 UCTextInput 추가
 
-using Veldevel.Core.Api;
-using Veldevel.Core.Api.Model;
-using Veldevel.Core.Models;
 using Newtonsoft.Json;
 
-using Veldevel.Core.Api.Enum;
-using static Veldevel.Core.Api.ApiUrls;
 
 
 using static System.Runtime.CompilerServices.RuntimeHelpers;
 using Veldevel.ViewModel.Sales;
-using Veldevel.Core.Models.Sales;
 
 
 namespace Veldevel.Views.Pages.Sales

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Linq;
-using Veldevel.Database.DAO;
 using Veldevel.Database;
 using Newtonsoft.Json;
 using Veldevel.Database.Model;

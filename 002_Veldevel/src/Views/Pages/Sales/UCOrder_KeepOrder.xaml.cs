@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Veldevel.ViewModel.Sales;
 using Veldevel.Common;
-using Veldevel.Resource;
 using Veldevel.Database;
 using Veldevel.Database.Model;
 using System.Collections.ObjectModel;
@@ -15,9 +14,7 @@ using Newtonsoft.Json.Serialization;
 using Newtonsoft.Json;
 using Veldevel.Views.Popups;
 using Veldevel.ViewModel;
-using Veldevel.Database.DAO;
 using System.Windows.Controls.Primitives;
-using Veldevel.HttpClients;
 using Newtonsoft.Json.Linq;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 

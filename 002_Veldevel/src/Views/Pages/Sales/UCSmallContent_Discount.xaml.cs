@@ -1,13 +1,6 @@
 using Veldevel.Common;
-using Veldevel.Common.Channel;
-using Veldevel.Core.Api;
-using Veldevel.Core.Api.Enum;
-using Veldevel.Core.Api.Model;
-using Veldevel.Core.Models;
-using Veldevel.Core.Models.Sales;
 using System.Windows;
 using System.Windows.Controls;
-using static Veldevel.Core.Api.ApiUrls;
 
 namespace Veldevel.Views.Pages.Sales
 {

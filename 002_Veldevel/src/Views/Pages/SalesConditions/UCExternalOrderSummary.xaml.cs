@@ -1,16 +1,6 @@
-using Veldevel.Commands.SalesCondition;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.DataEvent.SaveWindow;
-using Veldevel.Device;
-using Veldevel.Dialog;
-using Veldevel.Dialog.ExternOrder;
 using Veldevel.Extension;
-using Veldevel.Service.Device.Sign;
-using Veldevel.Service.Extern;
-using Veldevel.Util;
-using Veldevel.Util.Http;
-using Veldevel.Views.Windows;
 using Sentry;
 using System;
 using System.Collections.Generic;

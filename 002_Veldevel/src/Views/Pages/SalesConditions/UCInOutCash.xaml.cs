@@ -3,7 +3,6 @@ using Veldevel.Database;
 using Veldevel.Database.Model;
 using Veldevel.ServerAPI;
 using Veldevel.ViewModel.SalesConditions;
-using Veldevel.ViewModel.Util;
 using Veldevel.Views.Popups;
 using EVTELIN.Common.Utility;
 using System;

@@ -1,15 +1,10 @@
 using log4net;
 using Veldevel.Database;
 using Veldevel.Database.Dao;
-using Veldevel.Database.QueryResultModel;
 using Veldevel.ServerAPI;
 using Veldevel.Views.Popups;
 using EVTELIN;
 using EVTELIN.Common.Utility;
-using EVTELIN.Network;
-using EVTELIN.Network.Response;
-using EVTELIN.Properties;
-using EVTELIN.Util;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,18 +3,13 @@ using Veldevel.ServerAPI;
 using Veldevel.Views.Pages.Configs;
 using Veldevel.Views.Popups;
 using EVTELIN;
-using EVTELIN.Common.Manager;
 using EVTELIN.Common.Utility;
 using System.Net.NetworkInformation;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using EVTELIN.Network.Service;
-using EVTELIN.Network.Response;
-using EVTELIN.Properties;
 using Veldevel.Database;
 using EVTELIN.Items;
-using EVTELIN.Util;
 
 namespace Veldevel.Views.Pages.Configs
 {

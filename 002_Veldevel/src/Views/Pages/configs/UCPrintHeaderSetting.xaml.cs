@@ -1,6 +1,5 @@
 using Veldevel.Database.Dao;
 using Veldevel.Database.Model;
-using Veldevel.Resource;
 using Veldevel.ServerAPI;
 using Veldevel.Views.Popups;
 using EVTELIN.Common.Utility;

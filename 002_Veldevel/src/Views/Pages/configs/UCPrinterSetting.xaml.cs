@@ -1,6 +1,4 @@
 using Veldevel.Database;
-using Veldevel.Database.QueryResultModel;
-using Veldevel.Resource;
 using Veldevel.ServerAPI;
 using Veldevel.Views.Popups;
 using log4net;
@@ -8,11 +6,7 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EVTELIN.Common.Utility;
-using EVTELIN.Common.Manager;
 using EVTELIN.Items;
-using EVTELIN.Network.Response;
-using EVTELIN.Network.Service;
-using EVTELIN.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.Net.NetworkInformation;

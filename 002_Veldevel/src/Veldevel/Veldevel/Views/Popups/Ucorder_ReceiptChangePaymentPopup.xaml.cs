@@ -1,7 +1,5 @@
 using Veldevel.Common;
 using Veldevel.Database.Model;
-using Veldevel.Translation;
-using Veldevel.Views.Component;
 using Veldevel.Views.UserControls;
 using EVTELIN.Common;
 using System;
@@ -9,7 +7,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using EVTELIN.Common.DllApi;
-using EVTELIN.Common.Model;
 
 namespace Veldevel.Views.Popups
 {

@@ -1,6 +1,5 @@
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.Sales;
-using Veldevel.Views.Manager.Sales;
 using Veldevel.Views.Popups;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using Veldevel.Common;
-using Veldevel.ViewModel.index;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,6 @@
 using Veldevel.Common;
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.Pages;
-using EVTELIN.ApiModel.Register.Res;
 using System;
 using System.Linq;
 using System.Windows;

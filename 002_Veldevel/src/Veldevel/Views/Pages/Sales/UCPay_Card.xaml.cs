@@ -3,11 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Veldevel.Common;
 using Veldevel.Views.UserControls;
-using Veldevel.Core.Api;
-using Veldevel.Core.Api.Model;
-using Veldevel.Core.Models;
-using Veldevel.Core.Api.Enum;
-using static Veldevel.Core.Api.ApiUrls;
 using Veldevel.Views.Popups;
 
 

@@ -1,12 +1,10 @@
 using Veldevel.Common;
-using Veldevel.Core.Api.Model;
 using Veldevel.ViewModel.Sales;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static Veldevel.Core.Api.Model.WholeProductInfo;
 
 namespace Veldevel.Views.Pages.Sales
 {

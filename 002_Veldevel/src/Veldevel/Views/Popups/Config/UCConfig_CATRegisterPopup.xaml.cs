@@ -1,7 +1,6 @@
 using Veldevel.Common;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.Views.CAT;
 using EVTELIN.Common;
 using EVTELIN.Common.Printing;
 using EVTELIN.Common.Utility;

@@ -1,7 +1,6 @@
 using Veldevel.Common;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using Veldevel.Resource.Struct;
 using Veldevel.ViewModel;
 using System;
 using System.Collections.Generic;

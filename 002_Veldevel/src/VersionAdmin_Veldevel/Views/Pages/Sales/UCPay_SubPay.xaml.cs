@@ -7,17 +7,12 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
 using Veldevel.Common;
-using Veldevel.Services;
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.Sales;
 
-using EVTELIN.Common.Logging;
-using EVTELIN.Common.Service;
 using EVTELIN.Common.Utility;
 
 using System.Collections.ObjectModel;
-using Veldevel.Common.Enums;
-using Veldevel.Services.PG;
 using EVTELIN.Common;
 using System;
 using Veldevel.Views.Popups;

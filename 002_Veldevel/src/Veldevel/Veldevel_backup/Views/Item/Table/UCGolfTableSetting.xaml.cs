@@ -13,9 +13,6 @@ using Veldevel.Database;
 using Veldevel.Database.Model;
 using static Veldevel.Database.EnumDb;
 using Veldevel.ViewModel;
-using Log4NetUtil;
-using Veldevel.Lib;
-using Veldevel.Config;
 using System.Runtime.CompilerServices;
 using Veldevel.Views.Pages.Sales;
 using System.Windows.Controls.Primitives;
@@ -27,15 +24,7 @@ using Veldevel.Views.UserControls;
 using Newtonsoft.Json;
 using Veldevel.Views.Popups;
 using Veldevel.Views.Item.Table;
-using Veldevel.Service;
 using CashReceiptResult = Veldevel.Lib.Signpost.CashReceiptResult;
-using ISO8583Utils.Iso8583;
-using Veldevel.Views.Pages.Sales.Payment;
-using Veldevel.Lib.Signpost;
-using Veldevel.Model;
-using Veldevel.Views.UserControls.Sales;
-using Veldevel.Lib.Keyboard;
-using Veldevel.Printer;
 
 namespace Veldevel.Views.Pages.Configs
 {

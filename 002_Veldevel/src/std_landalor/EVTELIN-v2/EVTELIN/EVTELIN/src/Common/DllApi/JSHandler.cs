@@ -1,6 +1,6 @@
 using Veldevel;
 using Veldevel.ServerAPI;
-using Veldevel.ServerAPI.ServerAPIClass;
+using static Veldevel.ServerAPI.ServerAPIClass;
 using Veldevel.Views.UserControls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
