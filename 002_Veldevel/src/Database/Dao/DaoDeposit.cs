@@ -128,8 +128,8 @@ namespace Veldevel.Database.Dao
                 tempConn = new SQLiteConnection(_connection.ConnectionString);
                 tempConn.Open();
 
-                string query = "INSERT OR REPLACE INTO tbl_deposit (saleseq, salecode, deposit10, deposit50, deposit100, deposit500, deposit1000, deposit5000, deposit10000, deposit50000, deposit100000, deposittemp, add_date) VALUES  "
-                                + "(@saleseq, @salecode, @deposit10, @deposit50, @deposit100, @deposit500, @deposit1000, @deposit5000, @deposit10000, @deposit50000, @deposit100000, @deposittemp, DATETIME('now', 'localtime'))";
+                string query = "INSERT OR REPLACE INTO tbl_deposit (depositseq, saleseq, salecode, deposit10, deposit50, deposit100, deposit500, deposit1000, deposit5000, deposit10000, deposit50000, deposit100000, deposittemp, add_date) VALUES  "
+                                + "((SELECT depositseq FROM tbl_deposit WHERE saleseq = @saleseq AND salecode = @salecode), @saleseq, @salecode, @deposit10, @deposit50, @deposit100, @deposit500, @deposit1000, @deposit5000, @deposit10000, @deposit50000, @deposit100000, @deposittemp, DATETIME('now', 'localtime'))";
 
                 using (SQLiteCommand command = new SQLiteCommand(query, tempConn))
                 {

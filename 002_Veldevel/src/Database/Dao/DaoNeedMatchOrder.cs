@@ -82,10 +82,10 @@ namespace Veldevel.Database.Dao
 		{
 
 			string query = string.Format(
-							@"UPDATE tbl_needmatchorder SET status = '{0}', tableseq = '{1}',  mod_date = datetime('now', 'localtime') WHERE needmatchseq = '{2}';",
+							@"UPDATE tbl_needmatchorder SET status = '{0}', tableseq = '{1}', tablecode = @tablecode, tablename = @tablename, mod_date = datetime('now', 'localtime') WHERE needmatchseq = '{2}';",
 							status, tableseq, needmatchseq);
 
-			return ExcuteNonQuery(query);
+			return ExcuteNonQuery(query, new SQLiteParameter("@tablecode", tablecode), new SQLiteParameter("@tablename", tablename));
 		}
 
 		public int UpdateNeedMatchOrderTableInfo(string payorderseq, int tableseq)
@@ -181,7 +181,7 @@ namespace Veldevel.Database.Dao
 								TotalPrice = Convert.ToInt32(reader["totalprice"]),
 								OrderTime = reader["ordertime"].ToString(),
                                 Tablecode = reader["tablecode"].ToString(),
-                                Tablename = reader["tablename"].ToString(),
+                                TableName = reader["tablename"].ToString(),
 								Add_date = reader["add_date"].ToString(),
 								Mod_date = reader["mod_date"].ToString()
 							};

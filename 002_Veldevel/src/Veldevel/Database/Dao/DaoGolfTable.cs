@@ -240,13 +240,13 @@ namespace Veldevel.Database.Dao
 				CreateParameter("@tableseq", tableInfo.TableSeq),
 				CreateParameter("@lockflag", tableInfo.Lockflag),
 				CreateParameter("@adddate", tableInfo.AddDate),
-				CreateParameter("@ispaid", tableInfo.GameInfo.isPaid),
+				CreateParameter("@ispaid", tableInfo.GameInfo.isPaid ?? 0),
 				CreateParameter("@roomstatus", (int)tableInfo.GameInfo.roomStatus),
 				CreateParameter("@statusmessage", tableInfo.GameInfo.statusMessage),
 				CreateParameter("@coursename", tableInfo.GameInfo.courseName),
-				CreateParameter("@holenumber", tableInfo.GameInfo.holeNumber),
-				CreateParameter("@usercount", tableInfo.GameInfo.userCount),
-				CreateParameter("@practicetime", tableInfo.GameInfo.practiceTime));
+				CreateParameter("@holenumber", tableInfo.GameInfo.holeNumber ?? 0),
+				CreateParameter("@usercount", tableInfo.GameInfo.userCount ?? 0),
+				CreateParameter("@practicetime", tableInfo.GameInfo.practiceTime ?? 0));
 		}
 
 		public List<GolfTable> GetUploadTableInfoPart(string starttime)

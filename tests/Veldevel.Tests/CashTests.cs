@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Veldevel.Tests
 {
-    public class CashInOutTests
+    public class CashTests
     {
         [Fact]
         public void RegisteredCashIsListedForItsSaleUntilDeleted()
@@ -25,6 +25,24 @@ namespace Veldevel.Tests
                 dao.DeleteInOutCashData(seq, "2", "점원");
                 Assert.Empty(dao.GetInOutCashRows(1, "S1"));
                 Assert.Equal(1, dao.GetInOutCashRowInoutSeq(seq)[0].Deleteflag);
+            }
+        }
+
+        [Fact]
+        public void SavingTheDepositAgainReplacesTheSalesCount()
+        {
+            using (var db = new TempDatabase())
+            {
+                var dao = new DaoDeposit();
+                dao.initTable(db.ConnectionString);
+                dao.InsertOrUpdateDepositData(1, "S1", 0, 0, 0, 0, 3, 0, 2, 0, 0, 23000);
+                dao.InsertOrUpdateDepositData(1, "S1", 0, 0, 0, 0, 4, 0, 2, 0, 0, 24000);
+                dao.InsertOrUpdateDepositData(2, "S2", 0, 0, 0, 0, 0, 1, 0, 0, 0, 5000);
+
+                Assert.Equal(2, dao.GetDepositDataAll().Count);
+                Deposit deposit = dao.GetDepositData(1, "S1");
+                Assert.Equal(4, deposit.Deposit1000);
+                Assert.Equal(24000, deposit.Deposittemp);
             }
         }
     }
