@@ -19,5 +19,7 @@ namespace WindowsInput.Native
         VK_9 = 0x39,
         VK_A = 0x41,
         NUMPAD0 = 0x60,
+        // Keypad.xaml's clear-all key (KeyCode="254"; XAML takes an enum value only by name).
+        OEM_CLEAR = 0xFE,
     }
 }

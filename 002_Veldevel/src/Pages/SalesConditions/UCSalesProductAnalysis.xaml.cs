@@ -1,5 +1,4 @@
 using LiveCharts;
-using LiveCharts.Defaults;
 using LiveCharts.Wpf;
 using Veldevel.Common;
 using Veldevel.Database;
