@@ -180,7 +180,7 @@ namespace Veldevel.ViewModel.Config
 
         private void SavePrinter()
         {
-            if (_connectorType == ConnectorType.Com)
+            if (_connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(PrinterName) || string.IsNullOrEmpty(PrinterPort))
                 {
@@ -220,7 +220,7 @@ namespace Veldevel.ViewModel.Config
 
         private void TestPrinter()
         {
-            EVTELIN.Common.Utility.Util.printManager.PrintDataTest(PrinterPort ,CommonUtil.ChangeEmptytoZero(BaudRate) , PrinterCommand);
+            global::EVTELIN.Common.Utility.Util.printManager.PrintDataTest(PrinterPort ,CommonUtil.ChangeEmptytoZero(BaudRate) , PrinterCommand);
 
         }
 
@@ -241,7 +241,7 @@ namespace Veldevel.ViewModel.Config
 
         private void EditPrinter()
         {
-            if (_connectorType == ConnectorType.Com)
+            if (_connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(PrinterName) || string.IsNullOrEmpty(PrinterPort))
                 {

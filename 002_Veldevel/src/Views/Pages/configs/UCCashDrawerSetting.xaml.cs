@@ -112,8 +112,8 @@ namespace Veldevel.Views.Pages.Configs
             InitializeComponent();
             this.DataContext = this;
             PosSystemConfig = SQLite.Instance().DaoSystem.GetPOSSystemInfo();
-            CashDrawerPorts = EVTELIN.Common.Printing.PrinterUtil.getPorts();
-            CashDrawerBaudRates = EVTELIN.Common.Printing.PrinterUtil.getBaudRates();
+            CashDrawerPorts = global::EVTELIN.Common.Printing.PrinterUtil.getPorts();
+            CashDrawerBaudRates = global::EVTELIN.Common.Printing.PrinterUtil.getBaudRates();
             CashDrawerPort = PosSystemConfig.Cashdrawerport;
             CashDrawerBaudRate = PosSystemConfig.Cashdrawerbaudrate;
         }
@@ -240,7 +240,7 @@ namespace Veldevel.Views.Pages.Configs
                                     FlushTimer?.Start();
                                 }
 
-                                EVTELIN.Common.Utility.TaskUtil.Delay(500).Wait();
+                                global::EVTELIN.Common.Utility.TaskUtil.Delay(500).Wait();
                             }
                             port?.Close();
                             isWritten = true;
