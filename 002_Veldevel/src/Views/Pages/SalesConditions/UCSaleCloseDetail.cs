@@ -108,7 +108,7 @@ namespace Veldevel.Views.Pages.SalesConditions
         Veldevel.ViewModel.CloseSaleViewModel viewModel;
         private void ucReceivedMoney_PreviewKeyUp(object sender, KeyEventArgs e)
         {
-            EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e);
+            global::EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e);
         }
 
         public void MakeCloseSummaryList()
