@@ -9,6 +9,7 @@ using System.Timers;
 using Veldevel.Database.Model;
 using Veldevel.ViewModel.Sales;
 using Veldevel.Views.Popups;
+using static Veldevel.Common.SmartroVCommon;
 
 namespace Veldevel.Common
 {

@@ -203,7 +203,7 @@ namespace Veldevel.Views.Popups
         private void SaveCAT()
         {
             CATType = (rbCAT.IsChecked == true) ? 0 : 1;
-            if (this.CATType == 0 && this._connectorType == ConnectorType.Port)
+            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -247,7 +247,7 @@ namespace Veldevel.Views.Popups
         }
         private void TestCAT()
         {
-            if (this.CATType == 0 && this._connectorType == ConnectorType.Port)
+            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -296,7 +296,7 @@ namespace Veldevel.Views.Popups
 
         private void EditCAT()
         {
-            if (this._connectorType == ConnectorType.Port)
+            if (this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -737,7 +737,7 @@ namespace Veldevel.Views.Popups
                     }
                     else if (this.CATitemmodel.CATType == (int)CATTypeCode.VCAT)
                     {
-                        PosMain.Instance().smartRoCATHandler.Owner = this;
+                        PosMain.Instance().smartRoVCATHandler.Owner = this;
                         PosMain.Instance().smartRoVCATHandler.GetDeviceInfo(this.CATitemmodel);
                     }
                 }

@@ -8,10 +8,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.ComponentModel;
-using static Veldevel.Views.Popups.PosMessageBox;
 using Veldevel.Database;
 using Veldevel.Database.Model;
-using static Veldevel.Database.EnumDb;
 using Veldevel.ViewModel;
 using System.Runtime.CompilerServices;
 using Veldevel.Views.Pages.Sales;
@@ -24,7 +22,6 @@ using Veldevel.Views.UserControls;
 using Newtonsoft.Json;
 using Veldevel.Views.Popups;
 using Veldevel.Views.Item.Table;
-using CashReceiptResult = Veldevel.Lib.Signpost.CashReceiptResult;
 
 namespace Veldevel.Views.Pages.Configs
 {
