@@ -15,7 +15,6 @@ using System.Runtime.CompilerServices;
 using Veldevel.Views.Pages.Sales;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using System.Data.Entity.Core.EntityClient;
 using System.IO.Ports;
 using System.Windows.Threading;
 using Veldevel.Views.UserControls;
