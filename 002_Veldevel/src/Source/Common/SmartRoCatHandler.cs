@@ -665,7 +665,7 @@ namespace Veldevel.Common
                     }
                     else
                     {
-                        view.NextCatCashApproveCall(item, approveprice, origincashnum, taxvalue, cashnumtype, Tag, makecashdataflag);
+                        view.NextCatCashApproveCall(item, approveprice, taxvalue, origincashnum, cashnumtype, Tag, makecashdataflag);
                     }
                 }
                 else

@@ -80,7 +80,7 @@ namespace Veldevel.Views.Popups
             set
             {
                 _messageText = value;
-                OnPropertyChanged("Measure");
+                OnPropertyChanged("MessageText");
             }
         }
         private string _messageText = "";
@@ -586,7 +586,7 @@ namespace Veldevel.Views.Popups
                 }
             }
         }
-        public void NextCatCashApproveCall(CatItem item, string pricestring, string getstringvalue, string taxstring, int numtype, object tag, bool makeflag)
+        public void NextCatCashApproveCall(CatItem item, string pricestring, string taxstring, string getstringvalue, int numtype, object tag, bool makeflag)
         {
             try
             {
