@@ -143,20 +143,9 @@ namespace Veldevel.ViewModel
         public void SaveDaoDeposit(Deposit deposit)
         {
             var dao = SQLite.Instance().DaoDeposit;
-
-            if (dao.GetDepositData(deposit.Saleseq, deposit.Salecode) != null)
-            {
-                dao.UpdateDepositData(deposit.Saleseq, deposit.Salecode, deposit.Deposit10, deposit.Deposit50, deposit.Deposit100,
-                    deposit.Deposit500, deposit.Deposit1000, deposit.Deposit5000, deposit.Deposit10000, deposit.Deposit50000,
-                    deposit.Deposit100000, deposit.Deposittemp);
-            }
-            else
-            {
-                dao.InsertDepositData(deposit.Saleseq, deposit.Salecode, deposit.Deposit10, deposit.Deposit50, deposit.Deposit100,
-                    deposit.Deposit500, deposit.Deposit1000, deposit.Deposit5000, deposit.Deposit10000, deposit.Deposit50000,
-                    deposit.Deposit100000, deposit.Deposittemp);
-            }
-
+            dao.InsertOrUpdateDepositData(deposit.Saleseq, deposit.Salecode, deposit.Deposit10, deposit.Deposit50, deposit.Deposit100,
+                deposit.Deposit500, deposit.Deposit1000, deposit.Deposit5000, deposit.Deposit10000, deposit.Deposit50000,
+                deposit.Deposit100000, deposit.Deposittemp);
             DepositClass = dao.GetDepositData(deposit.Saleseq, deposit.Salecode);
         }
 
