@@ -69,7 +69,7 @@ namespace EVTELIN.Common
         /// <param name="name"></param>
         /// <param name="args"></param>
         /// <param name="apiCallBack"></param>
-        public static void SendCallAsync<T>(APIName name, ApiModel.Comn.ComnVO args, Action<T> apiCallBack, /* optional 에러시 호출 */ Action<Common_Res> errCallback = null /* optional Ui Loader를 사용할 경우 false로 설정 */, bool showLoading = true)
+        public static void SendCallAsync<T>(APIName name, ApiModel.Comn.ComnVO args, Action<T> apiCallBack, /* optional 에러시 호출 */ Action<Common_Res> errCallback = null /* optional Ui Loader를 사용할 경우 false로 설정 */, bool showLoading = true, /* optional 실패 응답을 팝업으로 알릴지 */ bool showAlert = true)
         {
             // 밸리데이션 체크
 
@@ -124,7 +124,7 @@ namespace EVTELIN.Common
                     webClient.Headers.Add(HttpRequestHeader.UserAgent, Util.UserAgent);
 
                     
-                    string targetUrl = "https://pos-server.example" + apiSource.GetString(name.ToString());
+                    string targetUrl = GetApiTargetUri() + apiSource.GetString(name.ToString());
                     byte[] responseValue = webClient.UploadValues(targetUrl, "POST", parameters);
 
                     responseResultJson = Encoding.UTF8.GetString(responseValue);
@@ -167,7 +167,7 @@ namespace EVTELIN.Common
 
                             }));
                         }
-                        else
+                        else if (showAlert)
                         {
                             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {

@@ -316,7 +316,7 @@ namespace Veldevel.ServerAPI
         public static void ServerSendCallAsync<T>(ServerAPIHandler.SERVERAPIName name,
                                               REQSA args,
                                               Action<T>? apiCallBack,
-                                              Action<ServerAPIClass.RESSA>? errCallback = null, bool showLoading = true, bool paySend = false)
+                                              Action<ServerAPIClass.RESSA>? errCallback = null, bool showLoading = true, bool paySend = false, bool showAlert = false, bool showErrorAlert = false)
         {
             try
             {
@@ -426,6 +426,10 @@ namespace Veldevel.ServerAPI
 
                                     }
                                 }
+                                else if (showAlert)
+                                {
+                                    ((PosMain)Application.Current.MainWindow).showErrorPopup(result.resultMsg, result.resultCode);
+                                }
                             }
                     
                             T returnValue = JsonConvert.DeserializeObject<T>(response);
@@ -463,6 +467,8 @@ namespace Veldevel.ServerAPI
                     RESSA errResult = new RESSA { resultCode = "00001", resultMsg = ex.ToString() };
 
                     App.CallSentryMessageSend(errResult, ex.ToString());
+                    if (showErrorAlert)
+                        Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => ((PosMain)Application.Current.MainWindow).showErrorPopup(Veldevel.Globalization.Message.ERROR_SERVERCONNECTIONFAILED, errResult.resultCode)));
 
 
                     T returnValue = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(errResult));

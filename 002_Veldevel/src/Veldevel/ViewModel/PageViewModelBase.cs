@@ -1,4 +1,5 @@
 using Veldevel.Common;
+using Veldevel.Views.Custom;
 using Veldevel.Views.Pages;
 using EVTELIN.Common.Utility;
 using System.Windows;

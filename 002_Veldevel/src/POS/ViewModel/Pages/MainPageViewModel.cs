@@ -605,7 +605,7 @@ namespace Veldevel.ViewModel.Pages
                 PosMain.Instance()._currentUserInfo = null;
                 ((PosMain)System.Windows.Application.Current.MainWindow).stopAlive();
                 ((PosMain)System.Windows.Application.Current.MainWindow).DllExtTimerStop();            
-                EVTELIN.Common.DllApi.DllHandler.Instance.StopListeningDll();
+                global::EVTELIN.Common.DllApi.DllHandler.Instance.StopListeningDll();
                 ((PosMain)System.Windows.Application.Current.MainWindow).DllExtTimerStop();
                 App.MainViewModel.CurrentPage = new LoginPage();
             }

@@ -10,7 +10,10 @@ using Veldevel.ViewModel.User;
 using Veldevel.Views.Pages;
 using Veldevel.Views.Pages.Regist;
 using Veldevel.Views.Popups;
+using EVTELIN.Common;
 using EVTELIN.Common.Utility;
+using EVTELIN.ApiModel.Register.Req;
+using EVTELIN.ApiModel.Register.Res;
 using EVTELIN.Items;
 using System;
 using System.Collections.Generic;
@@ -413,15 +416,15 @@ namespace Veldevel.ViewModel.Pages
 
             if (ReOpenFromLegacy)
             {
-                APICaller.SendCallAsync<EVTELIN.ApiModel.Res.Common_Res>
-                    (APIName.API_LOGIN, new EVTELIN.ApiModel.Req.Login_Req()
+                APICaller.SendCallAsync<global::EVTELIN.ApiModel.Res.Common_Res>
+                    (APIName.API_LOGIN, new global::EVTELIN.ApiModel.Req.Login_Req()
                     {
                         fixedCode = TargetFixedCode,
                         loginType = "A",
                         password = password,
                         deviceOS = "3"
                     },
-                    (EVTELIN.ApiModel.Res.Common_Res res) =>
+                    (global::EVTELIN.ApiModel.Res.Common_Res res) =>
                     {
                         if (res.isSuccess())
                         {
@@ -436,13 +439,13 @@ namespace Veldevel.ViewModel.Pages
             }
             else
             {
-                APICaller.SendCallAsync<EVTELIN.ApiModel.Res.Common_Res>
-                    (APIName.API_QR_REOPEN, new EVTELIN.ApiModel.Register.Req.QrReopen_Req() { 
+                APICaller.SendCallAsync<global::EVTELIN.ApiModel.Res.Common_Res>
+                    (APIName.API_QR_REOPEN, new global::EVTELIN.ApiModel.Register.Req.QrReopen_Req() { 
                         fixedCode = TargetFixedCode,
                         merchantNo = TargetMerchant.no,
                         password = password
                     },
-                    (EVTELIN.ApiModel.Res.Common_Res res) =>
+                    (global::EVTELIN.ApiModel.Res.Common_Res res) =>
                     {
                         if (res.isSuccess())
                         {
@@ -568,14 +571,14 @@ namespace Veldevel.ViewModel.Pages
                 return;
             }
 
-            ServerAPIHandler.ServerSendCallAsync<EVTELIN.ApiModel.Res.Common_Res>
-                (ServerAPIHandler.SERVERAPIName.API_QR_REOPEN, new QrReopen_Req() { 
+            ServerAPIHandler.ServerSendCallAsync<global::EVTELIN.ApiModel.Res.Common_Res>
+                (ServerAPIHandler.SERVERAPIName.API_QR_REOPEN, new ServerAPIClass.QrReopen_Req() { 
                     fixedCode = TargetFixedCode,
                     merchantNo = TargetMerchant.no,
                     authTxId = authId,
                     authValue = EnteredAuthValue
                 },
-                (EVTELIN.ApiModel.Res.Common_Res res) =>
+                (global::EVTELIN.ApiModel.Res.Common_Res res) =>
                 {
                     if (res.isSuccess())
                     {
@@ -824,13 +827,13 @@ namespace Veldevel.ViewModel.Pages
                     terms[i] = TermsList[i].type;
             }
 
-            ServerAPIHandler.ServerSendCallAsync<EVTELIN.ApiModel.Res.Common_Res>
-                (ServerAPIHandler.SERVERAPIName.API_QR_OPEN, new QrOpen_Req() { fixedCode = TargetFixedCode, merchantNo = TargetMerchant.no, posName = PosName, posType = "08", terms = terms }, (EVTELIN.ApiModel.Res.Common_Res res) => {
+            ServerAPIHandler.ServerSendCallAsync<global::EVTELIN.ApiModel.Res.Common_Res>
+                (ServerAPIHandler.SERVERAPIName.API_QR_OPEN, new QrOpen_Req() { fixedCode = TargetFixedCode, merchantNo = TargetMerchant.no, posName = PosName, posType = "08", terms = terms }, (global::EVTELIN.ApiModel.Res.Common_Res res) => {
                     if (res.isSuccess())
                     {
                         SQLite.Instance().DBClear();
                         SQLite.Instance().init();
-                        List<User> userAdmin = SQLite.Instance().DaoUser.GetEnableUserInfoByUserNO("00000");
+                        List<Database.Model.User> userAdmin = SQLite.Instance().DaoUser.GetEnableUserInfoByUserNO("00000");
                         if (userAdmin.Count > 0)
                         {
                             userAdmin[0].Password = EncUtill.getSha512(password1);

@@ -4,7 +4,7 @@ using System.Windows;
 namespace Veldevel.Views.Popups
 {
     /// <summary>
-    /// 팝업 창의 공통 바탕: 화면 바인딩을 위한 속성 변경 알림.
+    /// 팝업 창의 공통 바탕: 화면 바인딩을 위한 속성 변경 알림, 확인/취소 버튼으로 닫기.
     /// </summary>
     public class PopupBase : Window, INotifyPropertyChanged
     {
@@ -13,6 +13,18 @@ namespace Veldevel.Views.Popups
         public void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        // 확인 버튼: 창을 닫는다 (버튼의 Command는 이어서 실행된다)
+        protected void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        // 취소 버튼: 창을 닫는다
+        protected void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using Veldevel.Views.Popups;
 using Veldevel.Database;
 using Veldevel.ViewModel;
-using static Veldevel.PopupHelper;
 using Veldevel.Database.Model;
 using Veldevel.Common;
 using System.Collections.ObjectModel;

@@ -1,6 +1,7 @@
 using Veldevel.Common;
 using Veldevel.ViewModel.Pages;
 using Newtonsoft.Json;
+using EVTELIN.ApiModel.Register.Req;
 using EVTELIN.ApiModel.Res;
 using EVTELIN.Common.Utility;
 using System;

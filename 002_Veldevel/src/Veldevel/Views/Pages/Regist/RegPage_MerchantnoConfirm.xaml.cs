@@ -1,6 +1,7 @@
 using Veldevel.Common;
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.Pages;
+using EVTELIN.ApiModel.Register.Res;
 using System;
 using System.Linq;
 using System.Windows;
