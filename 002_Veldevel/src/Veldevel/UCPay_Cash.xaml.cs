@@ -346,7 +346,7 @@ namespace Veldevel.Views.Pages.Sales
         }
         private void ltb_ConfirmNum_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e))
+            if (global::EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e))
             {
                 e.Handled = true;
             }

@@ -96,7 +96,7 @@ namespace Veldevel.Common
         /// <param name="element"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static Visual GetDescendantByType(Visual element, System.Type type)
+        public static Visual GetDescendantByType(this Visual element, System.Type type)
         {
             if (element == null) return null;
             if (element.GetType() == type) return element;

@@ -6,6 +6,8 @@ using Veldevel.GolfAPI;
 using Veldevel.Properties;
 using Veldevel.Resources;
 using Veldevel.ViewModel.Pages;
+using MPOSUploader.API;
+using UploadSendApi = MPOSUploader.API.WinApi;
 using Newtonsoft.Json;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;

@@ -567,7 +567,7 @@ namespace Veldevel.Views.Popups
             if (errorCode == 0)
             { 
                 #region 결제 취소 처리
-                if (!"Y".Equals(result) && EVTELIN.Common.Extensions.GetCode(EVTELIN.Common.RCNAME.SUCCESS).Equals(resultCode))
+                if (!"Y".Equals(result) && global::EVTELIN.Common.Extensions.GetCode(global::EVTELIN.Common.RCNAME.SUCCESS).Equals(resultCode))
                 {
                     // 모든페이로 결제한 건인 경우
                     Order inputData = SQLite.Instance().DaoOrder.GetOrderData(receiptPaymentModel.Ordercode);
@@ -580,7 +580,7 @@ namespace Veldevel.Views.Popups
                                 ServerAPIHandler.SERVERAPIName.API_REQ_ORDERINFO,       // 모든페이 결제 취소건의 경우 인포API를 통해 주문 내용을 가져옴
                                 new ServerAPI.ServerAPIClass.OrderInfo_Req()
                                 {
-                                    fixedCode = EVTELIN.Common.Utility.Util.PosInfo.FixedCode,
+                                    fixedCode = global::EVTELIN.Common.Utility.Util.PosInfo.FixedCode,
                                     orderSeq = receiptPaymentModel.Payorderseq        //모든페이가 결제하고 있던 주문 ID
                                 },
                                 (response) => {
@@ -600,7 +600,7 @@ namespace Veldevel.Views.Popups
                         catch(Exception ex)
                         {
                             MakeCancelRow(receiptPaymentModel.Paymentseq);
-                            EVTELIN.Common.Utility.Util.consoleLog(ex);
+                            global::EVTELIN.Common.Utility.Util.consoleLog(ex);
                         }
                     }
                     else
@@ -628,7 +628,7 @@ namespace Veldevel.Views.Popups
                 }
                 catch (Exception ex)
                 {
-                    EVTELIN.Common.Utility.Util.consoleLog(ex);
+                    global::EVTELIN.Common.Utility.Util.consoleLog(ex);
                 }
             }
         }

@@ -117,7 +117,7 @@ namespace Veldevel.Views.Popups
             }
             catch (Exception ex)
             {
-                EVTELIN.Common.Utility.Util.consoleLog(ex.ToString());
+                global::EVTELIN.Common.Utility.Util.consoleLog(ex.ToString());
             }
             SuccessClicked?.Invoke(this, System.EventArgs.Empty);
         }
@@ -125,10 +125,10 @@ namespace Veldevel.Views.Popups
         private bool sendPrice()
         {
             string payType = string.Empty;
-            int errorCode = EVTELIN.Common.DllApi.DllHandler.Instance.SendOrderInfo(PaymentInstallment.ToString(), CommonUtil.ChangeEmptytoZero(ucTotalGetPrice.InputText).ToString(), payType,
+            int errorCode = global::EVTELIN.Common.DllApi.DllHandler.Instance.SendOrderInfo(PaymentInstallment.ToString(), CommonUtil.ChangeEmptytoZero(ucTotalGetPrice.InputText).ToString(), payType,
                                                                 out string escrowYN, out string branchCode, out string storeCode,
                                                                 out string resultCode, out string resultMsg);
-            if (EVTELIN.Common.Extensions.GetCode(EVTELIN.Common.RCNAME.SUCCESS).Equals(resultCode) && errorCode == 0)
+            if (global::EVTELIN.Common.Extensions.GetCode(global::EVTELIN.Common.RCNAME.SUCCESS).Equals(resultCode) && errorCode == 0)
             {
                 Payable = false;
                 return true;

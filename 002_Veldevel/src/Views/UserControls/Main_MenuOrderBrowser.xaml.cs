@@ -40,7 +40,7 @@ namespace Veldevel.Views.UserControls
         {
             BrowserInner.Content = browser;
             browser.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
-            browser.JavascriptObjectRepository.Register("mdpyPcpos", new EVTELIN.Common.DllApi.JSHandler(_winMode), isAsync: false, options: null);
+            browser.JavascriptObjectRepository.Register("mdpyPcpos", new global::EVTELIN.Common.DllApi.JSHandler(_winMode), isAsync: false, options: null);
 
             browser.WpfKeyboardHandler = new WpfImeKeyboardHandler(browser); // 한글 조합 문제
             browser.ConsoleMessage += OnBrowserConsoleMessage;

@@ -108,7 +108,7 @@ namespace Veldevel.Views.Pages.Configs
                 }
                 catch (Exception _e)
                 {
-                    EVTELIN.Common.Utility.Util.consoleLog(_e.ToString());
+                    global::EVTELIN.Common.Utility.Util.consoleLog(_e.ToString());
                 };
             }
 

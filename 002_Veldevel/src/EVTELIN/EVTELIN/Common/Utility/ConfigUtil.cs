@@ -1,3 +1,4 @@
+using EVTELIN.Items;
 using System.Configuration;
 
 namespace EVTELIN.Common.Utility

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Net.NetworkInformation;
 
-namespace EVTELIN.Common.Utility
+namespace EVTELIN.Items
 {
     /// <summary>
     /// 이 포스와 가맹점의 현재 정보 (Util.PosInfo). 설정(ConfigUtil)과 로그인 응답(Login_Res)으로 채운다.

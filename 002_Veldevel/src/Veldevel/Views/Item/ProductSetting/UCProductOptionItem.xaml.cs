@@ -193,7 +193,7 @@ namespace Veldevel.Views.Item.ProductSetting
 
         void spInDtlPrice_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e))
+            if (global::EVTELIN.Common.Utility.KeyboardUtil.IsNumericInput(e))
             {
                 e.Handled = true;
                 return;

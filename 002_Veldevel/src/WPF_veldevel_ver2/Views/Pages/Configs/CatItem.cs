@@ -27,7 +27,7 @@ namespace Veldevel.Database.Model
         {
             get 
             {
-                return Enum.ToObject(typeof(EVTELIN.Common.Printing.VANType), VANType).ToString();
+                return Enum.ToObject(typeof(global::EVTELIN.Common.Printing.VANType), VANType).ToString();
             }
 
         }

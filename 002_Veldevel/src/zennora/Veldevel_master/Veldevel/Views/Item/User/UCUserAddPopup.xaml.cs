@@ -102,7 +102,7 @@ namespace Veldevel.Views.Item.User
             UserModel model = new UserModel();
             if (string.IsNullOrEmpty(lbtUserName.InputText))
             {
-                EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                 {
                     resultCode = "",
                     resultMsg = ""
@@ -116,7 +116,7 @@ namespace Veldevel.Views.Item.User
             if (this.lbtUserPw.tbInput.Text.Trim() == String.Empty)
             {
                 this.lbtUserPw.tbInput.Focus();
-                EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                 {
                     resultCode = "",
                     resultMsg = ""
@@ -130,7 +130,7 @@ namespace Veldevel.Views.Item.User
             {
                 this.lbtUserPw.tbInput.Text = "";
                 this.lbtUserPw.tbInput.Focus();
-                EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                 {
                     resultCode = "",
                     resultMsg = ""
@@ -164,7 +164,7 @@ namespace Veldevel.Views.Item.User
 
                 if (string.IsNullOrEmpty(lbtUserName.InputText))
                 {
-                    EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                    global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                     {
                         resultCode = "",
                         resultMsg = ""
@@ -178,7 +178,7 @@ namespace Veldevel.Views.Item.User
                 {
                     this.lbtUserPw.tbInput.Text = "";
                     this.lbtUserPw.tbInput.Focus();
-                    EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                    global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                     {
                         resultCode = "",
                         resultMsg = ""
@@ -204,7 +204,7 @@ namespace Veldevel.Views.Item.User
         {
             if (_userModel != null)
             {
-                EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                 {
                     resultCode = "",
                     resultMsg = ""
@@ -263,7 +263,7 @@ namespace Veldevel.Views.Item.User
         {
             if (_userModel != null)
             {
-                EVTELIN.ApiModel.Res.Common_Res Common_Res = new EVTELIN.ApiModel.Res.Common_Res
+                global::EVTELIN.ApiModel.Res.Common_Res Common_Res = new global::EVTELIN.ApiModel.Res.Common_Res
                 {
                     resultCode = "",
                     resultMsg = ""
