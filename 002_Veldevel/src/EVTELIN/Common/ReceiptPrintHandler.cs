@@ -65,30 +65,29 @@ namespace Veldevel.Common
 
         public void CallCashDrawerKick(bool needdrawerflag, bool isSerial = false)
         {
+            if (isSerial)
+            {
+                // 돈통 포트로 한 번만 연다 (등록된 프린터 수와 무관)
+                byte[] bytes = CashDrawerKick();
+                CashDrawerSerialWrite(bytes);
+                return;
+            }
             foreach (PrinterItem item in PosMain.Instance().PrinterList)
             {
-                if (isSerial)
+                if (item.UseFlag)
                 {
-                    byte[] bytes = CashDrawerKick();
-                    CashDrawerSerialWrite(bytes);
-                }
-                else
-                {
-                    if (item.UseFlag)
+                    if (needdrawerflag)
                     {
-                        if (needdrawerflag)
-                        {
-                            if (PosMain.Instance().system != null && PosMain.Instance().system.Cashdrawerflag == 1)
-                            {
-                                Prints prints = TestDrawerKick(item);
-                                Serial_Write(prints.data, item);
-                            }
-                        }
-                        else
+                        if (PosMain.Instance().system != null && PosMain.Instance().system.Cashdrawerflag == 1)
                         {
                             Prints prints = TestDrawerKick(item);
                             Serial_Write(prints.data, item);
                         }
+                    }
+                    else
+                    {
+                        Prints prints = TestDrawerKick(item);
+                        Serial_Write(prints.data, item);
                     }
                 }
             }
@@ -377,7 +376,7 @@ namespace Veldevel.Common
             return prints;
         }
 
-        public void CallMakeOrderSheetPrint(bool reprintflag)
+        public void CallMakeOrderSheetPrint(bool rePrint)
         {
             try
             {
@@ -385,7 +384,7 @@ namespace Veldevel.Common
                 {
                     if (item.PrintOrderSheet && item.UseFlag)
                     {
-                        CallMakeOrderSheetPrintEach(reprintflag, item);
+                        CallMakeOrderSheetPrintEach(rePrint, item);
                     }
                 }
             }
@@ -1074,7 +1073,7 @@ namespace Veldevel.Common
             Serial_Write(prints.data, printerItem);
         }
 
-        public void CallMakeRePrintReceipt(int type, bool showproduct)
+        public void CallMakeRePrintReceipt(int type, bool showproduct = true, bool rePrint = false)
         {
             try
             {
@@ -1082,7 +1081,7 @@ namespace Veldevel.Common
                 {
                     if (item.PrintReceipt && item.UseFlag)
                     {
-                        CallMakeRePrintReceiptEach(item, type, showproduct);
+                        CallMakeRePrintReceiptEach(item, type, showproduct, rePrint);
                     }
                 }
 
@@ -1094,12 +1093,12 @@ namespace Veldevel.Common
             this.ClearPrintData();
         }
 
-        public void CallMakeRePrintReceiptEach(PrinterItem printerItem, int type, bool showproduct)
+        public void CallMakeRePrintReceiptEach(PrinterItem printerItem, int type, bool showproduct, bool rePrint = false)
         {
 
             if (this.OrderPaymentitems == null)
             {
-                Prints prints = MakeReceiptRePrint(printerItem, type, showproduct);
+                Prints prints = MakeReceiptRePrint(printerItem, type, showproduct, rePrint);
                 Serial_Write(prints.data, printerItem);
             }
             else {
@@ -1109,7 +1108,7 @@ namespace Veldevel.Common
                     {
                         if (type == 0)
                         {
-                            Prints prints = MakeReceiptRePrint(printerItem, type, showproduct);
+                            Prints prints = MakeReceiptRePrint(printerItem, type, showproduct, rePrint);
                             Serial_Write(prints.data, printerItem);
                         }
                         else if (type == 1)
@@ -1126,17 +1125,21 @@ namespace Veldevel.Common
                 }
                 else
                 {
-                    Prints prints = MakeReceiptRePrint(printerItem, type, showproduct);
+                    Prints prints = MakeReceiptRePrint(printerItem, type, showproduct, rePrint);
                     Serial_Write(prints.data, printerItem);
                 }
             }
         }
 
-        public Prints MakeReceiptRePrint(PrinterItem printerItem, int type, bool showproduct)
+        public Prints MakeReceiptRePrint(PrinterItem printerItem, int type, bool showproduct, bool rePrint = false)
         {
             var builder = new PrintCommand(printerItem.PrinterCommand);
 
             MakeReceiptHeader(builder, type);
+            if (rePrint)
+            {
+                builder.PrintLine(StringHandler.LeftPadPrintString("(재출력)", 41));
+            }
             if (type != 1)
             {
                 if (showproduct)
@@ -1147,7 +1150,7 @@ namespace Veldevel.Common
                     string Ordertotalpricestring = "0";
                     if (this.tableInfo != null)
                     {
-                        Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9]", "");
+                        Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9-]", "");
                     }
                     if (this.order != null)
                     {
@@ -1178,7 +1181,7 @@ namespace Veldevel.Common
             string Ordertotalpricestring = "0";
             if (this.tableInfo != null)
             {
-                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9]", "");
+                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9-]", "");
             }
             if (this.order != null)
             {
@@ -1230,7 +1233,7 @@ namespace Veldevel.Common
                         else if (item.Typeflag == 0)
                         {
                             builder.PrintLine(StringHandler.RightPadPrintString("└ " + item.Rowname, 20));
-                            builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcount), 7));
+                            builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcost), 7));
                         }
                     }
                 }
@@ -1464,11 +1467,11 @@ namespace Veldevel.Common
 
         public PrintCommand MakeReceiptProductBody(PrintCommand builder)
         {
-            string Ordertotalpricestring = string.Empty;
+            string Ordertotalpricestring = "0";
 
             if (this.tableInfo != null)
             {
-                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9]", "");
+                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9-]", "");
             }
             if (this.order != null)
             {
@@ -1560,7 +1563,7 @@ namespace Veldevel.Common
                             else if (item.Typeflag == 0)
                             {
                                 builder.PrintLine(StringHandler.RightPadPrintString("└ " + item.Rowname, 20));
-                                builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcount), 7));
+                                builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcost), 7));
                             }
                         }
                     }
@@ -1607,7 +1610,7 @@ namespace Veldevel.Common
 
             if (this.tableInfo != null)
             {
-                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9]", "");
+                Ordertotalpricestring = Regex.Replace(this.tableInfo.TotalPrice, @"[^0-9-]", "");
             }
             if (this.order != null)
             {
@@ -1664,7 +1667,7 @@ namespace Veldevel.Common
                         else if (item.Typeflag == 0)
                         {
                             builder.PrintLine(StringHandler.RightPadPrintString("└ " + item.Rowname, 20));
-                            builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcount), 7));
+                            builder.PrintLine(StringHandler.RightPadPrintString(CommonUtil.PricetoCostText(item.Rowcost), 7));
                         }
                     }
                 }
@@ -2263,8 +2266,8 @@ namespace Veldevel.Common
                         isAdded = true;
 
                         var serial = GetSerialComm();
-                        string targetSerial = item.PrinterPort.Replace("COM", "");
-                        string targetPort = serial[targetSerial];
+                        string targetSerial = item.PrinterPort;
+                        serial.TryGetValue(targetSerial, out string targetPort);
                         if (string.IsNullOrEmpty(targetPort)) return;
                         HandleExec(targetPort);
 
@@ -2333,7 +2336,7 @@ namespace Veldevel.Common
 
         public void CallAddPrints(Prints prints)
         {
-            PosMain.Instance().PrinterList = SQLite.Instance().DaoPrinter.GetPrinterListData();
+            PosMain.Instance().PrinterList = SQLite.Instance().DaoPrinter.GetPrinterListData(null);
             foreach (PrinterItem item in PosMain.Instance().PrinterList)
             {
                 if (item.UseFlag)
