@@ -152,6 +152,7 @@ namespace Veldevel
         private void PosMain_Loaded(object sender, RoutedEventArgs e)
         {
             Veldevel.Database.SQLite.Instance().init();
+            PrinterList = Veldevel.Database.SQLite.Instance().DaoPrinter.GetPrinterListData(null); // DB 초기화 뒤에 프린터 목록을 읽는다
             
             // DllHandler에 이벤트 인스턴스 설정
             DllHandler.Instance.PaymentDoneByCust += PaymentDoneByCustomer;
@@ -287,7 +288,7 @@ namespace Veldevel
         }
 
 
-        public void showErrorPopup(string msg, string code)
+        public void showErrorPopup(string msg, string code = "")
         {
             ErrorPopup.Show(this, msg, code);
         }
@@ -1467,7 +1468,7 @@ namespace Veldevel
 
                 ObservableCollection<OrderMenuModel> OrderOptionDetailList = new ObservableCollection<OrderMenuModel>();
 
-                foreach (Option option in menu.Options)
+                foreach (global::EVTELIN.Dto.Option option in menu.Options)
                 {
                     // Not Exist in POS => Just Use Input Data
                     // Exist in POS => Use Product, But Use Input Price

@@ -53,11 +53,12 @@ namespace EVTELIN.Common
         public static readonly ResourceManager resultCode = Veldevel.Resources.Api_ResultCode.ResourceManager;
 
 
+        // 앱 키는 서버가 준 것 하나: ServerAPIHandler.APPKEYID (API_REQ_APPINFO, API_LOGIN 응답에서 채운다)
         public static string APPKEYID
         {
-            get;
-            set;
-        } = string.Empty;
+            get => global::Veldevel.ServerAPI.ServerAPIHandler.APPKEYID;
+            set => global::Veldevel.ServerAPI.ServerAPIHandler.APPKEYID = value;
+        }
 
         #endregion
 

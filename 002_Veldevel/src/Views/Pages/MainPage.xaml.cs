@@ -289,7 +289,7 @@ public partial class LoginPage : Page
 			this.pwdNumber.SecureText = "";
 			this.pwdNumber.tbInput.Text = "";
 			this.pwdNumber.tbInput.Focus();
-			((PosMain)Application.Current.MainWindow).showErrorPopup(Message.ERROR_NOTBEOPENED, "");
+			((PosMain)Application.Current.MainWindow).showErrorPopup(Message.ERROR_NOTBEOPENED);
 		}
 		else
 		{
@@ -306,7 +306,7 @@ public partial class LoginPage : Page
 			else if (string.IsNullOrEmpty(this.sawonNumber.InputText))
 			{
 				this.sawonNumber.tbInput.Focus();
-				((PosMain)Application.Current.MainWindow).showErrorPopup("점원번호가 공란입니다.\n" + "확인해 주세요.", "");
+				((PosMain)Application.Current.MainWindow).showErrorPopup("점원번호가 공란입니다.\n" + "확인해 주세요.");
 				return;
 			}
 			List<User> userList = SQLite.Instance().DaoUser.GetEnableUserInfoByUserNO(text);
@@ -398,7 +398,7 @@ public partial class LoginPage : Page
 						}
 						else
 						{
-							((PosMain)Application.Current.MainWindow).showErrorPopup(Message.CAPTION_ERROR_COMMON, "");
+							((PosMain)Application.Current.MainWindow).showErrorPopup(Message.CAPTION_ERROR_COMMON);
 							return;
 						}
 						PosMain.Instance()._currentUserInfo = userList[0];

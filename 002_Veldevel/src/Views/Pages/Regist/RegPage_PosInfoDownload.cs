@@ -19,7 +19,7 @@ namespace Veldevel.Views.Pages.Regist
     {
         public BlockingCollection<string> DownloadQueue = new BlockingCollection<string>();
         DispatcherTimer _timer;
-        private const int DownloadCount = 14;
+        private const int DownloadCount = 15; // DBDataDownloadAll이 큐에 넣는 내려받기 수
         private int trycount = 0;
         private const int Maxcount = 10;
         private bool started = false;

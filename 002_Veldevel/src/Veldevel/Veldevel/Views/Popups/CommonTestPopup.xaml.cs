@@ -50,7 +50,7 @@ namespace Veldevel.Views.Popups
         public string MessageText
         {
             get { return _messageText; }
-            set { _messageText = value; this.OnPropertyChanged("Measure"); }
+            set { _messageText = value; this.OnPropertyChanged("MessageText"); }
         }
         public object ObjectTag { get; set; }
         public MessageBoxResult Result { get; set; } = MessageBoxResult.Cancel;
