@@ -283,7 +283,7 @@ namespace Veldevel.ViewModel
                 statusMessage = newInfo.statusMessage;
             }
             if (!string.IsNullOrEmpty(newInfo.courseName)
-                || newInfo.roomStatus == RoomStatus.EMPTY)
+                || newInfo.roomStatus == RoomStatus.Lobby_Lock)
             {
                 courseName = newInfo.courseName;
             }

@@ -281,7 +281,7 @@ namespace Veldevel.Views.Item.ProductSetting
         {
             if (SourceSalesList.Count > 0)
             {
-                TargetSalesList = new ObservableCollection<OrderMenuModel>(SourceSalesList);
+                foreach (OrderMenuModel m in SourceSalesList) TargetSalesList.Add(m);
                 SourceSalesList.Clear();
             }
         }
@@ -328,7 +328,7 @@ namespace Veldevel.Views.Item.ProductSetting
         {
             if (TargetSalesList.Count > 0)
             {
-                SourceSalesList = new ObservableCollection<OrderMenuModel>(TargetSalesList);
+                foreach (OrderMenuModel m in TargetSalesList) SourceSalesList.Add(m);
                 TargetSalesList.Clear();
             }
         }

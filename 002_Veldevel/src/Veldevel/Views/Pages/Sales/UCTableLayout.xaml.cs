@@ -194,7 +194,7 @@ namespace Veldevel.Views.Pages.Sales
 			{
 				this.borderBottom.Visibility = Visibility.Collapsed;
 			}
-			TableType state = isSelected ? TableType.idle : TableType.InUse;
+			TableType state = isSelected ? TableType.Set : TableType.Empty;
 			((TableInfo)this.DataContext).TableType = state;
 
 		}
