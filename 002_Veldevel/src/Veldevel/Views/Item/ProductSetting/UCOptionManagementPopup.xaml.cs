@@ -312,6 +312,7 @@ namespace Veldevel.Views.Item.ProductSetting
                     {
                         _CurUCProductOptionItem.ProductOptions.OptionHash = OptionHash;
                         SQLite.Instance().DaoOption.UdateProductOptionInfo(_CurUCProductOptionItem.ProductOptions);
+                        Options.AddRange(SQLite.Instance().DaoOption.GetOptionInfoByHash(OptionHash));
 
                         foreach (ProductOptionDetailModel optionDetail in _CurUCProductOptionItem.ProductOptions.OptionDetails)
                         {

@@ -328,7 +328,7 @@ namespace Veldevel.Views.Pages.Configs
         }
         private void btnUserAdd_Click(object sender, RoutedEventArgs e)
         {
-            var userAddPopup = new UCUserAddPopup("ADD");
+            var userAddPopup = new UCUserAddPopup("ADD", null);
             var window = new ControlPopup();
 
             window.rootGrid.Children.Add(userAddPopup);
