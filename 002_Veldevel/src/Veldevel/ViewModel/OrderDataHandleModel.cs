@@ -347,7 +347,7 @@ namespace Veldevel.ViewModel
                     OrderProductitems.Add(orderproduct);
                 }
 
-                List<OrderMenuModel> subitems = model.ToOrderMenuModel();
+                ObservableCollection<OrderMenuModel> subitems = model.ToOrderMenuModel();
                 foreach (OrderMenuModel optionitem in subitems)
                 {
                     List<ProductOptionModel> options = Veldevel.Database.SQLite.Instance().DaoOption.GetSelectedOptionInfo(optionitem.ItemID);
@@ -425,7 +425,7 @@ namespace Veldevel.ViewModel
                 OrderPrintRowitems.Add(orderrow);
 
 
-                List<OrderMenuModel> subitems = model.ToOrderMenuModel();
+                ObservableCollection<OrderMenuModel> subitems = model.ToOrderMenuModel();
                 foreach (OrderMenuModel optionitem in subitems)
                 {
                     OrderPrintRow optionorderrow = new OrderPrintRow
@@ -885,7 +885,7 @@ namespace Veldevel.ViewModel
                 OrderPrintRowitems.Add(orderrow);
 
 
-                List<OrderMenuModel> subitems = model.ToOrderMenuModel();
+                ObservableCollection<OrderMenuModel> subitems = model.ToOrderMenuModel();
                 foreach (OrderMenuModel optionitem in subitems)
                 {
                     OrderPrintRow optionorderrow = new OrderPrintRow

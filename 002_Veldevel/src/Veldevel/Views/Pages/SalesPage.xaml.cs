@@ -1,4 +1,5 @@
 using Veldevel.Common;
+using Veldevel.Enums;
 using Veldevel.Views.Popups;
 using EVTELIN.Common.Utility;
 using System;

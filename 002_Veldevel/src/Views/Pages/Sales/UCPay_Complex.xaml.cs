@@ -6,6 +6,7 @@ using Veldevel.Views.Popups;
 using Newtonsoft.Json;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;
+using EVTELIN.Common.CAT;
 using EVTELIN.Common.Utility;
 using System;
 using System.Collections.ObjectModel;
