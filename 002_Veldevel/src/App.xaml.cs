@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows;
 using Veldevel.ViewModel;
 using Veldevel.Views.Pages;
+using Veldevel.Views.Pages.Sales;
 
 namespace Veldevel
 {
@@ -36,12 +37,14 @@ namespace Veldevel
         private static SalesCondition _salesCondition;
         private static OrderDeferPage _orderDeferPage;
         private static GolfTablePage _golfTablePage;
+        private static UCOrder_ReceiptSearch _ucOrder_ReceiptSearch;
 
         public static OrderPage OrderPage => _orderPage ?? (_orderPage = new OrderPage());
         public static SalesManagement SalesManagement => _salesManagement ?? (_salesManagement = new SalesManagement());
         public static SalesCondition SalesCondition => _salesCondition ?? (_salesCondition = new SalesCondition());
         public static OrderDeferPage OrderDeferPage => _orderDeferPage ?? (_orderDeferPage = new OrderDeferPage());
         public static GolfTablePage GolfTablePage => _golfTablePage ?? (_golfTablePage = new GolfTablePage());
+        public static UCOrder_ReceiptSearch UCOrder_ReceiptSearch => _ucOrder_ReceiptSearch ?? (_ucOrder_ReceiptSearch = new UCOrder_ReceiptSearch());
 
         protected override void OnStartup(StartupEventArgs e)
         {

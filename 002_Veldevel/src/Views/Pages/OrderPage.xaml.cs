@@ -2513,7 +2513,7 @@ namespace Veldevel.Views.Pages
         public void CallOrderSheetRePrint()
         {
             PosMain.Instance().receiptPrintHandler.SettingPrintData(order, SelectTableInfo, OrderPaymentitems, OrderPrintRowitems, null);
-            PosMain.Instance().receiptPrintHandler.CallMakeOrderSheetPrint(reprintflag: true);
+            PosMain.Instance().receiptPrintHandler.CallMakeOrderSheetPrint(rePrint: true);
         }
 
         /// <summary>
@@ -2530,7 +2530,7 @@ namespace Veldevel.Views.Pages
             print_tableInfo.SalesList = salectPrintedOrder;
 
             PosMain.Instance().receiptPrintHandler.SettingPrintData(order, print_tableInfo, OrderPaymentitems, OrderPrintRowitems, null);
-            PosMain.Instance().receiptPrintHandler.CallMakeOrderSheetPrint(reprintflag: false); // Kitchen print 여기서 옵션 영수증 체크
+            PosMain.Instance().receiptPrintHandler.CallMakeOrderSheetPrint(rePrint: false); // Kitchen print 여기서 옵션 영수증 체크
         }
 
         /// <summary>
@@ -2540,7 +2540,7 @@ namespace Veldevel.Views.Pages
         {
             PosMain.Instance().receiptPrintHandler.SettingPrintData(order, SelectTableInfo, OrderPaymentitems, OrderPrintRowitems, null);
             // rePrint = true, printType = 0
-            PosMain.Instance().receiptPrintHandler.CallMakeRePrintReceipt(0, true);
+            PosMain.Instance().receiptPrintHandler.CallMakeRePrintReceipt(0, rePrint: true);
         }
 
         public void CallCustomerPrintFuction(OrderPayment orderPayment)

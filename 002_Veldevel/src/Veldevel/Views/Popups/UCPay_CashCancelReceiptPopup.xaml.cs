@@ -123,7 +123,7 @@ namespace Veldevel.Views.Popups
                 {
                     if (receiptPaymentModel.Root is UCOrder_ReceiptCancelPopup reModel)
                     {
-                        App.UCOrder_ReceiptSearch.MakeMinusOrderPayMentCash(receiptPaymentModel.Price, receiptPaymentModel.CardNo, receiptPaymentModel.Saledate, receiptPaymentModel.ConfirmNo, paymentconfirmdate, receiptPaymentModel.Paymentseq, catid, acquirecode);
+                        App.UCOrder_ReceiptSearch.MakeMinusOrderPayMentCash(paymentprice, cardno, receiptPaymentModel.Saledate, paymentconfirmno, paymentconfirmdate, receiptPaymentModel.Paymentseq, catid, acquirecode);
                         reModel.MakeCancelRow(paymentModel.Paymentseq);
                     }
                     else if (receiptPaymentModel.Root is UCOrder_ReceiptChangePaymentPopup upPopup)

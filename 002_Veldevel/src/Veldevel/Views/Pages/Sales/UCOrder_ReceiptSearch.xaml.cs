@@ -425,6 +425,12 @@ namespace Veldevel.Views.Pages.Sales
             AddMinusCardPayment(2, paymentprice, cardno, cardname, paymentinstallment, originconfirmdate, paymentconfirmno, paymentconfirmdate, paymentseq, catid, acquirecode, signdata);
         }
 
+        /// <summary>현금영수증 취소 승인 후 - 결제</summary>
+        public void MakeMinusOrderPayMentCash(int paymentprice, string cardno, string originconfirmdate, string paymentconfirmno, string paymentconfirmdate, int paymentseq, string catid, string acquirecode)
+        {
+            AddMinusCardPayment(0, paymentprice, cardno, "", 0, originconfirmdate, paymentconfirmno, paymentconfirmdate, paymentseq, catid, acquirecode, "");
+        }
+
         private void AddMinusCardPayment(int paymenttype, int paymentprice, string cardno, string cardname, int paymentinstallment, string originconfirmdate, string paymentconfirmno, string paymentconfirmdate, int paymentseq, string catid, string acquirecode, string signdata)
         {
             AddMinusPayment(new OrderPayment
