@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Data.SQLite;
+using Xunit;
+
+namespace Veldevel.Tests
+{
+    public class DatabaseTests
+    {
+        private static List<string> Names(string type)
+        {
+            var names = new List<string>();
+            using (var conn = new SQLiteConnection(PosDatabase.ConnectionString))
+            {
+                conn.Open();
+                using (var cmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = '" + type + "'", conn))
+                using (var reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read()) names.Add(reader.GetString(0));
+                }
+            }
+            return names;
+        }
+
+        [Fact]
+        public void InitCreatesEveryTableAndTheReportViews()
+        {
+            PosDatabase.Fresh();
+
+            var tables = Names("table");
+            foreach (var table in new[] { "tbl_system", "tbl_user", "tbl_printer", "tbl_printform", "tbl_cat", "tbl_section", "tbl_table",
+                "tbl_category", "tbl_product", "tbl_option", "tbl_optiondetail", "tbl_productoptionlink", "tbl_possale", "tbl_order",
+                "tbl_order_product", "tbl_order_option", "tbl_order_optiondetail", "tbl_order_payment", "tbl_deposit", "tbl_order_printrow",
+                "tbl_card_cp_name", "tbl_inoutcash", "tbl_orderwait", "tbl_otherpay", "tbl_needmatchorder", "tbl_parsepattern",
+                "tbl_externorder", "tbl_uploaddata", "tbl_golfstore", "tbl_golfsection", "tbl_golftable", "tbl_golfgamelist" })
+            {
+                Assert.Contains(table, tables);
+            }
+            var views = Names("view");
+            foreach (var view in new[] { "vw_totalsummary", "vw_receiptsummary", "vw_categorysalessummary", "vw_productsalessummary" })
+            {
+                Assert.Contains(view, views);
+                using (var conn = new SQLiteConnection(PosDatabase.ConnectionString))
+                {
+                    conn.Open();
+                    new SQLiteCommand("SELECT * FROM " + view, conn).ExecuteReader().Close();
+                }
+            }
+        }
+    }
+}
