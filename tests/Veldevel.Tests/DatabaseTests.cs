@@ -46,5 +46,21 @@ namespace Veldevel.Tests
                 }
             }
         }
+
+        [Fact]
+        public void QueuedReceiptsAndExternOrdersAreListedUntilMarked()
+        {
+            var db = PosDatabase.Fresh();
+            // a receipt is queued with an empty external-order number, an external order with its sequence
+            int receipt = db.DaoUploadData.InsertUploadData("1234567890", "R-1", string.Empty, 0);
+            int externOrder = db.DaoUploadData.InsertUploadData("1234567890", string.Empty, "7", 1);
+
+            var pending = db.DaoUploadData.GetUploadList();
+            Assert.Equal(2, pending.Count);
+            Assert.Equal("7", pending.Find(u => u.Uploadseq == externOrder).Exorderseq);
+
+            db.DaoUploadData.UpdateUploadData(receipt);
+            Assert.Single(db.DaoUploadData.GetUploadList(), u => u.Uploadseq == externOrder);
+        }
     }
 }

@@ -34,6 +34,7 @@ namespace Veldevel.Tests
             new DaoOrderPayment().initTable(ConnectionString);
             new DaoOrderPrintRow().initTable(ConnectionString);
             new DaoUploadData().initTable(ConnectionString);
+            new DaoExternOrder().initTable(ConnectionString);
             Server.Start();
         }
 
@@ -75,6 +76,15 @@ namespace Veldevel.Tests
             return SQLhandler.Instance().DaoUploadData.GetUploadList().Single(u => u.Uploadseq == uploadseq);
         }
 
+        /// <summary>Saves an external (delivery) order as the POS does and queues it for upload.</summary>
+        private int SaveExternOrder(string companynum, string exordercode)
+        {
+            var dao = new DaoExternOrder(); dao.initTable(fx.ConnectionString);
+            int exorderseq = dao.InsertExternOrderData(exordercode, 1, 1, "2026-12-10 12:00", "010-0000-0000", "서울 강남구", "문 앞", "23000", "치킨 1", "3000", "배달앱", "A-1", "D-1", 1);
+            var daoUpload = new DaoUploadData(); daoUpload.initTable(fx.ConnectionString);
+            return daoUpload.InsertUploadData(companynum, string.Empty, exorderseq.ToString(), 1);
+        }
+
         private int WaitForStatus(int uploadseq, int from)
         {
             var dao = new DaoUploadData(); dao.initTable(fx.ConnectionString);
@@ -108,6 +118,33 @@ namespace Veldevel.Tests
             Assert.Contains(kept["OrderoptiondetailList"], d => (int)d["orderoptiondetailprice"] == 500);
             Assert.Contains(kept["OrderpaymentList"], p => (int)p["paymentprice"] == 5500);
             Assert.NotEmpty(kept["OrderprintrowList"]);
+        }
+
+        [Fact]
+        public void SavedExternOrderIsUploadedAndMarkedDone()
+        {
+            int uploadseq = SaveExternOrder("2222222222", "EX-0001");
+            UploadData row = SQLhandler.Instance().DaoUploadData.GetUploadList().Single(u => u.Uploadseq == uploadseq);
+            SQLhandler.Instance().DaoUploadData.UpdateUploadData(uploadseq, 1);
+
+            APIHandler.UploadPOSExternOrderData(row);
+
+            Assert.Equal(2, WaitForStatus(uploadseq, 1));
+            Assert.Contains(fx.Server.Kept["2222222222"]["ExternOrderList"], o => (string)o["exordercode"] == "EX-0001" && (string)o["payamount"] == "23000");
+        }
+
+        [Fact]
+        public void StartHandsEachPendingRowToItsUploadByDatatype()
+        {
+            int receipt = SaveReceipt("3333333333", "R-0003").Uploadseq;
+            int extern_ = SaveExternOrder("3333333333", "EX-0003");
+
+            uploader::MPOSUploader.App.UploadPending();
+
+            Assert.Equal(2, WaitForStatus(receipt, 1));
+            Assert.Equal(2, WaitForStatus(extern_, 1));
+            Assert.Contains(fx.Server.Kept["3333333333"]["OrderList"], o => (string)o["ordercode"] == "R-0003");
+            Assert.Contains(fx.Server.Kept["3333333333"]["ExternOrderList"], o => (string)o["exordercode"] == "EX-0003");
         }
 
         [Fact]
