@@ -327,7 +327,7 @@ namespace Veldevel.Common
             }
             if (isChange == false)
             {
-                ServerAPIHandler.GetReceiptDetail(receivedData);
+                ServerAPIHandler.GetReceiptDetail(withoutHex);
             }
         }
 

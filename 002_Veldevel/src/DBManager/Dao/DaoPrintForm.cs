@@ -91,7 +91,7 @@ namespace Veldevel.Database.Dao
         {
             var strQuery = "";
 
-            strQuery = "SELECT * FROM tbl_printform";
+            strQuery = "SELECT * FROM tbl_printform ORDER BY printformseq ASC";
 
             return ExcuteQuerySelect(strQuery);
         }

@@ -1740,7 +1740,7 @@ namespace Veldevel.Common
                         }
                         else
                         {
-                            builder.PrintLine("할부개월수 : " + StringHandler.LeftPadPrintString(orderPayment.Paymentinstallment.ToString(), 26) + "개월");
+                            builder.PrintLine("할부개월수 : " + StringHandler.LeftPadPrintString(orderPayment.Paymentinstallment.ToString(), 24) + "개월");
                         }
 
 
@@ -1778,7 +1778,7 @@ namespace Veldevel.Common
                         }
                         else
                         {
-                            builder.PrintLine("할부개월수 : " + StringHandler.LeftPadPrintString(orderPayment.Paymentinstallment.ToString(), 26) + "개월");
+                            builder.PrintLine("할부개월수 : " + StringHandler.LeftPadPrintString(orderPayment.Paymentinstallment.ToString(), 24) + "개월");
                         }
                     }
                     else if (orderPayment.Paymenttype == 6)

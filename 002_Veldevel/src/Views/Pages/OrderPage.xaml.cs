@@ -3712,7 +3712,7 @@ namespace Veldevel.Views.Pages
 
         public void CallUpdateOrderRowStatusPartCanceled(int orderseq)
         {
-            SQLite.Instance().DaoOrder.UpdateStatusOrderData(order.Orderseq, (int)OrderStatus.PartCancelled);
+            SQLite.Instance().DaoOrder.UpdateStatusOrderData(orderseq, (int)OrderStatus.PartCancelled);
         }
 
         public int CallMakeOrderProductRow(OrderProduct orderProduct)

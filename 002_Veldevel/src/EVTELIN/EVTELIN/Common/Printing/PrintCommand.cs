@@ -5,7 +5,7 @@ namespace EVTELIN.Common.Printing
 {
     /// <summary>
     /// 영수증·주문서 한 장의 ESC/POS 명령을 쌓는 빌더 (ByteArrayBuilder 위에).
-    /// 글자는 한글 코드(EUC-KR)로 보내고, 서명 그림은 EPSON은 래스터(GS v 0), SAM4S는 비트 이미지(ESC *)로 보낸다.
+    /// 글자는 한글 코드(CP949)로 보내고, 서명 그림은 EPSON은 래스터(GS v 0), SAM4S는 비트 이미지(ESC *)로 보낸다.
     /// </summary>
     public class PrintCommand
     {

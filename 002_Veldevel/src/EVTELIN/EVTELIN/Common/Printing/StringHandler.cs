@@ -4,7 +4,7 @@ using Veldevel.Common;
 namespace EVTELIN.Common.Printing
 {
     /// <summary>
-    /// 영수증 한 줄(42칸)의 칸 맞춤. 칸 수는 프린터로 보내는 한글 코드(EUC-KR)의 바이트 수:
+    /// 영수증 한 줄(42칸)의 칸 맞춤. 칸 수는 프린터로 보내는 한글 코드(CP949)의 바이트 수:
     /// 한글·"└" 같은 2바이트 글자는 2칸, 영문·숫자는 1칸. 칸보다 긴 글은 자르지 않고 그대로 둔다.
     /// </summary>
     public static class StringHandler
@@ -12,8 +12,8 @@ namespace EVTELIN.Common.Printing
         // 80mm 용지, 기본 글꼴의 한 줄 칸 수 ("=" 구분선 42개)
         private const int LineWidth = 42;
 
-        // 한글 프린터(EPSON/SAM4S 한글 모델)가 읽는 KS X 1001 2바이트 코드
-        internal static readonly Encoding PrintEncoding = Encoding.GetEncoding(51949);
+        // 한글 프린터(EPSON/SAM4S 한글 모델)가 읽는 코드 페이지 949 (KS X 1001 + 확장 완성형, 배달앱 영수증과 같은 코드)
+        internal static readonly Encoding PrintEncoding = Encoding.GetEncoding(949);
 
         /// <summary>왼쪽을 공백으로 채워 오른쪽 정렬 (금액, 수량)</summary>
         public static string LeftPadPrintString(string text, int width)
