@@ -112,6 +112,7 @@ namespace Veldevel.Common
                 installvalue = install;
 
                 origincashnum = "";
+                cashnum = "";
                 originapprovenum = "";
                 originapprovedate = "";
 
@@ -152,6 +153,7 @@ namespace Veldevel.Common
                 installvalue = install;
 
                 origincashnum = "";
+                cashnum = "";
                 originapprovenum = approvenumvalue;
                 originapprovedate = saledate;
                 ApproveStart(item);
@@ -239,6 +241,11 @@ namespace Veldevel.Common
                         if (!retryFlag && !retryflag2 || gdisflag)
                         {
                             break;
+                        }
+
+                        if (retryflag2)
+                        {
+                            System.Threading.Thread.Sleep(500);
                         }
 
                         MakeLog.consoleLog("NiceCatHandler ApproveStart Retry: " + trycount.ToString());
@@ -335,13 +342,13 @@ namespace Veldevel.Common
         public void MakeCashNumSetting(string cashnumstring)
         {
             origincashnum = cashnumstring;
-            cashnumtype = 1;
+            cashnum = cashnumstring;
         }
 
         public void MakeBizNumSetting(string cashnumstring)
         {
             origincashnum = cashnumstring;
-            cashnumtype = 2;
+            cashnum = cashnumstring;
         }
         #endregion
 
@@ -419,14 +426,14 @@ namespace Veldevel.Common
                 {
                     firstString = "D3";
 
-                    senddata = firstString + "" + FS + "" + cashnumtype.ToString("D2") + ""
+                    senddata = firstString + "" + FS + "" + (cashnumtype + 1).ToString("D2") + ""
                     + FS + "" + WCCflagdata + "" + FS + "" + origincashnum + "" + approveprice
                     + FS + " " + FS + "      " + FS + "            " + FS + "" + filterdata + "" + FS;
                 }
                 else if (nType == 6)
                 {
                     firstString = "D4";
-                    senddata = firstString + "" + FS + "" + cashnumtype.ToString("D2") + "" + FS + "" + WCCflagdata + ""
+                    senddata = firstString + "" + FS + "" + (cashnumtype + 1).ToString("D2") + "" + FS + "" + WCCflagdata + ""
                     + FS + "" + origincashnum + "" + approveprice + "" + FS + "1"
                     + FS + "" + approvedate + "" + FS + "" + approvenum + "" + FS + ""
                     + filterdata + "" + FS;
@@ -464,7 +471,7 @@ namespace Veldevel.Common
             
             string tempstring = string.Empty;
             result = NiceCommon.ReqToCat(CommonUtil.ChangeEmptytoZero(item.CATPort.Replace("COM", "")), item.BaudRate, temp, reqdata);
-            tempstring = System.Text.Encoding.Default.GetString(reqdata);
+            tempstring = Encoding.GetEncoding(51949).GetString(reqdata);
 
             if (result == 1)
             {

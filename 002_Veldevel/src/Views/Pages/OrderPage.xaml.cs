@@ -552,7 +552,9 @@ namespace Veldevel.Views.Pages
             get => _salesList;
             set
             {
+                if (_salesList != null) _salesList.CollectionChanged -= SalesList_CollectionChanged;
                 _salesList = value;
+                if (_salesList != null) _salesList.CollectionChanged += SalesList_CollectionChanged;
                 OnPropertyChanged(nameof(SalesList));
             }
         }
@@ -589,7 +591,6 @@ namespace Veldevel.Views.Pages
             DataContext = this;
 
             SalesList = new ObservableCollection<OrderMenuModel>();
-            SalesList.CollectionChanged += SalesList_CollectionChanged;
 
             _oldIsVertButtonsEnable = IsVertButtonsEnable = true;
             _oldIsHorzButtonsEnable = IsHorzButtonsEnable = true;
@@ -643,7 +644,8 @@ namespace Veldevel.Views.Pages
                 new OrderMenuModel{ItemName="복합결제",ColumnIndex=2,RowIndex=0,IconSource="/Resources/images/ic_pay_cash.png", ItemClickAction = OnPay_ComplexClick},
                 new OrderMenuModel{ItemName="모든페이",ColumnIndex=0,RowIndex=1,IconSource="/Resources/images/ic_pay_complex.png", ItemClickAction = OnPay_TellezaClick},
                 new OrderMenuModel{ItemName="부분결제",ColumnIndex=1,RowIndex=1,IconSource="/Resources/images/ic_pay_etc.png", ItemClickAction = OnPay_SubPayClick},
-                new OrderMenuModel{ItemName="영수증 조회",ColumnIndex=2,RowIndex=1,IconSource="/Resources/images/ic_pay_search.png", ItemClickAction = OnPay_Receipt}
+                new OrderMenuModel{ItemName="영수증 조회",ColumnIndex=2,RowIndex=1,IconSource="/Resources/images/ic_pay_search.png", ItemClickAction = OnPay_Receipt},
+                new OrderMenuModel{ItemName="기타결제",ColumnIndex=3,RowIndex=0,IconSource="/Resources/images/ic_pay_etc.png", ItemClickAction = OnPay_OtherClick}
             };
 
             InstallmentItems = new ObservableCollection<string>
@@ -2635,13 +2637,13 @@ namespace Veldevel.Views.Pages
                         {
                             //바로 프린터 출력
                             PosMain.Instance().receiptPrintHandler.SettingPrintData(order, SelectTableInfo, OrderPaymentitems, OrderPrintRowitems, null);
-                            PosMain.Instance().receiptPrintHandler.CallMakeReceiptPrintOne(orderPayment, false);
+                            PosMain.Instance().receiptPrintHandler.CallMakeReceiptPrintOne(orderPayment, true);
                             ClearDataObjects();
                         }
                         else
                         {
                             PosMain.Instance().receiptPrintHandler.SettingPrintData(order, SelectTableInfo, OrderPaymentitems, OrderPrintRowitems, null);
-                            PosMain.Instance().receiptPrintHandler.CallMakeReceiptPrintOne(orderPayment, true);
+                            PosMain.Instance().receiptPrintHandler.CallMakeReceiptPrintOne(orderPayment, false);
                         }
                     }
                     else
@@ -3712,7 +3714,7 @@ namespace Veldevel.Views.Pages
 
         public void CallUpdateOrderRowStatusPartCanceled(int orderseq)
         {
-            SQLite.Instance().DaoOrder.UpdateStatusOrderData(order.Orderseq, (int)OrderStatus.PartCancelled);
+            SQLite.Instance().DaoOrder.UpdateStatusOrderData(orderseq, (int)OrderStatus.PartCancelled);
         }
 
         public int CallMakeOrderProductRow(OrderProduct orderProduct)
@@ -4221,13 +4223,13 @@ namespace Veldevel.Views.Pages
             tbInput.Focus();
         }
 
-        public void TellezaWindowShow()
+        public void TellezaWindowShow(string qrString = "")
         {
             try
             {
                 Dispatcher.Invoke(new Action(() =>
                 {
-                    telleZaWindow = new TelleZaWindow();
+                    telleZaWindow = new TelleZaWindow(qrString);
                     telleZaWindow.Show();
                 }));
             }

@@ -7,9 +7,10 @@ namespace Veldevel.Views.Popups
     /// </summary>
     public partial class TelleZaWindow : Window
     {
-        public TelleZaWindow()
+        public TelleZaWindow(string qrString = "")
         {
             InitializeComponent();
+            tbQrString.Text = qrString;
         }
     }
 }

@@ -346,6 +346,7 @@ namespace Veldevel.Views.Popups
                         }
                         else if (key.CATType == 1) //합체형(USB) CAT
                         {
+                            PosMain.Instance().niceCatHandler.CallMakeCardApprove(key, CommonUtil.ChangeEmptytoZero(pricestring), CommonUtil.ChangeEmptytoZero(taxstring), getstringvalue, paymenttype);
                         }
 
                     }
@@ -384,6 +385,7 @@ namespace Veldevel.Views.Popups
                         }
                         else if (key.CATType == 1) //합체형(USB) CAT
                         {
+                            PosMain.Instance().niceCatHandler.CallMakeCashApprove(key, CommonUtil.ChangeEmptytoZero(pricestring), CommonUtil.ChangeEmptytoZero(taxstring), getstringvalue, numtype, tag, makeflag);
                             break;
                         }
                     }
@@ -424,7 +426,8 @@ namespace Veldevel.Views.Popups
                             PosMain.Instance().niceCatHandler.CallMakeCashApprove(key, CommonUtil.ChangeEmptytoZero(pricestring), CommonUtil.ChangeEmptytoZero(taxstring), "", numtype, tag, makeflag);
                         }
                         else if (key.CATType == 1) //합체형(USB) CAT
-                        {  
+                        {
+                            PosMain.Instance().niceCatHandler.CallMakeCashApprove(key, CommonUtil.ChangeEmptytoZero(pricestring), CommonUtil.ChangeEmptytoZero(taxstring), "", numtype, tag, makeflag);
                         }
                     }
                     if (key.VANType == 1)

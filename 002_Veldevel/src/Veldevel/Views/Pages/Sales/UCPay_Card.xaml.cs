@@ -230,7 +230,6 @@ namespace Veldevel.Views.Pages.Sales
                 }
             };
             popup.Show();
-            paymenttype = 1;
             popup.CardApproveCall(ucTotalGetPrice.InputText, paymentinstallment.ToString("D2"), taxvalue.ToString(),paymenttype);
 
         }

@@ -28,7 +28,7 @@ namespace Veldevel.Views.Pages.Sales
                                                                 out string resultCode, out string resultMsg);
             if (errorCode == 0 && global::EVTELIN.Common.Extensions.GetCode(global::EVTELIN.Common.RCNAME.SUCCESS).Equals(resultCode))
             {
-                orderPage.TellezaWindowShow();
+                orderPage.TellezaWindowShow(qrString);
                 return;
             }
 
