@@ -217,6 +217,7 @@ namespace Veldevel.Views.Pages.SalesConditions
             DataContext = this;
             Loaded += UCSalesProductAnalysis_Loaded;
             btnSearch.Click += BtnSearch_Click;
+            lddpw_durationdate.InputTextChanged += Lddpw_durationdate_InputTextChanged;
         }
         #endregion
 
@@ -226,7 +227,6 @@ namespace Veldevel.Views.Pages.SalesConditions
 
         private void UCSalesProductAnalysis_Loaded(object sender, RoutedEventArgs e)
         {
-            lddpw_durationdate.InputTextChanged += Lddpw_durationdate_InputTextChanged;
             MakeDefaultData();
         }
 

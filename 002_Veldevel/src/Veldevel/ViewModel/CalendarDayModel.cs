@@ -33,7 +33,7 @@ namespace Veldevel.ViewModel
         public int RowIndex { get { return _rowIndex; } set { _rowIndex = value; OnPropertyChanged("RowIndex"); } }
         public int ColumnSpan { get { return _columnSpan; } set { _columnSpan = value; OnPropertyChanged("ColumnSpan"); } }
         public int RowSpan { get { return _rowSpan; } set { _rowSpan = value; OnPropertyChanged("RowSpan"); } }
-        public CalendarItemType ItemType { get { return _itemType; } set { _itemType = value; OnPropertyChanged("CalendarItemType"); } }
+        public CalendarItemType ItemType { get { return _itemType; } set { _itemType = value; OnPropertyChanged("ItemType"); } }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

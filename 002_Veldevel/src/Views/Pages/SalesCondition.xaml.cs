@@ -136,6 +136,7 @@ namespace Veldevel.Views.Pages
                         }
                         else if (tempFlag)
                         {
+                            e.Handled = true;
                             wnd = Window.GetWindow(PosMain.Instance());
                             commonPopup = new Popups.CommonPopup("경고", "미 결제된 주문이 있습니다.\n마감이 불가능합니다.");
 

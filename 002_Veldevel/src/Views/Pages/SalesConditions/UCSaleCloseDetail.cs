@@ -129,9 +129,6 @@ namespace Veldevel.Views.Pages.SalesConditions
         private void PrintButton_Click(object sender, RoutedEventArgs e)
         {
             PrintCloseSaleData();
-
-            viewModel = this.DataContext as Veldevel.ViewModel.CloseSaleViewModel;
-            PosMain.Instance().receiptPrintHandler.CallMakeCloseSheetPrint(viewModel);
         }
 
         private void CloseSale_Click(object sender, RoutedEventArgs e)
@@ -161,6 +158,8 @@ namespace Veldevel.Views.Pages.SalesConditions
 
         public void PrintCloseSaleData()
         {
+            viewModel = this.DataContext as Veldevel.ViewModel.CloseSaleViewModel;
+            PosMain.Instance().receiptPrintHandler.CallMakeCloseSheetPrint(viewModel);
         }
 
         /// <summary>

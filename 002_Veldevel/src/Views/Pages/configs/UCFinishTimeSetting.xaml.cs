@@ -103,7 +103,7 @@ namespace Veldevel.Views.Pages.Configs
                     string[] time = PosSystemConfig.Autofinishtime.Split(':');
                     if(time.Length == 2)
                     {
-                        if (int.Parse(time[0]) >= 1 && int.Parse(time[0]) <= 12) {
+                        if (int.Parse(time[0]) < 12) {
                             // morning
                             try
                             {
@@ -159,7 +159,7 @@ namespace Veldevel.Views.Pages.Configs
         private void Keypad_ExtraButtonClick(System.Object sender)
         {
             this.Tag = "";
-            int hour = this.AutoFinishHour;
+            int hour = this.AutoFinishHour % 12; // 오전 12시 = 0시, 오후 12시 = 12시
             if (rbAutoFinishAfternoon.IsChecked == true) {
                 hour += 12;
             }

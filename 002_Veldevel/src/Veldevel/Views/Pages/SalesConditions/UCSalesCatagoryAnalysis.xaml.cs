@@ -257,15 +257,14 @@ namespace Veldevel.Views.Pages.SalesConditions
 			this.DataContext = this;
 			this.Loaded += UCSalesCatagoryAnalysis_Loaded;
 			btnSearch.Click += btnSearch_Click;
+			//날짜 입력 변경 시 다시 조회.
+			lddpw_durationdate.InputTextChanged += Lddpw_durationdate_InputTextChanged;
 			
 		}
 
 		private void UCSalesCatagoryAnalysis_Loaded(object sender, RoutedEventArgs e)
 		{
 			//시작시간, 종료시간 선택후 출력.
-
-			//날짜 입력 변경 시 다시 조회.
-			lddpw_durationdate.InputTextChanged += Lddpw_durationdate_InputTextChanged;
 
 			//기본 데이터출력
 			MakeDefaultData();

@@ -186,7 +186,7 @@ namespace Veldevel.Views.Pages.SalesConditions
 
         private void SalesDailyList_Selected(object sender, RoutedEventArgs e)
         {
-            CategorySalesSummary salesCategory = (e.Source as ListBoxItem).Content as CategorySalesSummary;
+            DailySummary salesDaily = (e.Source as ListBoxItem).Content as DailySummary;
 
         }
 
@@ -328,7 +328,10 @@ namespace Veldevel.Views.Pages.SalesConditions
 
 
             if (exorders.Count == 0 && receiptSummaries.Count == 0)
+            {
+                MakeMonthGraphData();
                 return;
+            }
 
             DateTime dayfrom = DateTime.ParseExact(saleDateFrom, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             while (dayfrom <= DateTime.ParseExact(saleDateTo, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture))
@@ -412,10 +415,31 @@ namespace Veldevel.Views.Pages.SalesConditions
                 dayfrom = DateTime.ParseExact(saleDateFrom, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture).AddDays(i);
             }
 
+            MakeMonthGraphData();
+
 
             
             
 
+        }
+
+        // 그래프 보기: 일자별 총매출액 꺾은선
+        private void MakeMonthGraphData()
+        {
+            var lineValues = new ChartValues<int>();
+            foreach (DailySummary summary in SalesDailyList)
+            {
+                lineValues.Add(summary.Totalsale);
+            }
+
+            Formatter = value => value.ToString("N0");
+            Labels = SalesDailyList.Select(summary => summary.Saledate.Substring(8)).ToArray();
+            OnPropertyChanged("Formatter");
+            OnPropertyChanged("Labels");
+            Series = new SeriesCollection
+            {
+                new LineSeries { Title = "매출액", Values = lineValues, DataLabels = true, LineSmoothness = 0 }
+            };
         }
 
         public void ShowDaySummaryPopup(string saledate)
