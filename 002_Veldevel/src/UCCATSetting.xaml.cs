@@ -40,7 +40,7 @@ namespace Veldevel.Views.Pages.Configs
             set
             {
                 _CATItems = value;
-                if (_CATItems == null)
+                if (_CATItems == null || _CATItems.Count == 0)
                 {
                     HasNoCAT = true;
                 }
@@ -181,7 +181,7 @@ namespace Veldevel.Views.Pages.Configs
             {
                 foreach (CatItem catItem in PosMain.Instance().CATList)
                 {
-                    if (catItem.VANType == 0 && catItem.CATType == 1)
+                    if (catItem.VANType == 1 && catItem.CATType == 1)
                     {
                         if (!PosMain.Instance().smartRoVCATHandler.CheckVCATInstalled())
                         {

@@ -1524,6 +1524,10 @@ namespace Veldevel.ServerAPI
             ServerSendCallAsync<SV_RES_26>(SERVERAPIName.API_DOWNLOAD_POSCARDCPNAME, reqdata, res =>
             {
                 returnstring += res.resultMsg + "\n";
+                if (res.CardcpnameList != null && res.CardcpnameList.Count > 0)
+                {
+                    Database.SQLite.Instance().DaoCardCPName.SetCardCpNameListInfo(res.CardcpnameList);
+                }
             }, null, true);
             return returnstring;
         }
@@ -1644,6 +1648,10 @@ namespace Veldevel.ServerAPI
             ServerSendCallAsync<SV_RES_31>(SERVERAPIName.API_DOWNLOAD_POSORDERWAIT, reqdata, res =>
             {
                 returnstring += res.resultMsg + "\n";
+                if (res.OrderwaitList != null && res.OrderwaitList.Count > 0)
+                {
+                    Database.SQLite.Instance().DaoOrderWait.SetOrderWaitListInfo(res.OrderwaitList);
+                }
             }, null, true);
 
             return returnstring;

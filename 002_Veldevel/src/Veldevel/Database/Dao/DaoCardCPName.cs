@@ -160,6 +160,28 @@ namespace Veldevel.Database.Dao
             return cardcpnamelist;
         }
 
+        // 서버에서 내려받은 카드회사명을 저장
+        public void SetCardCpNameListInfo(List<CardCpname> cardcpnameList)
+        {
+            if (_connection != null)
+            {
+                SQLiteConnection db = new SQLiteConnection(_connection.ConnectionString);
+                db.Open();
+
+                foreach (CardCpname cardcpname in cardcpnameList)
+                {
+                    using (var command = new SQLiteCommand("INSERT OR REPLACE INTO tbl_card_cp_name (cardcpnameseq, cardcpname, add_date) VALUES (@cardcpnameseq, @cardcpname, @add_date);", db))
+                    {
+                        command.Parameters.AddWithValue("@cardcpnameseq", cardcpname.Cardcpnameseq);
+                        command.Parameters.AddWithValue("@cardcpname", cardcpname.Cardcpname ?? string.Empty);
+                        command.Parameters.AddWithValue("@add_date", cardcpname.Add_date ?? string.Empty);
+                        command.ExecuteNonQuery();
+                    }
+                }
+                db.Close();
+            }
+        }
+
         #endregion
     }
 }

@@ -168,6 +168,28 @@ namespace Veldevel.Database.Dao
 
         }
 
+        // 서버에서 내려받은 사전예약 정보를 저장하는 쿼리
+        public void SetOrderWaitListInfo(List<OrderWait> orderWaitList)
+        {
+            string strQuery = "INSERT OR REPLACE INTO tbl_orderwait (orderwaitseq, tableseq, status, saleslist, totalprice, add_date, mod_date) VALUES ";
+            List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+            int index = 0;
+            foreach (OrderWait ow in orderWaitList)
+            {
+                strQuery += string.Format("(@orderwaitseq{0},@tableseq{0},@status{0},@saleslist{0},@totalprice{0},@add_date{0},@mod_date{0}),", index);
+                parameters.Add(new SQLiteParameter("@orderwaitseq" + index, ow.OrderWaitSeq));
+                parameters.Add(new SQLiteParameter("@tableseq" + index, ow.TableSeq));
+                parameters.Add(new SQLiteParameter("@status" + index, ow.Status));
+                parameters.Add(new SQLiteParameter("@saleslist" + index, ow.SalesList ?? string.Empty));
+                parameters.Add(new SQLiteParameter("@totalprice" + index, ow.TotalPrice));
+                parameters.Add(new SQLiteParameter("@add_date" + index, ow.Add_date ?? string.Empty));
+                parameters.Add(new SQLiteParameter("@mod_date" + index, ow.Mod_date ?? string.Empty));
+                index++;
+            }
+
+            ExcuteNonQuery(strQuery.Remove(strQuery.Length - 1), parameters.ToArray());
+        }
+
 
         /// <summary>
         /// 쿼리 실행(행이 포함된 결과 Return)

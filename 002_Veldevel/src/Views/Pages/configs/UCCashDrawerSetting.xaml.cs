@@ -20,7 +20,7 @@ namespace Veldevel.Views.Pages.Configs
     /// <summary>
     /// UCCashDrawerSetting.xaml에 대한 상호 작용 논리
     /// </summary>
-    public partial class UCCashDrawerSetting : UserControl
+    public partial class UCCashDrawerSetting : UserControl, INotifyPropertyChanged
     {
         private POSSystem _posSystemConfig;
         private ObservableCollection<string> _CashDrawerPorts;

@@ -16,7 +16,7 @@ namespace Veldevel.Views.Pages.Configs
     /// <summary>
     /// UCFinishTimeSetting.xaml 상호 작용 논리
     /// </summary>
-    public partial class UCFinishTimeSetting : UserControl
+    public partial class UCFinishTimeSetting : UserControl, INotifyPropertyChanged
     {
         private POSSystem _posSystemConfig;
         private int _autoFinishHour;
@@ -103,7 +103,7 @@ namespace Veldevel.Views.Pages.Configs
                     string[] time = PosSystemConfig.Autofinishtime.Split(':');
                     if(time.Length == 2)
                     {
-                        if (int.Parse(time[0]) >= 1 && int.Parse(time[0]) <= 12) {
+                        if (int.Parse(time[0]) >= 0 && int.Parse(time[0]) <= 12) {
                             // morning
                             try
                             {

@@ -63,7 +63,7 @@ namespace Veldevel.Views.Pages.Configs
         #region [다운로드/업로드]
         private void ul_total_down_Click(object sender, RoutedEventArgs e)
         {
-
+            ServerAPIHandler.DBDataDownloadAllButton();
         }
 
         private void ul_product_down_Click(object sender, RoutedEventArgs e)

@@ -418,6 +418,7 @@ namespace Veldevel.Views.Pages.Configs
                         AddDate = product.Add_date,
                         ModDate = product.Mod_date,
                         UseFlag = product.Useflag,
+                        SoldoutFlag = product.Soldoutflag,
                         DeleteFlag = product.Deleteflag
                     };
 

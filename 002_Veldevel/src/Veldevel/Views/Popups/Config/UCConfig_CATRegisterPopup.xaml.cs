@@ -634,7 +634,7 @@ namespace Veldevel.Views.Popups
         {
             foreach (CatItem citem in PosMain.Instance().CATList)
             {
-                if(this.CATType == 1 && citem.CATType == 1 && citem.VANType == this.VANType)
+                if(this.CATType == 1 && citem.CATType == 1 && citem.VANType == this.VANType && citem.CATSeq != this.CATSeq)
                 {
                     return true;
                 }
