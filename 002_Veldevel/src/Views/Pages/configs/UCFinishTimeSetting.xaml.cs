@@ -16,7 +16,7 @@ namespace Veldevel.Views.Pages.Configs
     /// <summary>
     /// UCFinishTimeSetting.xaml 상호 작용 논리
     /// </summary>
-    public partial class UCFinishTimeSetting : UserControl
+    public partial class UCFinishTimeSetting : UserControl, INotifyPropertyChanged
     {
         private POSSystem _posSystemConfig;
         private int _autoFinishHour;
