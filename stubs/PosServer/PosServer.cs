@@ -1,5 +1,8 @@
 // Stand-in for the Veldevel POS server (not the real one): a small HttpListener on localhost
 // that answers the APIs the POS and the uploader call, from what it was sent and what it keeps.
+// What no API sends (the merchants that signed up, app versions, terms, notices, password resets ordered by
+// the head office) comes from data.json; device IDs and app IDs come RSA-encrypted with the POS's
+// RsaPublicKey and are read with rsa_private_key.xml. Both files sit beside this one (or beside the exe).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -7,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 
@@ -16,15 +20,63 @@ namespace PosServer
     {
         public const string SUCCESS = "0000000";
         public const string REFUSED = "9000001";
+        public const string LOGIN_REQUIRED = "1000001";
+        public const string LOGIND_DUPLICATED = "1000002";
+        private const int NoticePageSize = 10;
+
+        /// <summary>What each download answers: its list names, each read from the list the uploads keep under that name.</summary>
+        private static readonly Dictionary<string, Dictionary<string, string>> Downloads = new Dictionary<string, Dictionary<string, string>>
+        {
+            ["possystem"] = Lists("SystemList"),
+            ["posuser"] = Lists("UserList"),
+            ["postable"] = Lists("SectionList", "GolfSectionList", "TableList", "GolfTableList"),
+            ["posprintform"] = Lists("PrintformList"),
+            ["poscardcpname"] = new Dictionary<string, string> { ["CardcpnameList"] = "CardnameList" },
+            ["posproduct"] = Lists("CategoryList", "ProductList", "OptionList", "OptiondetailList", "ProductoptionlinkList"),
+            ["possale"] = Lists("PossaleList"),
+            ["posdeposit"] = Lists("DepositList"),
+            ["posorder"] = Lists("OrderList", "OrderproductList", "OrderoptionList", "OrderoptiondetailList", "OrderpaymentList", "OrderprintrowList"),
+            ["posorderwait"] = Lists("OrderwaitList"),
+            ["posinoutcash"] = Lists("InoutcashList"),
+            ["posprinter"] = Lists("PrinterList"),
+            ["poscat"] = Lists("CatList"),
+            ["posotherpay"] = Lists("OtherpayList"),
+            ["pospattern"] = Lists("ParsePatternList"),
+            ["posexternorder"] = Lists("ExternOrderList"),
+            ["golfstoreinfo"] = Lists("GolfStoreList"),
+        };
 
         private readonly HttpListener listener = new HttpListener();
+        private readonly RSACryptoServiceProvider privateKey = new RSACryptoServiceProvider();
 
         /// <summary>What was uploaded: company number → list name (OrderList, ExternOrderList...) → rows.</summary>
         public Dictionary<string, Dictionary<string, List<JObject>>> Kept { get; } = new Dictionary<string, Dictionary<string, List<JObject>>>();
 
-        public PosServer(int port)
+        /// <summary>data.json: app (versions), merchants, terms, notices, passwordResets.</summary>
+        public JObject Data { get; }
+
+        /// <summary>App keys given out by API_REQ_APPINFO.</summary>
+        public HashSet<string> AppKeys { get; } = new HashSet<string>();
+
+        /// <summary>POS fixed codes given out by the merchant check: fixed code → merchant number.</summary>
+        public Dictionary<string, string> FixedCodes { get; } = new Dictionary<string, string>();
+
+        /// <summary>Opened POS (API_QR_OPEN): fixed code → merchantNo, device, posName, posType, terms.</summary>
+        public Dictionary<string, JObject> Registrations { get; } = new Dictionary<string, JObject>();
+
+        /// <summary>Open (1) or not (0) per fixed code, as API_CHANGE_SALESTATUS last set it.</summary>
+        public Dictionary<string, int> SalesFlags { get; } = new Dictionary<string, int>();
+
+        /// <summary>Merchant numbers whose admin password the head office had reset (data.json), until the POS reports it done.</summary>
+        public HashSet<string> PasswordResets { get; }
+
+        public PosServer(int port, string folder = null)
         {
             listener.Prefixes.Add("http://localhost:" + port + "/");
+            folder = folder ?? DataFolder();
+            Data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "data.json"), Encoding.UTF8));
+            privateKey.FromXmlString(File.ReadAllText(Path.Combine(folder, "rsa_private_key.xml")));
+            PasswordResets = new HashSet<string>(Data["passwordResets"]?.Values<string>() ?? Enumerable.Empty<string>());
         }
 
         public static void Main(string[] args)
@@ -47,6 +99,21 @@ namespace PosServer
         public void Dispose()
         {
             listener.Close();
+            privateKey.Dispose();
+        }
+
+        /// <summary>The folder holding data.json: beside the exe, else stubs/PosServer above it (a build inside the repository).</summary>
+        private static string DataFolder()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                foreach (string folder in new[] { dir.FullName, Path.Combine(dir.FullName, "stubs", "PosServer") })
+                {
+                    if (File.Exists(Path.Combine(folder, "data.json")))
+                        return folder;
+                }
+            }
+            throw new FileNotFoundException("data.json not found beside PosServer.exe nor in stubs/PosServer above it");
         }
 
         private void Serve()
@@ -57,10 +124,22 @@ namespace PosServer
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                JObject answer = Answer(context.Request.Url.AbsolutePath, body);
-                Console.WriteLine(context.Request.Url.AbsolutePath + " -> " + answer["resultCode"] + " " + answer["resultMsg"]);
-                byte[] bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
-                context.Response.ContentType = "application/json";
+                string path = context.Request.Url.AbsolutePath;
+                byte[] bytes;
+                if (path == "/api/terms")
+                {
+                    // 약관 상세 (Popup_TermsDetail이 브라우저로 연다)
+                    context.Response.ContentType = "text/html; charset=utf-8";
+                    bytes = Encoding.UTF8.GetBytes(TermsPage(context.Request.QueryString["id"]));
+                    Console.WriteLine(path + "?id=" + context.Request.QueryString["id"]);
+                }
+                else
+                {
+                    JObject answer = Answer(path, body);
+                    Console.WriteLine(path + " -> " + answer["resultCode"] + " " + answer["resultMsg"]);
+                    context.Response.ContentType = "application/json";
+                    bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
+                }
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
@@ -71,16 +150,36 @@ namespace PosServer
             JObject request;
             try { request = JObject.Parse(body); }
             catch (JsonException) { return Result(REFUSED, "unreadable request"); }
-            string company = (string)request["companynum"];
-            if (string.IsNullOrEmpty(company))
-            {
-                return Result(REFUSED, "companynum missing");
-            }
             lock (Kept)
             {
+                switch (path)
+                {
+                    case "/api/pos/req/appinfo": return AppInfo(request);
+                    case "/api/pos/get/termslist": return TermsList();
+                    case "/api/pos/merchantnobusinessno/check": return MerchantCheck(request);
+                    case "/api/pos/qr/open": return QrOpen(request);
+                    case "/api/pos/reset/password": return ResetPassword(request);
+                    case "/api/pos/login": return Login(request);
+                    case "/api/pos/change/salestatus": return ChangeSalesStatus(request);
+                    case "/api/pos/get/noticelist": return NoticeList(request);
+                    case "/api/pos/get/notice": return Notice(request);
+                }
+                string company = (string)request["companynum"];
+                if (string.IsNullOrEmpty(company))
+                {
+                    return Result(REFUSED, "companynum missing");
+                }
                 if (path.StartsWith("/api/pos/upload/"))
                 {
                     return Upload(company, request);
+                }
+                if (path.StartsWith("/api/pos/download/"))
+                {
+                    return Download(company, path.Substring("/api/pos/download/".Length), request);
+                }
+                if (path == "/api/pos/check/userpassword")
+                {
+                    return CheckUserPassword(company, request);
                 }
             }
             return Result(REFUSED, "unknown api " + path);
@@ -109,6 +208,313 @@ namespace PosServer
                 }
             }
             return Result(SUCCESS, count + " rows kept");
+        }
+
+        /// <summary>The lists the uploads kept for the company, to a POS opened for it on this device.</summary>
+        private JObject Download(string company, string name, JObject request)
+        {
+            if (!Downloads.TryGetValue(name, out var lists))
+            {
+                return Result(REFUSED, "unknown download " + name);
+            }
+            string device = Decrypt((string)request["deviceID"]);
+            if (!Registrations.Values.Any(r => (string)r["merchantNo"] == company && (string)r["device"] == device))
+            {
+                return Result(REFUSED, "이 기기에서 개설된 포스가 아닙니다.");
+            }
+            Kept.TryGetValue(company, out var kept);
+            JObject answer = Result(SUCCESS, "");
+            int count = 0;
+            foreach (var list in lists)
+            {
+                List<JObject> rows = null;
+                kept?.TryGetValue(list.Value, out rows);
+                answer[list.Key] = new JArray(rows ?? new List<JObject>());
+                count += rows?.Count ?? 0;
+            }
+            answer["resultMsg"] = count + " rows";
+            return answer;
+        }
+
+        /// <summary>The stored (hashed) password of a user the company's POS uploaded (re-registration checks the owner's password).</summary>
+        private JObject CheckUserPassword(string company, JObject request)
+        {
+            JObject user = null;
+            if (Kept.TryGetValue(company, out var lists) && lists.TryGetValue("UserList", out var users))
+            {
+                user = users.FirstOrDefault(u => (string)u["userno"] == (string)request["userno"]);
+            }
+            if (user == null)
+            {
+                return Result(REFUSED, "등록된 사용자가 없습니다.");
+            }
+            JObject answer = Result(SUCCESS, "");
+            answer["userpassword"] = user["password"];
+            return answer;
+        }
+
+        /// <summary>Start-up: an app key (the one the POS already has, if this server gave it), a session, and whether the POS's version must or may be updated.</summary>
+        private JObject AppInfo(JObject request)
+        {
+            if (Decrypt((string)request["appID"]) == null)
+            {
+                return Result(REFUSED, "appID를 읽을 수 없습니다.");
+            }
+            if (!Version.TryParse((string)request["appVersion"], out Version version))
+            {
+                return Result(REFUSED, "appVersion을 읽을 수 없습니다.");
+            }
+            string appKey = (string)request["appKeyID"];
+            if (string.IsNullOrEmpty(appKey) || !AppKeys.Contains(appKey))
+            {
+                appKey = "AK" + Guid.NewGuid().ToString("N");
+                AppKeys.Add(appKey);
+            }
+            JToken app = Data["app"];
+            JObject answer = Result(SUCCESS, "");
+            answer["appKeyID"] = appKey;
+            answer["sessionID"] = Guid.NewGuid().ToString("N");
+            answer["isMandatory"] = version < Version.Parse((string)app["mandatoryVersion"]) ? "Y" : "N";
+            answer["isUpdate"] = version < Version.Parse((string)app["latestVersion"]) ? "Y" : "N";
+            answer["isSystem"] = (bool)app["systemCheck"] ? "Y" : "N";
+            answer["isNotice"] = Notices().Any() ? "Y" : "N";
+            answer["noticeSeq"] = Notices().Select(n => (long)n["noticeSeq"]).DefaultIfEmpty(0).Max();
+            answer["needReopen"] = false;
+            return answer;
+        }
+
+        private JObject TermsList()
+        {
+            JObject answer = Result(SUCCESS, "");
+            answer["termsList"] = new JArray(Data["terms"].Select(t => new JObject
+            {
+                ["type"] = t["type"],
+                ["title"] = t["title"],
+                ["sorting"] = t["sorting"],
+                ["mandatory"] = t["mandatory"],
+            }));
+            return answer;
+        }
+
+        private string TermsPage(string type)
+        {
+            JToken term = Data["terms"].FirstOrDefault(t => (string)t["type"] == type);
+            if (term == null)
+                return "<html><body>약관이 없습니다.</body></html>";
+            return "<html><head><meta charset=\"utf-8\"></head><body><h3>" + WebUtility.HtmlEncode((string)term["title"]) + "</h3><p>"
+                 + WebUtility.HtmlEncode((string)term["content"]) + "</p></body></html>";
+        }
+
+        /// <summary>A merchant that signed up (data.json) gets its POS fixed code; opened tells whether a POS was already opened with it (re-registration).</summary>
+        private JObject MerchantCheck(JObject request)
+        {
+            JToken merchant = Merchant((string)request["merchantNo"]);
+            if (merchant == null || (string)merchant["businessNumber"] != (string)request["businessNumber"])
+            {
+                return Result(REFUSED, "가맹점번호 또는 사업자번호를 확인해 주세요. 가맹점 정보가 없습니다.");
+            }
+            string fixedCode = "FC" + merchant["no"];
+            FixedCodes[fixedCode] = (string)merchant["no"];
+            JObject answer = Result(SUCCESS, "");
+            answer["fixedCode"] = fixedCode;
+            answer["merchant"] = new JObject
+            {
+                ["no"] = merchant["no"],
+                ["name"] = merchant["name"],
+                ["ownerName"] = merchant["ownerName"],
+                ["affSeq"] = merchant["affSeq"],
+            };
+            answer["opened"] = Registrations.ContainsKey(fixedCode);
+            answer["legacyPcpos"] = merchant["legacyPcpos"] ?? false;
+            return answer;
+        }
+
+        /// <summary>Opens the POS: the fixed code the check gave this merchant, every mandatory term agreed, on the device that sent it.</summary>
+        private JObject QrOpen(JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !FixedCodes.TryGetValue(fixedCode, out string merchantNo) || merchantNo != (string)request["merchantNo"])
+            {
+                return Result(REFUSED, "가맹점 확인을 먼저 해 주세요.");
+            }
+            string device = Decrypt((string)request["deviceID"]);
+            if (device == null)
+            {
+                return Result(REFUSED, "기기 정보를 읽을 수 없습니다.");
+            }
+            var agreed = (request["terms"] as JArray)?.Values<string>().ToList() ?? new List<string>();
+            JToken missing = Data["terms"].FirstOrDefault(t => (bool)t["mandatory"] && !agreed.Contains((string)t["type"]));
+            if (missing != null)
+            {
+                return Result(REFUSED, missing["title"] + "에 동의해 주세요.");
+            }
+            Registrations[fixedCode] = new JObject
+            {
+                ["merchantNo"] = merchantNo,
+                ["device"] = device,
+                ["posName"] = request["posName"],
+                ["posType"] = request["posType"],
+                ["terms"] = new JArray(agreed.Where(t => t != null)),
+            };
+            return Result(SUCCESS, "개설되었습니다.");
+        }
+
+        /// <summary>Asked before every login and before making the password: Y when the head office reset the merchant's password; resetType Y reports it done.</summary>
+        private JObject ResetPassword(JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !FixedCodes.ContainsKey(fixedCode) && !Registrations.ContainsKey(fixedCode))
+            {
+                return Result(REFUSED, "등록되지 않은 포스입니다.");
+            }
+            JObject answer = Result(SUCCESS, "");
+            answer["resetFlag"] = "N";
+            if (Registrations.TryGetValue(fixedCode, out JObject pos))
+            {
+                if ((string)pos["device"] != Decrypt((string)request["deviceID"]))
+                {
+                    return Result(REFUSED, "이 기기에서 개설된 포스가 아닙니다.");
+                }
+                string merchantNo = (string)pos["merchantNo"];
+                if ((string)request["resetType"] == "Y")
+                    PasswordResets.Remove(merchantNo);
+                else if (PasswordResets.Contains(merchantNo))
+                    answer["resetFlag"] = "Y";
+            }
+            return answer;
+        }
+
+        /// <summary>Login (type L, a new session) and keep-alive (type U, the same session): an opened POS, on the device that opened it, with an app key this server gave.</summary>
+        private JObject Login(JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !Registrations.TryGetValue(fixedCode, out JObject pos))
+            {
+                return Result(REFUSED, "개설되지 않은 포스입니다.");
+            }
+            if ((string)pos["device"] != Decrypt((string)request["deviceID"]))
+            {
+                return Result(LOGIND_DUPLICATED, "다른 기기에서 개설된 포스입니다.");
+            }
+            if (!AppKeys.Contains((string)request["appKeyID"] ?? ""))
+            {
+                return Result(LOGIN_REQUIRED, "앱 정보를 다시 받아 주세요.");
+            }
+            string loginType = (string)request["loginType"];
+            if (loginType != "L" && loginType != "U")
+            {
+                return Result(REFUSED, "알 수 없는 로그인 종류 " + loginType);
+            }
+            if (loginType == "L" || pos["sessionID"] == null)
+            {
+                pos["sessionID"] = Guid.NewGuid().ToString("N");
+            }
+            JToken merchant = Merchant((string)pos["merchantNo"]);
+            JObject answer = Result(SUCCESS, "");
+            answer["appKeyID"] = request["appKeyID"];
+            answer["sessionID"] = pos["sessionID"];
+            answer["totalPosCnt"] = Registrations.Values.Count(r => (string)r["merchantNo"] == (string)pos["merchantNo"]).ToString();
+            answer["totalAppPosCnt"] = "0";
+            answer["latestAppVersion"] = Data["app"]["latestVersion"];
+            answer["isNotice"] = Notices().Any() ? "1" : "0";
+            answer["noticeSeq"] = Notices().Select(n => (long)n["noticeSeq"]).DefaultIfEmpty(0).Max().ToString();
+            answer["affName"] = merchant["name"];
+            answer["affAddr"] = merchant["addr"];
+            answer["affNum"] = merchant["businessNumber"];
+            answer["affOwName"] = merchant["ownerName"];
+            answer["affNo"] = merchant["no"];
+            answer["affTelNo"] = merchant["telNo"];
+            answer["affSeq"] = int.Parse((string)merchant["affSeq"]);
+            answer["mmbsType"] = merchant["mmbsType"];
+            answer["payType"] = merchant["payType"];
+            answer["isSmartOrderMerchant"] = merchant["isSmartOrderMerchant"];
+            return answer;
+        }
+
+        /// <summary>Store open (1) or closed (0) for an opened POS, with an app key this server gave; no smart orders wait here.</summary>
+        private JObject ChangeSalesStatus(JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !Registrations.ContainsKey(fixedCode))
+            {
+                return Result(REFUSED, "개설되지 않은 포스입니다.");
+            }
+            if (!AppKeys.Contains((string)request["appKeyID"] ?? ""))
+            {
+                return Result(LOGIN_REQUIRED, "앱 정보를 다시 받아 주세요.");
+            }
+            SalesFlags[fixedCode] = (int?)request["salesFlag"] ?? 0;
+            JObject answer = Result(SUCCESS, "");
+            answer["salesFlag"] = SalesFlags[fixedCode];
+            answer["waitingOrderCount"] = 0;
+            answer["deliveryCancelCount"] = 0;
+            answer["waitingOrderSeq"] = new JArray();
+            answer["deliveryCancelSeq"] = new JArray();
+            return answer;
+        }
+
+        /// <summary>Notices, newest first, ten a page (pageNo from 1).</summary>
+        private JObject NoticeList(JObject request)
+        {
+            if (!int.TryParse((string)request["pageNo"], out int page) || page < 1)
+            {
+                return Result(REFUSED, "pageNo를 확인해 주세요.");
+            }
+            var notices = Notices().OrderByDescending(n => (long)n["noticeSeq"]).ToList();
+            JObject answer = Result(SUCCESS, "");
+            answer["noticeListCnt"] = notices.Count.ToString();
+            answer["isNextPage"] = page * NoticePageSize < notices.Count ? "Y" : "N";
+            answer["noticeList"] = new JArray(notices.Skip((page - 1) * NoticePageSize).Take(NoticePageSize).Select(n => new JObject
+            {
+                ["noticeSeq"] = n["noticeSeq"].ToString(),
+                ["noticeTitle"] = n["noticeTitle"],
+                ["regDate"] = n["regDate"],
+            }));
+            return answer;
+        }
+
+        private JObject Notice(JObject request)
+        {
+            JToken notice = Notices().FirstOrDefault(n => n["noticeSeq"].ToString() == (string)request["noticeSeq"]);
+            if (notice == null)
+            {
+                return Result(REFUSED, "공지가 없습니다.");
+            }
+            JObject answer = Result(SUCCESS, "");
+            answer["noticeTitle"] = notice["noticeTitle"];
+            answer["noticeContent"] = notice["noticeContent"];
+            answer["regDate"] = notice["regDate"];
+            return answer;
+        }
+
+        private IEnumerable<JToken> Notices()
+        {
+            return Data["notices"] ?? new JArray();
+        }
+
+        private JToken Merchant(string merchantNo)
+        {
+            return Data["merchants"].FirstOrDefault(m => merchantNo != null && (string)m["no"] == merchantNo);
+        }
+
+        /// <summary>A field the POS encrypted with its RsaPublicKey (EncUtill.getRSAEncStringByChilkat); null when it can't be read.</summary>
+        public string Decrypt(string base64)
+        {
+            if (string.IsNullOrEmpty(base64))
+                return null;
+            try
+            {
+                return Encoding.UTF8.GetString(privateKey.Decrypt(Convert.FromBase64String(base64), false));
+            }
+            catch (Exception e) when (e is FormatException || e is CryptographicException)
+            {
+                return null;
+            }
+        }
+
+        private static Dictionary<string, string> Lists(params string[] names)
+        {
+            return names.ToDictionary(n => n, n => n);
         }
 
         private static JObject Result(string code, string message)

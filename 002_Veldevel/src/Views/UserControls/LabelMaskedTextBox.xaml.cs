@@ -185,13 +185,35 @@ namespace Veldevel.Views.UserControls
             }
         }
         public event TextChangedEventHandler TextChanged;
+        private bool _masking;
         private void TbInput_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (SecureMode)
             {
+                if (_masking)
+                    return;
+
                 if (string.IsNullOrEmpty(this.tbInput.Text))
                 {
                     this.SecureText = string.Empty;
+                }
+                else
+                {
+                    // 친 글자는 SecureText로 옮기고, 상자에는 가림 문자(SecureChar)만 보인다
+                    string secure = this.SecureText ?? string.Empty;
+                    foreach (TextChange change in e.Changes)
+                    {
+                        int offset = System.Math.Min(change.Offset, secure.Length);
+                        secure = secure.Remove(offset, System.Math.Min(change.RemovedLength, secure.Length - offset))
+                                       .Insert(offset, this.tbInput.Text.Substring(change.Offset, change.AddedLength));
+                    }
+                    this.SecureText = secure;
+
+                    int caret = this.tbInput.CaretIndex;
+                    _masking = true;
+                    this.tbInput.Text = new string(SecureChar, secure.Length);
+                    this.tbInput.CaretIndex = caret;
+                    _masking = false;
                 }
 
                 TextChanged?.Invoke(this, e);

@@ -1,0 +1,209 @@
+using EVTELIN.ApiModel.Register.Res;
+using EVTELIN.ApiModel.Res;
+using EVTELIN.Common.Utility;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Linq;
+using System.Net;
+using System.Text;
+using Veldevel.Database;
+using Veldevel.Database.Dao;
+using Veldevel.Database.Model;
+using Veldevel.ServerAPI;
+using Veldevel.ViewModel.Sales;
+using Veldevel.ViewModel.User;
+using Xunit;
+using static Veldevel.ServerAPI.ServerAPIClass;
+
+namespace Veldevel.Tests
+{
+    /// <summary>
+    /// Registration, login and store opening where they run through WPF-free code: the owner's password as DoRegister
+    /// stores it and the login page checks it (DaoUser + EncUtill), the merchant the registration keeps (DaoSystem),
+    /// opening and its cancel (DaoPosSale), and the registration and re-registration against the stand-in server with
+    /// the POS's own request and answer types (ServerSendCallAsync itself needs WPF, so its sending is done here as it does it).
+    /// </summary>
+    public class LoginTests
+    {
+        /// <summary>As DoRegister / PosMain.PasswordReset store a password for a user the Dao found.</summary>
+        private static void SetPassword(SQLite db, User user, string password)
+        {
+            db.DaoUser.UdateUserInfo(new UserModel
+            {
+                UserName = user.Name,
+                UserPw = EncUtill.getSha512(password),
+                UseFlag = user.Useflag,
+                UserType = UserType.Supervisor,
+                UserID = user.UserId,
+                UserNo = user.Userno
+            });
+        }
+
+        /// <summary>The login page's check (Keypad_ExtraButtonClick): the typed number padded to five digits, an enabled user, the same hash.</summary>
+        private static bool LoginAccepts(SQLite db, string typedNumber, string password)
+        {
+            var users = db.DaoUser.GetEnableUserInfoByUserNO(typedNumber.PadLeft(5, '0'));
+            return users.Count > 0 && users[0].Password == EncUtill.getSha512(password);
+        }
+
+        [Fact]
+        public void OwnerPasswordMadeAtRegistrationIsTheOneLoginAccepts()
+        {
+            SQLite db = PosDatabase.Fresh();
+            var admin = db.DaoUser.GetEnableUserInfoByUserNO("00000");
+            Assert.False(LoginAccepts(db, "00000", ""));   // no password before registration
+
+            SetPassword(db, admin.Single(), "1234");
+
+            Assert.True(LoginAccepts(db, "00000", "1234"));
+            Assert.False(LoginAccepts(db, "00000", "9999"));
+        }
+
+        [Fact]
+        public void EmployeeLogsInWithTheNumberTheDaoGaveUntilDisabled()
+        {
+            SQLite db = PosDatabase.Fresh();
+            db.DaoUser.InsertUserInfo(new UserModel { UserName = "직원", UserPw = EncUtill.getSha512("5678"), UseFlag = 1, UserType = UserType.Normal });
+
+            Assert.True(LoginAccepts(db, "1", "5678"));
+
+            var employee = db.DaoUser.GetEnableUserInfoByUserNO("00001").Single();
+            db.DaoUser.UdateUserInfo(new UserModel { UserID = employee.UserId, UserNo = employee.Userno, UserName = employee.Name, UserPw = employee.Password, UseFlag = 0 });
+            Assert.False(LoginAccepts(db, "1", "5678"));
+        }
+
+        [Fact]
+        public void RegistrationKeepsTheMerchantItsUploadsAndSaleStatusName()
+        {
+            SQLite db = PosDatabase.Fresh();
+            // DoRegister: SetMerchantInfo(TargetBusinessNo, TargetMerchantNo, TargetFixedCode, name, TargetBusinessNo, ownerName)
+            db.DaoSystem.SetMerchantInfo("1208800767", "1234567890", "FC1234567890", "벨데벨 시청점", "1208800767", "홍길동");
+
+            POSSystem system = db.DaoSystem.GetPOSSystemInfo();
+            Assert.Equal("1234567890", system.Companynum);   // companynum of every upload
+            Assert.Equal("FC1234567890", system.Fixedcode);  // ChangeSalesStatus, store code upload
+            Assert.Equal("벨데벨 시청점", system.Businessnamestring);
+            Assert.Equal("홍길동", system.Businessownerstring);
+        }
+
+        [Fact]
+        public void CancelledOpeningLeavesNoOpenSaleAndNothingToCloseCancel()
+        {
+            SQLite db = PosDatabase.Fresh();
+            // UCBizOpen
+            db.DaoPosSale.InsertPOSSaleInfo(new PosSaleModel { SaleDate = "20240105", InitialCash = 30000, StartUserid = "00000", StartUsername = "관리자", Postype = 0 });
+            PosSale open = db.DaoPosSale.GetStartedPosSaleInfo().Single();
+
+            // MainPageViewModel.OpenCancelFunction
+            db.DaoPosSale.UpdateCancelOpenPOSSaleInfo(open.SaleSeq, open.SaleCode, "00000", "관리자");
+
+            Assert.Empty(db.DaoPosSale.GetStartedPosSaleInfo());
+            Assert.Empty(db.DaoPosSale.LastFinishedPosSaleInfo());                      // close-cancel finds nothing
+            Assert.Equal(open.SaleSeq, db.DaoPosSale.LastPosSaleInfo().Single().SaleSeq); // what the cancel uploads
+
+            db.DaoPosSale.InsertPOSSaleInfo(new PosSaleModel { SaleDate = "20240105", InitialCash = 0, StartUserid = "00000", StartUsername = "관리자", Postype = 0 });
+            Assert.NotEqual(open.SaleCode, db.DaoPosSale.GetStartedPosSaleInfo().Single().SaleCode);
+        }
+
+        // ---- against the stand-in server (http://localhost:18080, as Api_Resources names it) ----
+
+        private const string MerchantNo = "1234567890";
+        private const string BusinessNo = "1208800767";
+        private static string appKey = "";
+
+        /// <summary>What ServerSendCallAsync does with a request (paySend false): device ID, app key and company filled in, JSON posted.</summary>
+        private static T Send<T>(ServerAPIHandler.SERVERAPIName name, REQSA args)
+        {
+            args.deviceID = EncUtill.getRSAEncStringByChilkat(Util.PosInfo.DeviceID);
+            args.appKeyID = appKey;
+            args.companynum = MerchantNo;
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                return JsonConvert.DeserializeObject<T>(web.UploadString(ServerAPIHandler.GetApiTargetUri(name), JsonConvert.SerializeObject(args)));
+            }
+        }
+
+        /// <summary>The login page's start (API_REQ_APPINFO) and the registration's merchant check, password and API_QR_OPEN.</summary>
+        private static QrCheck_Res Register(SQLite db, string ownerPassword)
+        {
+            var info = Send<ServerAPIClass.ReqAppInfo_Res>(ServerAPIHandler.SERVERAPIName.API_REQ_APPINFO,
+                new AppInfoRequest { appID = Util.getAppID(), appVersion = "1.0.0.0" });
+            Assert.True(info.isSuccess(), info.resultMsg);
+            appKey = info.appKeyID;
+
+            var check = Send<QrCheck_Res>(ServerAPIHandler.SERVERAPIName.API_MERCHANTNOBUSINESSNO_CHECK,
+                new MerchantNoBusinessNoCheck_Req { merchantNo = MerchantNo, businessNumber = BusinessNo });
+            Assert.True(check.isSuccess(), check.resultMsg);
+
+            // TermsList_Res holds TermItems, view models Mono can't load: the agreed types are read from the answer as JSON
+            var terms = Send<JObject>(ServerAPIHandler.SERVERAPIName.API_GET_TERMSLIST, new ComnVO());
+            var open = Send<Common_Res>(ServerAPIHandler.SERVERAPIName.API_QR_OPEN, new QrOpen_Req
+            {
+                fixedCode = check.fixedCode, merchantNo = check.merchant.no, posName = "포스01", posType = "08",
+                terms = terms["termsList"].Select(t => (string)t["type"]).ToArray()
+            });
+            Assert.True(open.isSuccess(), open.resultMsg);
+
+            SetPassword(db, db.DaoUser.GetEnableUserInfoByUserNO("00000").Single(), ownerPassword);
+            db.DaoSystem.SetMerchantInfo(BusinessNo, MerchantNo, check.fixedCode, check.merchant.name, BusinessNo, check.merchant.ownerName);
+            return check;
+        }
+
+        /// <summary>Init_Req's fields without its constructor (Util.getVersion needs System.Deployment, which Mono lacks).</summary>
+        private class AppInfoRequest : ComnVO
+        {
+            public string appID { get; set; }
+            public string deviceOS { get; set; } = "3";
+            public string appVersion { get; set; }
+        }
+
+        [Fact]
+        public void ReRegisteredPosGetsBackTheUsersAndPasswordsTheFirstUploaded()
+        {
+            using (var pos = new PosConfig())
+            {
+                pos.Start(() => { ReRegistration(); return null; });
+            }
+        }
+
+        private static void ReRegistration()
+        {
+            using (var server = new PosServer.PosServer(18080))
+            {
+                server.Start();
+                ConfigUtil.LoadPersonalizationPosSettings();
+
+                // first registration, then login (type L) as the login page sends it
+                SQLite first = PosDatabase.Fresh();
+                var login = new Login_Req { fixedCode = "FC" + MerchantNo, loginType = "L", deviceOS = "3" };
+                Assert.False(Send<Login_Res>(ServerAPIHandler.SERVERAPIName.API_LOGIN, login).isSuccess());   // not opened yet
+                QrCheck_Res check = Register(first, "1234");
+                Assert.False(check.opened);
+                var res = Send<Login_Res>(ServerAPIHandler.SERVERAPIName.API_LOGIN, login);
+                Assert.True(res.isSuccess(), res.resultMsg);
+                Assert.Equal(check.merchant.name, res.affName);
+
+                first.DaoUser.InsertUserInfo(new UserModel { UserName = "직원", UserPw = EncUtill.getSha512("5678"), UseFlag = 1, UserType = UserType.Normal });
+                Assert.True(Send<SV_RES_09>(ServerAPIHandler.SERVERAPIName.API_UPLOAD_POSUSER, new SV_REQ_09 { UserList = first.DaoUser.GetAllUserInfo() }).isSuccess());
+
+                // re-registration on a new database: the merchant is opened, the owner's password checked against the server's copy
+                SQLite again = PosDatabase.Fresh();
+                Assert.True(Send<QrCheck_Res>(ServerAPIHandler.SERVERAPIName.API_MERCHANTNOBUSINESSNO_CHECK,
+                    new MerchantNoBusinessNoCheck_Req { merchantNo = MerchantNo, businessNumber = BusinessNo }).opened);
+                var stored = Send<SV_RES_44>(ServerAPIHandler.SERVERAPIName.API_CHECK_USERPASSWORD, new SV_REQ_44 { userno = "00000" });
+                Assert.Equal(EncUtill.getSha512("1234"), stored.userpassword);   // RegPage_MakePW's check
+                Register(again, "1234");
+
+                // DBDataDownloadAll: DownloadPOSUser keeps the downloaded users when more than the owner came
+                var users = Send<SV_RES_23>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSUSER, new SV_REQ_23());
+                Assert.True(users.isSuccess(), users.resultMsg);
+                if (users.UserList != null && users.UserList.Count > 1)
+                    again.DaoUser.SetUserListInfo(users.UserList);
+
+                Assert.True(LoginAccepts(again, "1", "5678"));
+                Assert.True(LoginAccepts(again, "00000", "1234"));
+            }
+        }
+    }
+}
