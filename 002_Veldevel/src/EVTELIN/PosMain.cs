@@ -769,7 +769,7 @@ namespace Veldevel
             string fullKey = mq.orderSeq;
 
             BEFORE_AFFSEQ = fullKey.Substring(0, 13);
-            AFTER_AFFSEQ = fullKey.Substring(13, 13 + offSet);
+            AFTER_AFFSEQ = fullKey.Substring(13, offSet);
             TABLENO = fullKey.Substring(mq.orderSeq.Length - 14, 13);
         }
 

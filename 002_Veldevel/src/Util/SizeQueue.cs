@@ -1,65 +1,33 @@
 using System.Collections.Generic;
-using System.Threading;
 
 namespace Veldevel.Common
 {
     /// <summary>
-    /// 크기 제한이 있는 블로킹 큐. 가득 차면 Enqueue가, 비어 있으면 Dequeue가 기다린다.
+    /// StringParser의 수신 큐. 잠금과 대기는 StringParser가 lockObj로 하므로 여기서는 기다리지 않는다
+    /// (여기서 기다리면 lockObj를 쥔 채 멈춰 꺼내는 쪽과 서로 막힌다).
     /// </summary>
     public class SizeQueue<T>
     {
-        private readonly Queue<T> queue = new Queue<T>();
-        private readonly int maxSize;
+        private readonly Queue<T> queue;
 
         public SizeQueue(int maxSize)
         {
-            this.maxSize = maxSize;
+            queue = new Queue<T>(maxSize);
         }
 
         public int Count
         {
-            get
-            {
-                lock (queue)
-                {
-                    return queue.Count;
-                }
-            }
+            get { return queue.Count; }
         }
 
         public void Enqueue(T item)
         {
-            lock (queue)
-            {
-                while (queue.Count >= maxSize)
-                {
-                    Monitor.Wait(queue);
-                }
-                queue.Enqueue(item);
-                if (queue.Count == 1)
-                {
-                    // 비어 있어 기다리던 Dequeue 깨우기
-                    Monitor.PulseAll(queue);
-                }
-            }
+            queue.Enqueue(item);
         }
 
         public T Dequeue()
         {
-            lock (queue)
-            {
-                while (queue.Count == 0)
-                {
-                    Monitor.Wait(queue);
-                }
-                T item = queue.Dequeue();
-                if (queue.Count == maxSize - 1)
-                {
-                    // 가득 차서 기다리던 Enqueue 깨우기
-                    Monitor.PulseAll(queue);
-                }
-                return item;
-            }
+            return queue.Dequeue();
         }
     }
 }

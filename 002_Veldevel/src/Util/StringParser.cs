@@ -100,7 +100,6 @@ namespace Veldevel.Common
                 }
                 catch (Exception e)
                 {
-                    isRunning = false;
                     MakeLog.consoleLog(e.ToString());
                     App.CallSentryMessageSend(this, e.ToString());
                 }
@@ -387,7 +386,7 @@ namespace Veldevel.Common
                 }
             }
 
-            if (App.OrderPage.IsDuplicatedExternOrder(receiptDetail.orderTime, receiptDetail.ordernumber) == false)
+            if (App.OrderPage.IsDuplicatedExternOrder(orderTime, receiptDetail.ordernumber) == false)
             {
                 App.OrderPage.InsertExternOrderData(id, orderTime, receiptDetail.contact, address, receiptDetail.request, receiptDetail.total, firstName, receiptDetail.deliveryFee, receiptDetail.ordernumber, receiptDetail.deliverynumber, "");
             }

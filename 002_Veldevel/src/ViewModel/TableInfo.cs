@@ -143,9 +143,9 @@ namespace Veldevel.ViewModel
         private string _height;
         public string Height { get { return _height; } set { _height = value; OnPropertyChanged("Height"); } }
         private string _addDate;
-        public string AddDate { get { return _addDate; } set { _addDate = value; OnPropertyChanged("Useflag"); } }
+        public string AddDate { get { return _addDate; } set { _addDate = value; OnPropertyChanged("AddDate"); } }
         private string _modDate;
-        public string ModDate { get { return _modDate; } set { _modDate = value; OnPropertyChanged("Useflag"); } }
+        public string ModDate { get { return _modDate; } set { _modDate = value; OnPropertyChanged("ModDate"); } }
         private int _useflag;
         public int Useflag { get { return _useflag; } set { _useflag = value; OnPropertyChanged("Useflag"); } }
         private int _lockflag;

@@ -14,7 +14,7 @@ namespace Veldevel.DeliveryAPI
         public static readonly TargetServer mode = TargetServer.Target_Dev;
 
         // API 타겟 서버
-        private static string targetURL = TargetServer.Target_Run.ToString();
+        private static string targetURL = Veldevel.Resources.Api_Resources.ResourceManager.GetString(TargetServer.Target_Run.ToString());
 
         // API 타임아웃
         private static int timeOut = 30000;

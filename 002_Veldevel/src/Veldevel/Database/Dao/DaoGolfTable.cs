@@ -91,6 +91,12 @@ namespace Veldevel.Database.Dao
 			return ExcuteNonQuery(qur);
 		}
 
+		public int SetTableSeq(int tableSeq, int newTableSeq)
+		{
+			string qur = string.Format(@"UPDATE tbl_golftable SET tableseq = {1} WHERE tableseq = {0};", tableSeq, newTableSeq);
+			return ExcuteNonQuery(qur);
+		}
+
 		public List<GolfTable> GetTableInfoBySectionSeq(string strSectionSeq)
 		{
 			string qur = @"SELECT A.* FROM tbl_golftable A, tbl_golfsection B WHERE A.sectionseq = B.sectionseq " +

@@ -445,6 +445,8 @@ namespace Veldevel.Views.Pages
                                         get_count++;
                                         break;
                                     case 2: //배달중
+                                    case 3:
+                                    case 4:
                                         ing_count++;
                                         break;
                                     case 5: //배달완료
@@ -467,6 +469,10 @@ namespace Veldevel.Views.Pages
                                         ExternOrderList.Add(item);
                                     }
                                     else if (NowStatus == 1 && item.Status == 0)
+                                    {
+                                        ExternOrderList.Add(item);
+                                    }
+                                    else if (NowStatus == 2 && (item.Status == 3 || item.Status == 4))
                                     {
                                         ExternOrderList.Add(item);
                                     }

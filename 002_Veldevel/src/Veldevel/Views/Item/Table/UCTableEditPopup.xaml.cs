@@ -62,7 +62,7 @@ namespace Veldevel.Views.Item.Table
                 else if (PosMain.Instance().system.Shoptype == 2)
                 {
                     int tableName = 0;
-                    if (int.TryParse(tbTableName.Text, out tableName))
+                    if (int.TryParse(tbTableName.Text, out tableName) && tableName != _tableInfo.TableSeq)
                     {
                         List<SectionArea> sectionAreaList = SQLite.Instance().DaoGolfSection.GetAllSectionAreaInfo();
 
@@ -86,7 +86,10 @@ namespace Veldevel.Views.Item.Table
                             }
                         }
 
-                        SQLite.Instance().DaoGolfTable.SetTableDisable(_tableInfo.TableSeq);
+                        if (TableInfo == null)
+                            SQLite.Instance().DaoGolfTable.SetTableSeq(_tableInfo.TableSeq, tableName);
+                        else
+                            SQLite.Instance().DaoGolfTable.SetTableDisable(_tableInfo.TableSeq);
                         _tableInfo.TableSeq = tableName;
 
                         if (TableInfo?.SectionSeq != _tableInfo.SectionSeq)
