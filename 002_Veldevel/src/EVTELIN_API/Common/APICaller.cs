@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using EVTELIN.ApiModel.Comn;
+using static Veldevel.ServerAPI.ServerAPIClass;
 using EVTELIN.Common.Utility;
 using System;
 using System.Collections.Specialized;
@@ -70,7 +70,7 @@ namespace EVTELIN.Common
         /// <param name="name"></param>
         /// <param name="args"></param>
         /// <param name="apiCallBack"></param>
-        public static void SendCallAsync<T>(APIName name, ApiModel.Comn.ComnVO args, Action<T> apiCallBack, /* optional 에러시 호출 */ Action<Common_Res> errCallback = null /* optional Ui Loader를 사용할 경우 false로 설정 */, bool showLoading = true, /* optional 실패 응답을 팝업으로 알릴지 */ bool showAlert = true)
+        public static void SendCallAsync<T>(APIName name, ComnVO args, Action<T> apiCallBack, /* optional 에러시 호출 */ Action<Common_Res> errCallback = null /* optional Ui Loader를 사용할 경우 false로 설정 */, bool showLoading = true, /* optional 실패 응답을 팝업으로 알릴지 */ bool showAlert = true)
         {
             // 밸리데이션 체크
 

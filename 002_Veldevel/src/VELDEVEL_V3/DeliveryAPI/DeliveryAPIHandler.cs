@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Net;
 using Newtonsoft.Json;
-using EVTELIN.ApiModel.Comn;
+using static Veldevel.ServerAPI.ServerAPIClass;
 using EVTELIN.ApiModel.Res;
 using EVTELIN.Common;
 using EVTELIN.Common.Utility;

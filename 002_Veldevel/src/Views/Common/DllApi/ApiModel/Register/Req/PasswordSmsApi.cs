@@ -1,4 +1,4 @@
-using EVTELIN.ApiModel.Comn;
+using static Veldevel.ServerAPI.ServerAPIClass;
 
 namespace EVTELIN.ApiModel.Register.Req
 {
