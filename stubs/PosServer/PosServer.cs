@@ -12,6 +12,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace PosServer
@@ -46,6 +47,27 @@ namespace PosServer
             ["golfstoreinfo"] = Lists("GolfStoreList"),
         };
 
+        /// <summary>The delete lists of the product uploads: sequences whose kept rows go (list name, sequence field).</summary>
+        private static readonly Dictionary<string, string[]> DeleteLists = new Dictionary<string, string[]>
+        {
+            ["DeleteoptionseqList"] = new[] { "OptionList", "optionseq" },
+            ["DeleteoptiondetailseqList"] = new[] { "OptiondetailList", "optiondetailseq" },
+            ["DeleteproductoptionlinkseqList"] = new[] { "ProductoptionlinkList", "poseq" },
+        };
+
+        /// <summary>The receipt labels API_REQ_RECEIPTDETAIL reads ("라벨: 값" lines; spaces in the label ignored) → ReceiptDetail field.</summary>
+        private static readonly Dictionary<string, string> ReceiptLabels = new Dictionary<string, string>
+        {
+            ["주문번호"] = "ordernumber", ["배달번호"] = "deliverynumber", ["주문시간"] = "orderTime", ["주문일시"] = "orderTime",
+            ["연락처"] = "contact", ["전화번호"] = "contact", ["안심번호"] = "contact",
+            ["도로명"] = "roadAddress", ["도로명주소"] = "roadAddress", ["지번"] = "landAddress", ["지번주소"] = "landAddress",
+            ["배달팁"] = "deliveryFee", ["배달료"] = "deliveryFee", ["합계"] = "total", ["총결제금액"] = "total", ["결제금액"] = "total",
+            ["요청사항"] = "request",
+        };
+
+        /// <summary>A receipt's menu row: name, quantity, price ("후라이드치킨  1  18,000원").</summary>
+        private static readonly Regex MenuRow = new Regex(@"^(?<name>\S.*?)\s+(?<qty>\d{1,3})\s+(?<price>[\d,]+)원?$");
+
         private readonly HttpListener listener = new HttpListener();
         private readonly RSACryptoServiceProvider privateKey = new RSACryptoServiceProvider();
 
@@ -66,6 +88,12 @@ namespace PosServer
 
         /// <summary>Open (1) or not (0) per fixed code, as API_CHANGE_SALESTATUS last set it.</summary>
         public Dictionary<string, int> SalesFlags { get; } = new Dictionary<string, int>();
+
+        /// <summary>Delivery requests (API_REQ_ORDERDELIVERY) per company number, each with the delivery number given.</summary>
+        public Dictionary<string, List<JObject>> Deliveries { get; } = new Dictionary<string, List<JObject>>();
+
+        /// <summary>Golf rooms of stores that no company's golf store upload names: store code → rooms as the golf APIs named them.</summary>
+        public Dictionary<string, List<JObject>> GolfRooms { get; } = new Dictionary<string, List<JObject>>();
 
         /// <summary>Merchant numbers whose admin password the head office had reset (data.json), until the POS reports it done.</summary>
         public HashSet<string> PasswordResets { get; }
@@ -138,6 +166,11 @@ namespace PosServer
                     JObject answer = Answer(path, body);
                     Console.WriteLine(path + " -> " + answer["resultCode"] + " " + answer["resultMsg"]);
                     context.Response.ContentType = "application/json";
+                    if (path.StartsWith("/api/parkgolf/") && (string)answer["resultCode"] != SUCCESS)
+                    {
+                        // 골프 서버는 거절을 400과 본문으로 답한다 (callServerWebRequest가 본문을 읽는다)
+                        context.Response.StatusCode = 400;
+                    }
                     bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
                 }
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -163,6 +196,10 @@ namespace PosServer
                     case "/api/pos/change/salestatus": return ChangeSalesStatus(request);
                     case "/api/pos/get/noticelist": return NoticeList(request);
                     case "/api/pos/get/notice": return Notice(request);
+                    case "/api/pos/req/orderinfo": return OrderInfo(request);
+                    case "/api/parkgolf/unlock":
+                    case "/api/parkgolf/practice":
+                    case "/api/parkgolf/roommove": return Golf(path.Substring("/api/parkgolf/".Length), request);
                 }
                 string company = (string)request["companynum"];
                 if (string.IsNullOrEmpty(company))
@@ -181,19 +218,37 @@ namespace PosServer
                 {
                     return CheckUserPassword(company, request);
                 }
+                if (path == "/api/pos/req/orderdelivery")
+                {
+                    return OrderDelivery(company, request);
+                }
+                if (path == "/api/pos/req/receiptdetail")
+                {
+                    return ReceiptDetail((string)request["prompt"]);
+                }
             }
             return Result(REFUSED, "unknown api " + path);
         }
 
-        /// <summary>Keeps every list of the request; a row replaces the kept row with the same first field (its sequence).</summary>
+        /// <summary>Keeps every list of the request; a row replaces the kept row with the same first field (its sequence).
+        /// The delete lists first remove the kept rows they name (the POS sends all its sequences there to replace a whole list).</summary>
         private JObject Upload(string company, JObject request)
         {
             if (!Kept.TryGetValue(company, out var lists))
             {
                 Kept[company] = lists = new Dictionary<string, List<JObject>>();
             }
+            int deleted = 0;
+            foreach (var delete in DeleteLists)
+            {
+                var seqs = (request[delete.Key] as JArray)?.Select(t => t.ToString()).ToList();
+                if (seqs != null && lists.TryGetValue(delete.Value[0], out var kept))
+                {
+                    deleted += kept.RemoveAll(r => seqs.Contains(r[delete.Value[1]]?.ToString()));
+                }
+            }
             int count = 0;
-            foreach (var list in request.Properties().Where(p => p.Value is JArray))
+            foreach (var list in request.Properties().Where(p => p.Value is JArray && !DeleteLists.ContainsKey(p.Name)))
             {
                 if (!lists.TryGetValue(list.Name, out var rows))
                 {
@@ -207,7 +262,7 @@ namespace PosServer
                     count++;
                 }
             }
-            return Result(SUCCESS, count + " rows kept");
+            return Result(SUCCESS, count + " rows kept" + (deleted > 0 ? ", " + deleted + " deleted" : ""));
         }
 
         /// <summary>The lists the uploads kept for the company, to a POS opened for it on this device.</summary>
@@ -251,6 +306,226 @@ namespace PosServer
             JObject answer = Result(SUCCESS, "");
             answer["userpassword"] = user["password"];
             return answer;
+        }
+
+        /// <summary>A smart order the POS took in and uploaded (the OrderList row with that payorderseq, not a minus row),
+        /// as the MenuOrder the POS reads: table (section_table), time, price, owner's request, menus with options, the approval.
+        /// Its kind (매장/포장) and accept flag are not uploaded: OrderType and OrderAcceptFlag stay 0.</summary>
+        private JObject OrderInfo(JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !Registrations.TryGetValue(fixedCode, out JObject pos))
+            {
+                return Result(REFUSED, "개설되지 않은 포스입니다.");
+            }
+            if (!AppKeys.Contains((string)request["appKeyID"] ?? ""))
+            {
+                return Result(LOGIN_REQUIRED, "앱 정보를 다시 받아 주세요.");
+            }
+            string orderSeq = (string)request["orderSeq"];
+            Kept.TryGetValue((string)pos["merchantNo"], out var lists);
+            JObject order = Rows(lists, "OrderList").FirstOrDefault(o => !string.IsNullOrEmpty(orderSeq)
+                && (string)o["payorderseq"] == orderSeq && ((int?)o["originorderseq"] ?? 0) == 0);
+            if (order == null)
+            {
+                return Result(REFUSED, "주문 정보가 없습니다.");
+            }
+            string code = (string)order["ordercode"];
+            JObject payment = Rows(lists, "OrderpaymentList").FirstOrDefault(p => (string)p["ordercode"] == code) ?? new JObject();
+            string section = (string)order["sectionname"];
+            DateTime.TryParse((string)order["orderdate"], out DateTime orderDate);
+            JObject answer = Result(SUCCESS, "");
+            answer["menuOrder"] = new JObject
+            {
+                ["OrderSeq"] = orderSeq,
+                ["OrderTime"] = orderDate.ToString("yyyyMMddHHmmss"),
+                ["TableNo"] = string.IsNullOrEmpty(section) ? order["tablename"] : section + "_" + order["tablename"],
+                ["ToTalPrice"] = order["ordertotalprice"],
+                ["ToOwner"] = order["deliveryrequest"],
+                ["OrderPrice"] = payment["paymentprice"],
+                ["ApprovalNo"] = payment["paymentconfirmno"],
+                ["ApprovalDate"] = payment["paymentconfirmdate"],
+                ["Installment"] = payment["paymentinstallment"]?.ToString(),
+                ["Menus"] = new JArray(Rows(lists, "OrderproductList").Where(p => (string)p["ordercode"] == code).Select(p => new JObject
+                {
+                    ["Code"] = p["productcode"],
+                    ["Name"] = p["productname"],
+                    ["Price"] = p["orderproductprice"],
+                    ["Count"] = p["orderproductcount"],
+                    ["Amount"] = p["orderproducttotalprice"],
+                    ["desc"] = p["menurequest"],
+                    ["Options"] = new JArray(Rows(lists, "OrderoptionList").Where(o => JToken.DeepEquals(o["orderproductseq"], p["orderproductseq"]))
+                        .SelectMany(o => Rows(lists, "OrderoptiondetailList").Where(d => JToken.DeepEquals(d["orderoptionseq"], o["orderoptionseq"])))
+                        .Select(d => new JObject
+                        {
+                            ["menuDetailOptionCode"] = d["optiondetailcode"],
+                            ["Name"] = d["optiondetailname"],
+                            ["Price"] = d["orderoptiondetailprice"],
+                        })),
+                })),
+            };
+            return answer;
+        }
+
+        /// <summary>A delivery request for an external order of an opened POS of the company, in the merchant's store: kept with the delivery
+        /// number it is given; the kept external order (orderNo = time(14) + store code + exordercode) takes that number and status 1 (배차대기).</summary>
+        private JObject OrderDelivery(string company, JObject request)
+        {
+            string fixedCode = (string)request["fixedCode"];
+            if (fixedCode == null || !Registrations.TryGetValue(fixedCode, out JObject pos) || (string)pos["merchantNo"] != company)
+            {
+                return Result(REFUSED, "개설되지 않은 포스입니다.");
+            }
+            string storeCode = (string)request["storeCode"];
+            if (storeCode != (string)Merchant(company)?["affSeq"])
+            {
+                return Result(REFUSED, "매장코드를 확인해 주세요.");
+            }
+            string orderNo = (string)request["orderNo"] ?? "";
+            if (orderNo.Length <= 14 + storeCode.Length || !orderNo.Substring(14).StartsWith(storeCode, StringComparison.Ordinal))
+            {
+                return Result(REFUSED, "주문번호를 확인해 주세요.");
+            }
+            if (!Deliveries.TryGetValue(company, out var deliveries))
+            {
+                Deliveries[company] = deliveries = new List<JObject>();
+            }
+            if (deliveries.Any(d => (string)d["orderNo"] == orderNo))
+            {
+                return Result(REFUSED, "이미 요청된 주문입니다.");
+            }
+            if (string.IsNullOrEmpty((string)request["destRoadAddr"]) && string.IsNullOrEmpty((string)request["destJibunAddr"]))
+            {
+                return Result(REFUSED, "배달 주소가 없습니다.");
+            }
+            string deliveryNo = "D" + company + (deliveries.Count + 1).ToString("D5");
+            JObject kept = (JObject)request.DeepClone();
+            kept["deliveryNo"] = deliveryNo;
+            deliveries.Add(kept);
+            string exorderCode = orderNo.Substring(14 + storeCode.Length);
+            Kept.TryGetValue(company, out var lists);
+            foreach (JObject exorder in Rows(lists, "ExternOrderList").Where(e => (string)e["exordercode"] == exorderCode))
+            {
+                exorder["deliverynumber"] = deliveryNo;
+                exorder["status"] = 1;
+            }
+            return Result(SUCCESS, "배달 요청 " + deliveryNo);
+        }
+
+        /// <summary>The fields of a captured receipt that the POS's patterns did not read: "라벨: 값" lines (ReceiptLabels) and menu rows.
+        /// The real server reads any layout with a language model; this one reads only these, and refuses a receipt with no order time.</summary>
+        private JObject ReceiptDetail(string prompt)
+        {
+            var receipt = new JObject();
+            var menus = new JArray();
+            foreach (string raw in (prompt ?? "").Split('\n'))
+            {
+                string line = raw.Trim();
+                int colon = line.IndexOf(':');
+                string label = colon > 0 ? line.Substring(0, colon).Replace(" ", "") : "";
+                if (ReceiptLabels.TryGetValue(label, out string field))
+                {
+                    if (receipt[field] == null)
+                        receipt[field] = line.Substring(colon + 1).Trim();
+                    continue;
+                }
+                Match menu = MenuRow.Match(line);
+                if (colon < 0 && menu.Success)
+                {
+                    menus.Add(new JObject
+                    {
+                        ["menuname"] = menu.Groups["name"].Value.Trim(),
+                        ["menuquantity"] = menu.Groups["qty"].Value,
+                        ["menuprice"] = menu.Groups["price"].Value,
+                    });
+                }
+            }
+            if (receipt["orderTime"] == null)
+            {
+                return Result(REFUSED, "영수증에서 주문시간을 찾을 수 없습니다.");
+            }
+            receipt["menu"] = menus;
+            JObject answer = Result(SUCCESS, "");
+            answer["receiptData"] = receipt;
+            return answer;
+        }
+
+        /// <summary>Golf rooms (storeRoomNo = the room's tableseq): unlock (in use), practice (in use, practice minutes), roommove (the game
+        /// moves to an unused room; the room left is locked and cleared). Rooms are the GolfTableList of the company whose golf store upload
+        /// names the store code (a room not there, or not in use, is unknown); for a store no upload names, rooms are kept as they are named.</summary>
+        private JObject Golf(string api, JObject request)
+        {
+            string storeCode = (string)request["storeCode"];
+            if (string.IsNullOrEmpty(storeCode))
+            {
+                return Result(REFUSED, "매장코드가 없습니다.");
+            }
+            List<JObject> rooms = null;
+            foreach (var lists in Kept.Values.Where(l => Rows(l, "GolfStoreList").Any(s => (string)s["storecode"] == storeCode)))
+            {
+                rooms = Rows(lists, "GolfTableList").Where(r => (int?)r["useflag"] != 0).ToList();
+            }
+            if (rooms == null && !GolfRooms.TryGetValue(storeCode, out rooms))
+            {
+                GolfRooms[storeCode] = rooms = new List<JObject>();
+            }
+            JObject room = Room(storeCode, rooms, (int?)request["storeRoomNo"]);
+            if (room == null)
+            {
+                return Result(REFUSED, "등록되지 않은 룸입니다.");
+            }
+            switch (api)
+            {
+                case "unlock":
+                    room["lockflag"] = 0;
+                    room["roomstatus"] = 1;
+                    return Result(SUCCESS, "잠금해제");
+                case "practice":
+                    int minutes = (int?)request["practiceTime"] ?? 0;
+                    if (minutes <= 0)
+                        return Result(REFUSED, "연습시간을 확인해 주세요.");
+                    if ((int?)room["roomstatus"] == 2)
+                        return Result(REFUSED, "이미 연습모드 진행 중입니다.");
+                    room["lockflag"] = 0;
+                    room["roomstatus"] = 2;
+                    room["practicetime"] = minutes;
+                    return Result(SUCCESS, "연습 " + minutes + "분");
+                default:
+                    JObject target = Room(storeCode, rooms, (int?)request["targetRoomNo"]);
+                    if (target == null || target == room)
+                        return Result(REFUSED, "이동할 룸을 확인해 주세요.");
+                    if ((int?)target["lockflag"] == 0)
+                        return Result(REFUSED, "이동할 룸이 사용 중입니다.");
+                    foreach (string field in new[] { "roomstatus", "holenumber", "usercount", "practicetime", "ispaid", "statusmessage", "coursename" })
+                    {
+                        JToken cleared = field == "statusmessage" || field == "coursename" ? (JToken)"" : 0;
+                        target[field] = room[field] == null || room[field].Type == JTokenType.Null ? cleared : room[field];
+                        room[field] = cleared.DeepClone();
+                    }
+                    target["lockflag"] = 0;
+                    room["lockflag"] = 1;
+                    return Result(SUCCESS, "룸 이동");
+            }
+        }
+
+        /// <summary>The room with that number; for a store no upload names, a new (locked) room is kept as named.</summary>
+        private JObject Room(string storeCode, List<JObject> rooms, int? number)
+        {
+            if (number == null)
+                return null;
+            JObject room = rooms.FirstOrDefault(r => (int?)r["tableseq"] == number);
+            if (room == null && GolfRooms.TryGetValue(storeCode, out var named) && named == rooms)
+            {
+                rooms.Add(room = new JObject { ["tableseq"] = number, ["lockflag"] = 1, ["roomstatus"] = 0, ["practicetime"] = 0 });
+            }
+            return room;
+        }
+
+        private static IEnumerable<JObject> Rows(Dictionary<string, List<JObject>> lists, string name)
+        {
+            List<JObject> rows = null;
+            lists?.TryGetValue(name, out rows);
+            return rows ?? Enumerable.Empty<JObject>();
         }
 
         /// <summary>Start-up: an app key (the one the POS already has, if this server gave it), a session, and whether the POS's version must or may be updated.</summary>
