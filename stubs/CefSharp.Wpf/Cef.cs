@@ -1,7 +1,6 @@
 // Stand-in for the CefSharp.Wpf package (not served here): only the members Veldevel uses.
 // The CefSharp namespace types the POS names: Cef.Shutdown, the two event args, the JS object repository.
 using System;
-using System.Collections.Generic;
 
 namespace CefSharp
 {
@@ -28,16 +27,13 @@ namespace CefSharp
         public bool LegacyBindingEnabled { get; set; }
     }
 
-    /// <summary>Keeps the .NET objects registered for the page's script.</summary>
+    /// <summary>Where a real browser registers the .NET objects for the page's script; no script runs here.</summary>
     public class JavascriptObjectRepository
     {
-        private readonly Dictionary<string, object> objects = new Dictionary<string, object>();
-
         public JavascriptBindingSettings Settings { get; } = new JavascriptBindingSettings();
 
         public void Register(string name, object objectToBind, bool isAsync = false, object options = null)
         {
-            objects[name] = objectToBind;
         }
     }
 }
