@@ -13,15 +13,19 @@ namespace WpfKeyboard
 
 namespace WpfKeyboard.Control
 {
-    /// <summary>A button that stands for one key; the keypad sends its KeyCode when clicked.</summary>
+    /// <summary>A button that stands for one key; the keypad sends its KeyCode when clicked. It takes no focus, so the key reaches the input box.</summary>
     public class KeypadButton : Button
     {
+        public KeypadButton() { Focusable = false; }
+
         public VirtualKeyCode KeyCode { get; set; }
     }
 
-    /// <summary>A button that stands for one key; the number pad sends its KeyCode when clicked.</summary>
+    /// <summary>A button that stands for one key; the number pad sends its KeyCode when clicked. It takes no focus, so the key reaches the input box.</summary>
     public class KeyButton : Button
     {
+        public KeyButton() { Focusable = false; }
+
         public VirtualKeyCode KeyCode { get; set; }
     }
 }

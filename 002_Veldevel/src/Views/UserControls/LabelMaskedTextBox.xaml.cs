@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -217,6 +218,25 @@ namespace Veldevel.Views.UserControls
                 }
 
                 TextChanged?.Invoke(this, e);
+            }
+            else if (!string.IsNullOrEmpty(InputMask))
+            {
+                // 친 글자를 마스크의 PromptChar 자리에 차례로 놓고, 그 사이 글자는 다음 글자를 칠 때 붙인다
+                string typed = new string(this.tbInput.Text.Where(c => c == PromptChar || InputMask.IndexOf(c) < 0).ToArray());
+                string masked = string.Empty;
+                int n = 0;
+                foreach (char m in InputMask)
+                {
+                    if (n == typed.Length)
+                        break;
+                    masked += (m == PromptChar) ? typed[n++] : m;
+                }
+
+                if (masked != this.tbInput.Text)
+                {
+                    this.tbInput.Text = masked;
+                    this.tbInput.CaretIndex = masked.Length;
+                }
             }
         }
         private void TextBox_GotFocus(object sender, System.Windows.RoutedEventArgs e)
