@@ -89,6 +89,25 @@ namespace Veldevel.Tests
             Assert.Empty(db.DaoTable.GetTableInfoBySectionSeq(area.SectionSeq.ToString()));
         }
 
+        // T1 저장 전에 끌어 옮긴 새 테이블(UCTableLayout.Control_MouseLeftButtonUp → UdateTableInfo, TableSeq 0)은 한 번 들어가고
+        // 매겨진 순번·코드가 남아, 다음 끌기와 저장(fnTableSave)은 그 테이블을 고친다
+        [Fact]
+        public void NewTableDraggedBeforeSaveIsStoredOnce()
+        {
+            SQLite db = PosDatabase.Fresh();
+            var table = new TableInfo { SectionSeq = 1, SectionCode = "S00001", TableCode = "", TableName = "2", TableSort = 2, Width = "184", Height = "152", LocationX = "8", LocationY = "8", Useflag = 1 };
+            foreach (string x in new[] { "96", "200" })
+            {
+                table.LocationX = x;
+                db.DaoTable.UdateTableInfo(table);
+            }
+            db.DaoTable.UdateTableInfo(table);
+
+            Table stored = UsedTables(db, 1).Single(t => t.TableName == "2");
+            Assert.Equal((table.TableSeq, table.TableCode, "200"), (stored.TableSeq, stored.TableCode, stored.LocationX));
+            Assert.Matches("^T\\d{5}$", stored.TableCode);
+        }
+
         private static GolfTable Room(int seq, string name)
         {
             return new GolfTable
@@ -342,26 +361,18 @@ namespace Veldevel.Tests
             Assert.Single(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
         }
 
-        // T5 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 주소·번지·상세주소로 나눈다
+        // T5 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 번지까지의 주소(도로명·지번주소로 보냄)와
+        // 상세주소로 나눈다
         [Fact]
-        public void DeliveryAddressIsSplitIntoAddressNumberAndDetail()
+        public void DeliveryAddressIsSentThroughItsNumberWithTheRestAsDetail()
         {
             var splitter = new AddressSplitter();
 
-            var (addr, number, detail) = splitter.SplitAddress("서울특별시 강남구 테헤란로 123, 5층 501호");
-            Assert.Equal("서울특별시 강남구 테헤란로", addr);
-            Assert.Equal("123", number);
-            Assert.Equal("5층 501호", detail);
+            var (ADDR, NUMBERADDR, DETAILADDR) = splitter.SplitAddress("서울특별시 중구 세종대로 110, 3층");
+            Assert.Equal(("서울특별시 중구 세종대로 110", "서울특별시 중구 세종대로 110", "3층"), (ADDR, NUMBERADDR, DETAILADDR));
 
-            (addr, number, detail) = splitter.SplitAddress("경기도 양평군 양서면 산 12-3 농가");
-            Assert.Equal("경기도 양평군 양서면", addr);
-            Assert.Equal("산12-3", number);
-            Assert.Equal("농가", detail);
-
-            (addr, number, detail) = splitter.SplitAddress("서울 마포구 서교동 395-12번지");
-            Assert.Equal("서울 마포구 서교동", addr);
-            Assert.Equal("395-12번지", number);
-            Assert.Equal("", detail);
+            (ADDR, NUMBERADDR, DETAILADDR) = splitter.SplitAddress("경기도 양평군 양서면 산 12-3 농가");
+            Assert.Equal(("경기도 양평군 양서면 산12-3", "경기도 양평군 양서면 산12-3", "농가"), (ADDR, NUMBERADDR, DETAILADDR));
         }
 
         // 번지가 없으면 번지가 비어 배달요청이 "주소 정보가 적합하지 않습니다"로 거절된다

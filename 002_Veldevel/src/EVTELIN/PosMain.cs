@@ -495,6 +495,7 @@ namespace Veldevel
                     if (DateTime.TryParseExact(Instance().system.Autofinishtime, "H:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out targetTime))
                     {
                         DateTime currentTime = DateTime.Now;
+                        if (targetTime < currentTime) targetTime = targetTime.AddDays(1); // 자정 넘어 마감(0:05, 23:55+10분)은 다음 날 그 시각
                         TimeSpan timeDifference = targetTime - currentTime;
 
                         if (timeDifference.TotalMinutes <= 10 && timeDifference.TotalMinutes >= 0)

@@ -4,7 +4,8 @@ using System.Text.RegularExpressions;
 namespace Veldevel.Common
 {
     /// <summary>
-    /// 한 줄 주소를 주소(시·구·도로명/동), 번지(건물번호·지번), 상세주소(동·호수 등 나머지)로 나눈다. 배달 요청에 쓴다.
+    /// 한 줄 주소를 번지(건물번호·지번)까지의 주소와 상세주소(동·호수 등 나머지)로 나눈다. 배달 요청(ExternOrderListPage)이
+    /// 앞의 둘을 도로명주소·지번주소로 보내므로 둘 다 번지까지의 주소이고, 번지가 없으면 둘째가 비어 요청이 거절된다.
     /// </summary>
     public class AddressSplitter
     {
@@ -28,9 +29,9 @@ namespace Veldevel.Common
 
                 if (NumberPattern.IsMatch(word))
                 {
-                    string addr = string.Join(" ", words.GetRange(0, i)).TrimEnd(',', ' ');
+                    string addr = string.Join(" ", words.GetRange(0, i)).TrimEnd(',', ' ') + " " + word;
                     string detail = string.Join(" ", words.GetRange(i + used, words.Count - i - used)).Trim(',', ' ');
-                    return (addr, word, detail);
+                    return (addr, addr, detail);
                 }
             }
 

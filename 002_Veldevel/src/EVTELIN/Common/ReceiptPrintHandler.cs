@@ -658,7 +658,9 @@ namespace Veldevel.Common
 
                         if (menu.MenuRequest != null && menu.MenuRequest != "")
                         {
+                            SettingPrintCommandFontSize(builder, PosMain.Instance().PrintformList[5].Boldflag, PosMain.Instance().PrintformList[5].Fontsize);
                             builder.PrintLine("*요청 : " + StringHandler.RightPadPrintString(menu.MenuRequest, 40));
+                            SettingPrintCommandFontSize(builder, PosMain.Instance().PrintformList[4].Boldflag, PosMain.Instance().PrintformList[4].Fontsize);
                         }
 
                     }
@@ -695,12 +697,13 @@ namespace Veldevel.Common
                         }
                         else if (item.Typeflag == 2)
                         {
+                            SettingPrintCommandFontSize(builder, PosMain.Instance().PrintformList[5].Boldflag, PosMain.Instance().PrintformList[5].Fontsize);
                             builder.PrintLine(item.Rowname);
+                            SettingPrintCommandFontSize(builder, PosMain.Instance().PrintformList[4].Boldflag, PosMain.Instance().PrintformList[4].Fontsize);
                         }
                     }
                 }
             }
-            SettingPrintCommandFontSize(builder, PosMain.Instance().PrintformList[5].Boldflag, PosMain.Instance().PrintformList[5].Fontsize);
 
             return builder;
         }

@@ -223,7 +223,16 @@ namespace Veldevel.Database.Dao
 					CreateParameter("@tableseq", TableModel.TableSeq)
 				};
 			}
-			return ExcuteNonQuery(qur, parameters);
+			int result = ExcuteNonQuery(qur, parameters);
+			if (TableModel.TableSeq == 0)
+			{
+				// 새 룸은 매겨진 순번·코드·이름(번호)을 남겨, 다음 저장(끌어 옮기기·저장)이 다시 넣지 않고 고치게 한다
+				GolfTable added = ExcuteQuerySelect("SELECT * FROM tbl_golftable ORDER BY tableseq DESC LIMIT 1")[0];
+				TableModel.TableSeq = added.TableSeq;
+				TableModel.TableCode = added.TableCode;
+				TableModel.TableName = added.TableName;
+			}
+			return result;
 		}
 
 		public int UdateTablelockStatus(int tableseq, string adddate, int lockstatus)

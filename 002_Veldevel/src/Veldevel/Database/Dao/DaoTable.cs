@@ -208,7 +208,15 @@ namespace Veldevel.Database.Dao
                 };
             }
 
-            return ExcuteNonQuery(strQuery, parameters);
+            int result = ExcuteNonQuery(strQuery, parameters);
+            if (TableModel.TableSeq == 0)
+            {
+                // 새 테이블은 매겨진 순번·코드를 남겨, 다음 저장(끌어 옮기기·저장)이 다시 넣지 않고 고치게 한다
+                Table added = ExcuteQuerySelect("SELECT * FROM tbl_table ORDER BY tableseq DESC LIMIT 1")[0];
+                TableModel.TableSeq = added.TableSeq;
+                TableModel.TableCode = added.TableCode;
+            }
+            return result;
         }
 
         public void SetTableInfo(Veldevel.Database.Model.Table table)

@@ -92,6 +92,8 @@ namespace Veldevel.Views.Pages
             }
         }
 
+        private int _gridColumns = 0; // 3 X 2…5 X 6에서 고른 열 수 (0: 테이블 설정의 자리에 놓는다)
+
         public bool _bTableMoveFlag { get; set; } = false;
         public bool _bTableMoveAddFlag { get; set; } = false;
         public bool _bTableMoveSplitFlag { get; set; } = false;
@@ -695,6 +697,8 @@ namespace Veldevel.Views.Pages
                             contents.ColumnDefinitions[0].Width = new GridLength(1, GridUnitType.Auto);
                             break;
                     }
+                    _gridColumns = htmlString[0] - '0';
+                    PlaceTables();
                     contents.UpdateLayout();
                     contents.InvalidateVisual();
                     itemsCtrl.InvalidateVisual();
@@ -823,7 +827,19 @@ namespace Veldevel.Views.Pages
                         }
                     }
                     Items = items;
+                    PlaceTables();
                 }
+            }
+        }
+
+        private void PlaceTables()
+        {
+            // 격자를 골랐으면 테이블을 차례로 그 칸(사이 칸을 건넌 짝수 줄·열)에 놓는다
+            for (int i = 0; _gridColumns > 0 && Items != null && i < Items.Count; i++)
+            {
+                Items[i].RowIndex = i / _gridColumns * 2;
+                Items[i].ColumnIndex = i % _gridColumns * 2;
+                Items[i].TableMode = TableMode.Display;
             }
         }
         public void ChangeNeedMatchOrderData(TableInfo tableInfo, int tableseq)

@@ -296,7 +296,8 @@ namespace Veldevel.Views.Popups
 
         private void EditCAT()
         {
-            if (this._connectorType == ConnectorType.COM)
+            CATType = (rbCAT.IsChecked == true) ? 0 : 1;
+            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -305,7 +306,6 @@ namespace Veldevel.Views.Popups
                 }
             }
 
-            CATType = (rbCAT.IsChecked == true) ? 0 : 1;
             if (CheckDuplicateData())
             {
                 ShowDuplicateErrorPopup();
