@@ -1,8 +1,8 @@
 // Stand-in for the Veldevel POS server (not the real one): a small HttpListener on localhost
 // that answers the APIs the POS and the uploader call, from what it was sent and what it keeps.
-// What no API sends (the merchants that signed up, app versions, terms, notices, password resets ordered by
-// the head office) comes from data.json; device IDs and app IDs come RSA-encrypted with the POS's
-// RsaPublicKey and are read with rsa_private_key.xml. Both files sit beside this one (or beside the exe).
+// What no API sends (the merchants that signed up with their golf stores and web smart orders, app versions, terms,
+// notices, the head office's receipt parse patterns and password resets) comes from data.json; device IDs and app IDs
+// come RSA-encrypted with the POS's RsaPublicKey and are read with rsa_private_key.xml. Both files sit beside this one (or beside the exe).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -44,7 +44,21 @@ namespace PosServer
             ["posotherpay"] = Lists("OtherpayList"),
             ["pospattern"] = Lists("ParsePatternList"),
             ["posexternorder"] = Lists("ExternOrderList"),
-            ["golfstoreinfo"] = Lists("GolfStoreList"),
+            ["golfstoreinfo"] = new Dictionary<string, string> { ["golfStoreList"] = "GolfStoreList" },
+        };
+
+        /// <summary>The sequence field each uploaded list is keyed on: a row replaces the kept row with the same value there.</summary>
+        private static readonly Dictionary<string, string> Keys = new Dictionary<string, string>
+        {
+            ["SystemList"] = "systemseq", ["UserList"] = "userid", ["SectionList"] = "sectionseq", ["GolfSectionList"] = "sectionseq",
+            ["TableList"] = "tableseq", ["GolfTableList"] = "tableseq", ["PrinterList"] = "printerseq", ["CatList"] = "catseq",
+            ["PrintformList"] = "printformseq", ["CardnameList"] = "cardcpnameseq", ["CategoryList"] = "categoryseq",
+            ["ProductList"] = "productseq", ["OptionList"] = "optionseq", ["OptiondetailList"] = "optiondetailseq",
+            ["ProductoptionlinkList"] = "poseq", ["PossaleList"] = "saleseq", ["OrderList"] = "orderseq",
+            ["OrderproductList"] = "orderproductseq", ["OrderoptionList"] = "orderoptionseq", ["OrderoptiondetailList"] = "orderoptiondetailseq",
+            ["OrderpaymentList"] = "paymentseq", ["OrderprintrowList"] = "printrowseq", ["DepositList"] = "depositseq",
+            ["OrderwaitList"] = "orderwaitseq", ["InoutcashList"] = "inoutcashseq", ["GolfStoreList"] = "storecode",
+            ["OtherpayList"] = "otherpayseq", ["ExternOrderList"] = "exorderseq",
         };
 
         /// <summary>The delete lists of the product uploads: sequences whose kept rows go (list name, sequence field).</summary>
@@ -74,26 +88,20 @@ namespace PosServer
         /// <summary>What was uploaded: company number → list name (OrderList, ExternOrderList...) → rows.</summary>
         public Dictionary<string, Dictionary<string, List<JObject>>> Kept { get; } = new Dictionary<string, Dictionary<string, List<JObject>>>();
 
-        /// <summary>data.json: app (versions), merchants, terms, notices, passwordResets.</summary>
+        /// <summary>data.json: app (versions), merchants (golfStores, smartOrders), terms, notices, parsePatterns, passwordResets.</summary>
         public JObject Data { get; }
 
         /// <summary>App keys given out by API_REQ_APPINFO.</summary>
         public HashSet<string> AppKeys { get; } = new HashSet<string>();
 
-        /// <summary>POS fixed codes given out by the merchant check: fixed code → merchant number.</summary>
+        /// <summary>POS fixed codes the merchant check handed out that no API_QR_OPEN has used since: fixed code → merchant number.</summary>
         public Dictionary<string, string> FixedCodes { get; } = new Dictionary<string, string>();
 
         /// <summary>Opened POS (API_QR_OPEN): fixed code → merchantNo, device, posName, posType, terms.</summary>
         public Dictionary<string, JObject> Registrations { get; } = new Dictionary<string, JObject>();
 
-        /// <summary>Open (1) or not (0) per fixed code, as API_CHANGE_SALESTATUS last set it.</summary>
-        public Dictionary<string, int> SalesFlags { get; } = new Dictionary<string, int>();
-
         /// <summary>Delivery requests (API_REQ_ORDERDELIVERY) per company number, each with the delivery number given.</summary>
         public Dictionary<string, List<JObject>> Deliveries { get; } = new Dictionary<string, List<JObject>>();
-
-        /// <summary>Golf rooms of stores that no company's golf store upload names: store code → rooms as the golf APIs named them.</summary>
-        public Dictionary<string, List<JObject>> GolfRooms { get; } = new Dictionary<string, List<JObject>>();
 
         /// <summary>Merchant numbers whose admin password the head office had reset (data.json), until the POS reports it done.</summary>
         public HashSet<string> PasswordResets { get; }
@@ -230,7 +238,7 @@ namespace PosServer
             return Result(REFUSED, "unknown api " + path);
         }
 
-        /// <summary>Keeps every list of the request; a row replaces the kept row with the same first field (its sequence).
+        /// <summary>Keeps every list of the request; a row replaces the kept row with the same sequence (Keys).
         /// The delete lists first remove the kept rows they name (the POS sends all its sequences there to replace a whole list).</summary>
         private JObject Upload(string company, JObject request)
         {
@@ -248,21 +256,21 @@ namespace PosServer
                 }
             }
             int count = 0;
-            foreach (var list in request.Properties().Where(p => p.Value is JArray && !DeleteLists.ContainsKey(p.Name)))
+            foreach (var list in request.Properties().Where(p => p.Value is JArray && Keys.ContainsKey(p.Name)))
             {
                 if (!lists.TryGetValue(list.Name, out var rows))
                 {
                     lists[list.Name] = rows = new List<JObject>();
                 }
+                string key = Keys[list.Name];
                 foreach (JObject row in list.Value.OfType<JObject>())
                 {
-                    var key = row.Properties().FirstOrDefault()?.Value;
-                    rows.RemoveAll(r => JToken.DeepEquals(r.Properties().FirstOrDefault()?.Value, key));
+                    rows.RemoveAll(r => JToken.DeepEquals(r[key], row[key]));
                     rows.Add(row);
                     count++;
                 }
             }
-            return Result(SUCCESS, count + " rows kept" + (deleted > 0 ? ", " + deleted + " deleted" : ""));
+            return Result(SUCCESS, "success: " + count + " rows kept" + (deleted > 0 ? ", " + deleted + " deleted" : ""));
         }
 
         /// <summary>The lists the uploads kept for the company, to a POS opened for it on this device.</summary>
@@ -279,16 +287,52 @@ namespace PosServer
             }
             Kept.TryGetValue(company, out var kept);
             JObject answer = Result(SUCCESS, "");
-            int count = 0;
             foreach (var list in lists)
             {
-                List<JObject> rows = null;
-                kept?.TryGetValue(list.Value, out rows);
-                answer[list.Key] = new JArray(rows ?? new List<JObject>());
-                count += rows?.Count ?? 0;
+                answer[list.Key] = new JArray(DataRows(company, list.Key, request) ?? Rows(kept, list.Value));
             }
-            answer["resultMsg"] = count + " rows";
+            if (name == "posorder")
+            {
+                OrdersBetween(answer, (string)request["startdate"], (string)request["enddate"]);
+            }
+            answer["resultMsg"] = answer.Properties().Select(p => p.Value).OfType<JArray>().Sum(a => a.Count) + " rows";
             return answer;
+        }
+
+        /// <summary>The download lists data.json holds, not the uploads: the golf merchant's stores (as of today) and the head office's
+        /// parse patterns added or changed after checkdate (all of them without one); null for the others.</summary>
+        private IEnumerable<JObject> DataRows(string company, string list, JObject request)
+        {
+            if (list == "golfStoreList")
+            {
+                return (Merchant(company)?["golfStores"] ?? new JArray()).Select(s => new JObject((JObject)s) { ["currentdate"] = DateTime.Now.ToString("yyyy-MM-dd") });
+            }
+            if (list == "ParsePatternList")
+            {
+                string checkdate = (string)request["checkdate"];
+                return Data["parsePatterns"].Children<JObject>().Where(p => string.IsNullOrEmpty(checkdate)
+                    || string.CompareOrdinal((string)p["mod_date"] ?? (string)p["add_date"], checkdate) > 0);
+            }
+            return null;
+        }
+
+        /// <summary>The order download for startdate..enddate (yyyyMMdd, from UCPOSUpDownSetting; none from re-registration): the orders
+        /// whose orderdate falls on those days, and the rows that hang on them (by orderseq, orderproductseq, orderoptionseq).</summary>
+        private static void OrdersBetween(JObject answer, string start, string end)
+        {
+            answer["OrderList"] = new JArray(answer["OrderList"].Children<JObject>().Where(o =>
+            {
+                string day = ((string)o["orderdate"] ?? "").Replace("-", "");
+                day = day.Substring(0, Math.Min(8, day.Length));
+                return (string.IsNullOrEmpty(start) || string.CompareOrdinal(day, start) >= 0) && (string.IsNullOrEmpty(end) || string.CompareOrdinal(day, end) <= 0);
+            }).ToList());
+            foreach (string[] link in new[] { new[] { "OrderproductList", "orderseq", "OrderList" }, new[] { "OrderpaymentList", "orderseq", "OrderList" },
+                new[] { "OrderprintrowList", "orderseq", "OrderList" }, new[] { "OrderoptionList", "orderproductseq", "OrderproductList" },
+                new[] { "OrderoptiondetailList", "orderoptionseq", "OrderoptionList" } })
+            {
+                var seqs = new HashSet<string>(answer[link[2]].Select(r => (string)r[link[1]]));
+                answer[link[0]] = new JArray(answer[link[0]].Children<JObject>().Where(r => seqs.Contains((string)r[link[1]])).ToList());
+            }
         }
 
         /// <summary>The stored (hashed) password of a user the company's POS uploaded (re-registration checks the owner's password).</summary>
@@ -412,7 +456,8 @@ namespace PosServer
             return Result(SUCCESS, "배달 요청 " + deliveryNo);
         }
 
-        /// <summary>The fields of a captured receipt that the POS's patterns did not read: "라벨: 값" lines (ReceiptLabels) and menu rows.
+        /// <summary>The fields of a captured receipt that the POS's patterns did not read: "라벨: 값" lines (ReceiptLabels) and menu rows;
+        /// a field not found is "" (ParseCheck takes only "" for missing).
         /// The real server reads any layout with a language model; this one reads only these, and refuses a receipt with no order time.</summary>
         private JObject ReceiptDetail(string prompt)
         {
@@ -444,6 +489,10 @@ namespace PosServer
             {
                 return Result(REFUSED, "영수증에서 주문시간을 찾을 수 없습니다.");
             }
+            foreach (string field in ReceiptLabels.Values.Where(f => receipt[f] == null))
+            {
+                receipt[field] = "";
+            }
             receipt["menu"] = menus;
             JObject answer = Result(SUCCESS, "");
             answer["receiptData"] = receipt;
@@ -451,8 +500,8 @@ namespace PosServer
         }
 
         /// <summary>Golf rooms (storeRoomNo = the room's tableseq): unlock (in use), practice (in use, practice minutes), roommove (the game
-        /// moves to an unused room; the room left is locked and cleared). Rooms are the GolfTableList of the company whose golf store upload
-        /// names the store code (a room not there, or not in use, is unknown); for a store no upload names, rooms are kept as they are named.</summary>
+        /// moves to an unused room; the room left is locked and cleared). Rooms are the uploaded GolfTableList of the merchant whose golf stores
+        /// (data.json) name the store code; a store no merchant names, or a room not there or not in use, is unknown.</summary>
         private JObject Golf(string api, JObject request)
         {
             string storeCode = (string)request["storeCode"];
@@ -460,16 +509,14 @@ namespace PosServer
             {
                 return Result(REFUSED, "매장코드가 없습니다.");
             }
-            List<JObject> rooms = null;
-            foreach (var lists in Kept.Values.Where(l => Rows(l, "GolfStoreList").Any(s => (string)s["storecode"] == storeCode)))
+            JToken merchant = Data["merchants"].FirstOrDefault(m => m["golfStores"]?.Any(s => (string)s["storecode"] == storeCode) == true);
+            if (merchant == null)
             {
-                rooms = Rows(lists, "GolfTableList").Where(r => (int?)r["useflag"] != 0).ToList();
+                return Result(REFUSED, "등록되지 않은 매장입니다.");
             }
-            if (rooms == null && !GolfRooms.TryGetValue(storeCode, out rooms))
-            {
-                GolfRooms[storeCode] = rooms = new List<JObject>();
-            }
-            JObject room = Room(storeCode, rooms, (int?)request["storeRoomNo"]);
+            Kept.TryGetValue((string)merchant["no"], out var lists);
+            List<JObject> rooms = Rows(lists, "GolfTableList").Where(r => (int?)r["useflag"] != 0).ToList();
+            JObject room = Room(rooms, (int?)request["storeRoomNo"]);
             if (room == null)
             {
                 return Result(REFUSED, "등록되지 않은 룸입니다.");
@@ -491,7 +538,7 @@ namespace PosServer
                     room["practicetime"] = minutes;
                     return Result(SUCCESS, "연습 " + minutes + "분");
                 default:
-                    JObject target = Room(storeCode, rooms, (int?)request["targetRoomNo"]);
+                    JObject target = Room(rooms, (int?)request["targetRoomNo"]);
                     if (target == null || target == room)
                         return Result(REFUSED, "이동할 룸을 확인해 주세요.");
                     if ((int?)target["lockflag"] == 0)
@@ -508,17 +555,10 @@ namespace PosServer
             }
         }
 
-        /// <summary>The room with that number; for a store no upload names, a new (locked) room is kept as named.</summary>
-        private JObject Room(string storeCode, List<JObject> rooms, int? number)
+        /// <summary>The room with that number.</summary>
+        private static JObject Room(List<JObject> rooms, int? number)
         {
-            if (number == null)
-                return null;
-            JObject room = rooms.FirstOrDefault(r => (int?)r["tableseq"] == number);
-            if (room == null && GolfRooms.TryGetValue(storeCode, out var named) && named == rooms)
-            {
-                rooms.Add(room = new JObject { ["tableseq"] = number, ["lockflag"] = 1, ["roomstatus"] = 0, ["practicetime"] = 0 });
-            }
-            return room;
+            return rooms.FirstOrDefault(r => number != null && (int?)r["tableseq"] == number);
         }
 
         private static IEnumerable<JObject> Rows(Dictionary<string, List<JObject>> lists, string name)
@@ -631,10 +671,12 @@ namespace PosServer
                 ["posType"] = request["posType"],
                 ["terms"] = new JArray(agreed.Where(t => t != null)),
             };
+            FixedCodes.Remove(fixedCode);
             return Result(SUCCESS, "개설되었습니다.");
         }
 
-        /// <summary>Asked before every login and before making the password: Y when the head office reset the merchant's password; resetType Y reports it done.</summary>
+        /// <summary>Asked before every login and before making the password: Y when the head office reset the merchant's password; resetType Y reports it done.
+        /// An opened POS asks from its own device, or from a new one re-registering (its merchant check has just handed out the code, before API_QR_OPEN).</summary>
         private JObject ResetPassword(JObject request)
         {
             string fixedCode = (string)request["fixedCode"];
@@ -646,7 +688,7 @@ namespace PosServer
             answer["resetFlag"] = "N";
             if (Registrations.TryGetValue(fixedCode, out JObject pos))
             {
-                if ((string)pos["device"] != Decrypt((string)request["deviceID"]))
+                if ((string)pos["device"] != Decrypt((string)request["deviceID"]) && !FixedCodes.ContainsKey(fixedCode))
                 {
                     return Result(REFUSED, "이 기기에서 개설된 포스가 아닙니다.");
                 }
@@ -706,7 +748,8 @@ namespace PosServer
             return answer;
         }
 
-        /// <summary>Store open (1) or closed (0) for an opened POS, with an app key this server gave; no smart orders wait here.</summary>
+        /// <summary>Store open (1) or closed (0) for an opened POS, with an app key this server gave; a smart-order merchant's smart orders
+        /// taken on the web that wait and that were cancelled come from data.json (smartOrders).</summary>
         private JObject ChangeSalesStatus(JObject request)
         {
             string fixedCode = (string)request["fixedCode"];
@@ -718,13 +761,16 @@ namespace PosServer
             {
                 return Result(LOGIN_REQUIRED, "앱 정보를 다시 받아 주세요.");
             }
-            SalesFlags[fixedCode] = (int?)request["salesFlag"] ?? 0;
+            JToken merchant = Merchant((string)Registrations[fixedCode]["merchantNo"]);
+            JToken orders = (string)merchant["isSmartOrderMerchant"] == "Y" ? merchant["smartOrders"] : null;
+            var waiting = orders?["waiting"]?.Values<string>().ToList() ?? new List<string>();
+            var cancelled = orders?["cancelled"]?.Values<string>().ToList() ?? new List<string>();
             JObject answer = Result(SUCCESS, "");
-            answer["salesFlag"] = SalesFlags[fixedCode];
-            answer["waitingOrderCount"] = 0;
-            answer["deliveryCancelCount"] = 0;
-            answer["waitingOrderSeq"] = new JArray();
-            answer["deliveryCancelSeq"] = new JArray();
+            answer["salesFlag"] = (int?)request["salesFlag"] ?? 0;
+            answer["waitingOrderCount"] = waiting.Count;
+            answer["deliveryCancelCount"] = cancelled.Count;
+            answer["waitingOrderSeq"] = new JArray(waiting);
+            answer["deliveryCancelSeq"] = new JArray(cancelled);
             return answer;
         }
 

@@ -10,6 +10,7 @@ using Veldevel.Database;
 using Veldevel.Database.Dao;
 using Veldevel.Database.Model;
 using Veldevel.ServerAPI;
+using Veldevel.ViewModel;
 using Veldevel.ViewModel.Sales;
 using Veldevel.ViewModel.User;
 using Xunit;
@@ -110,11 +111,12 @@ namespace Veldevel.Tests
         private const string MerchantNo = "1234567890";
         private const string BusinessNo = "1208800767";
         private static string appKey = "";
+        private static string device;   // the PC a test POS sends from: this one unless a test names another
 
         /// <summary>What ServerSendCallAsync does with a request (paySend false): device ID, app key and company filled in, JSON posted.</summary>
-        private static T Send<T>(ServerAPIHandler.SERVERAPIName name, REQSA args)
+        internal static T Send<T>(ServerAPIHandler.SERVERAPIName name, REQSA args)
         {
-            args.deviceID = EncUtill.getRSAEncStringByChilkat(Util.PosInfo.DeviceID);
+            args.deviceID = EncUtill.getRSAEncStringByChilkat(device ?? Util.PosInfo.DeviceID);
             args.appKeyID = appKey;
             args.companynum = MerchantNo;
             using (var web = new WebClient { Encoding = Encoding.UTF8 })
@@ -125,7 +127,7 @@ namespace Veldevel.Tests
         }
 
         /// <summary>The login page's start (API_REQ_APPINFO) and the registration's merchant check, password and API_QR_OPEN.</summary>
-        private static QrCheck_Res Register(SQLite db, string ownerPassword)
+        internal static QrCheck_Res Register(SQLite db, string ownerPassword)
         {
             var info = Send<ServerAPIClass.ReqAppInfo_Res>(ServerAPIHandler.SERVERAPIName.API_REQ_APPINFO,
                 new AppInfoRequest { appID = Util.getAppID(), appVersion = "1.0.0.0" });
@@ -203,6 +205,53 @@ namespace Veldevel.Tests
 
                 Assert.True(LoginAccepts(again, "1", "5678"));
                 Assert.True(LoginAccepts(again, "00000", "1234"));
+            }
+        }
+
+        [Fact]
+        public void PosMovedToANewPcGetsBackEveryCategoryAndProduct()
+        {
+            using (var pos = new PosConfig())
+            {
+                pos.Start(() => { MoveToANewPc(); return null; });
+            }
+        }
+
+        private static void MoveToANewPc()
+        {
+            using (var server = new PosServer.PosServer(18080))
+            {
+                server.Start();
+                ConfigUtil.LoadPersonalizationPosSettings();
+
+                // the old PC: three categories with a product each, uploaded as UploadPOSProduct sends them
+                device = "00155D0A0B0C";
+                SQLite old = PosDatabase.Fresh();
+                Register(old, "1234");
+                foreach (string name in new[] { "커피", "차", "디저트" })
+                {
+                    Category category = old.DaoCategory.GetCategoryInfo(old.DaoCategory.InsertCategoryInfo(new CategoryModel { CategoryName = name, UseFlag = 1 })).Single();
+                    old.DaoProduct.InsertProductInfo(new ProductModel { ProductName = name + " 1", ProductPrice = 4500, UseFlag = 1, TaxStatus = 1 },
+                        new CategoryModel { CategorySeq = category.CategorySeq, CategoryCode = category.CategoryCode });
+                }
+                var upload = Send<SV_RES_15>(ServerAPIHandler.SERVERAPIName.API_UPLOAD_POSPRODUCT,
+                    new SV_REQ_15 { CategoryList = old.DaoCategory.GetAllCategoryInfo(), ProductList = old.DaoProduct.GetAllProductInfo() });
+                Assert.Contains("success", upload.resultMsg);   // how UCCashDrawerSetting judges an upload
+
+                // this PC: merchant check, PosMain.PasswordReset (RegPage_MakePW, before API_QR_OPEN), API_QR_OPEN, DownloadPOSProduct
+                device = null;
+                SQLite again = PosDatabase.Fresh();
+                var check = Send<QrCheck_Res>(ServerAPIHandler.SERVERAPIName.API_MERCHANTNOBUSINESSNO_CHECK,
+                    new MerchantNoBusinessNoCheck_Req { merchantNo = MerchantNo, businessNumber = BusinessNo });
+                var reset = Send<resetPassword_Res>(ServerAPIHandler.SERVERAPIName.API_RESET_PASSWORD, new resetPassword_Req { fixedCode = check.fixedCode, resetType = "N" });
+                Assert.True(reset.isSuccess(), reset.resultMsg);
+                Register(again, "1234");
+                var products = Send<SV_RES_27>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSPRODUCT, new SV_REQ_27());
+                again.DaoCategory.SetCategoryListInfo(products.CategoryList);
+                again.DaoProduct.SetProductListInfo(products.ProductList);
+
+                Assert.Equal(3, again.DaoCategory.GetNotDeleteAndUseCategoryInfo().Count);
+                Assert.Equal(3, again.DaoProduct.GetAllProductInfo().Count);
             }
         }
     }

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using EVTELIN.Common.Utility;
 using Newtonsoft.Json;
 using Veldevel.Database;
 using Veldevel.Database.Model;
+using Veldevel.ServerAPI;
 using Veldevel.ViewModel;
 using Veldevel.ViewModel.User;
 using Xunit;
@@ -588,6 +590,43 @@ namespace Veldevel.Tests
             Assert.Single(db.DaoCategory.GetNotDeleteAndUseCategoryInfo());
             Assert.Equal(2, db.DaoOptionDetail.GetOptionDetailList().Count);
             Assert.Single(db.DaoProductOptionLink.GetAllProductOptionLinkInfo());
+        }
+
+        // 주문 다운로드(UCPOSUpDownSetting.MakeRequestUsingCondition → DownloadPOSOrder): 고른 기간의 주문과 그 상품만 받는다
+        [Fact]
+        public void OrderDownloadBringsTheOrdersOfTheChosenDaysOnly()
+        {
+            using (var pos = new PosConfig())
+            {
+                pos.Start(() => { OrdersOfChosenDays(); return null; });
+            }
+        }
+
+        private static void OrdersOfChosenDays()
+        {
+            using (var server = new PosServer.PosServer(18080))
+            {
+                server.Start();
+                ConfigUtil.LoadPersonalizationPosSettings();
+                SQLite db = PosDatabase.Fresh();
+                LoginTests.Register(db, "1234");
+                foreach (var (code, orderdate) in new[] { ("R1", "2026-12-09 23:50:00"), ("R2", "2026-12-10 12:00:00"), ("R3", "2026-12-11 00:10:00") })
+                {
+                    int seq = db.DaoOrder.InsertOrderData(1, "S1", 1, code, orderdate, "", "", "", "", 5000, "1", "관리자", 1, 0, "", 0, 0, "");
+                    db.DaoOrderProduct.InsertOrderProductData(seq, code, "C1", "P1", "아메리카노", 5000, 1, 5000, 0, 1, "", 0);
+                }
+                Assert.True(LoginTests.Send<SV_RES_17>(ServerAPIHandler.SERVERAPIName.API_UPLOAD_POSORDER,
+                    new SV_REQ_17 { OrderList = db.DaoOrder.GetOrderListAll(), OrderproductList = db.DaoOrderProduct.GetReceiptProdcuctListAll() }).isSuccess());
+
+                string[] date = "2026-12-10 ~ 2026-12-10".Replace(" ", "").Replace("-", "").Split('~');
+                var res = LoginTests.Send<SV_RES_30>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSORDER, new SV_REQ_30 { startdate = date[0], enddate = date[1] });
+                db = PosDatabase.Fresh();
+                db.DaoOrder.SetOrderListInfo(res.OrderList);
+                db.DaoOrderProduct.SetOrderProductListInfo(res.OrderproductList);
+
+                Assert.Equal(new[] { "R2" }, db.DaoOrder.GetOrderListAll().Select(o => o.Ordercode));
+                Assert.Equal("R2", db.DaoOrderProduct.GetReceiptProdcuctListAll().Single().Ordercode);
+            }
         }
 
         // DownloadPOSOrderWait / DownloadPOSCardCpname: 받은 사전예약과 카드사명이 버려지지 않고 테이블에 남는다.

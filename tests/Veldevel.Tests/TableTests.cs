@@ -3,15 +3,21 @@ extern alias uploader;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;
+using EVTELIN.Common.Utility;
 using Newtonsoft.Json;
 using Veldevel.Common;
 using Veldevel.Database;
 using Veldevel.Database.Model;
+using Veldevel.ServerAPI;
 using Veldevel.ViewModel;
 using Xunit;
+using static Veldevel.ServerAPI.ServerAPIClass;
 using UploaderApi = uploader::MPOSUploader.Controler.APIHandler;
 using UploaderSql = uploader::MPOSUploader.Controler.SQLhandler;
 
@@ -201,6 +207,41 @@ namespace Veldevel.Tests
             Assert.Equal(("PG02", 8), (store.StoreCode, store.StoreRoomNbr));
         }
 
+        // T4 골프 룸 요청: DownloadGolfStoreInfo가 넣은 매장코드(MainPage가 GolfStoreCode로 읽는다)로 GolfAPIHandler.UnlockRoom이 올린 룸을 푼다
+        [Fact]
+        public void DownloadedGolfStoreCodeUnlocksAnUploadedRoom()
+        {
+            using (var pos = new PosConfig())
+            {
+                pos.Start(() => { GolfStoreCodeUnlocksRoom(); return null; });
+            }
+        }
+
+        private static void GolfStoreCodeUnlocksRoom()
+        {
+            using (var server = new PosServer.PosServer(18080))
+            {
+                server.Start();
+                ConfigUtil.LoadPersonalizationPosSettings();
+                SQLite db = PosDatabase.Fresh();
+                LoginTests.Register(db, "1234");
+                db.DaoGolfTable.SetTableListInfo(new List<GolfTable> { Room(3, "3") });
+                Assert.True(LoginTests.Send<SV_RES_10>(ServerAPIHandler.SERVERAPIName.API_UPLOAD_POSTABLE, new SV_REQ_10 { GolfTableList = db.DaoGolfTable.GetAllTableInfo() }).isSuccess());
+
+                foreach (GolfStoreInfo item in LoginTests.Send<golfStoreInfo_Res>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_GOLFSTOREINFO, new golfStoreInfo_Req()).golfStoreList)
+                    db.DaoGolfStore.SetGolfStoreInfo(item);
+                string storeCode = db.DaoGolfStore.GetGolfStoreInfo().FirstOrDefault()?.StoreCode;
+
+                // UnlockRoom(3): { storeCode, storeRoomNo } to Golf_Target_Run + GOLFAPI_UNLOCK; a refusal comes back as HTTP 400
+                string url = ServerAPIHandler.apiSource.GetString(GolfAPI.TargetServer.Golf_Target_Run.ToString()) + ServerAPIHandler.apiSource.GetString(GolfAPI.GolfAPIName.GOLFAPI_UNLOCK.ToString());
+                using (var web = new WebClient { Encoding = Encoding.UTF8 })
+                {
+                    var res = JsonConvert.DeserializeObject<RESSA>(web.UploadString(url, JsonConvert.SerializeObject(new { storeCode, storeRoomNo = 3 })));
+                    Assert.True(res.isSuccess(), res.resultMsg);
+                }
+            }
+        }
+
         // T3 후불 테이블(OrderDeferPage): 이동·합석·분리 뒤 ChangeNeedMatchOrderData가 선결제 주문을 새 테이블로 옮겨,
         // 취소(SetMinusOrderData)가 그 테이블을 찾는다. (tbl_orderwait 쓰기는 TableInfo.TotalPrice로 WPF 스타일을 든
         // OrderMenuModel을 거치므로 Mono에서 돌 수 없다)
@@ -340,6 +381,43 @@ namespace Veldevel.Tests
             Assert.Empty(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
             AddExternOrder(db, "20261210", 5, 1, "2026-12-10 12:00:00", "CP1", "");
             Assert.Single(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
+        }
+
+        // T7 본사 패턴(DownloadPOSParsePattern → DaoParsePattern → PosMain.ParsePatterns)이 배달앱 출력물을 StringParser가 읽는 그룹으로 읽는다
+        // (StartPrintParse는 PosMain과 App을 불러 Mono가 싣지 못하므로, 그 매칭 Regex.Matches(…, Singleline)을 여기서 한다)
+        [Fact]
+        public void DownloadedPatternReadsADeliveryAppPrintout()
+        {
+            using (var pos = new PosConfig())
+            {
+                pos.Start(() => { PatternReadsPrintout(); return null; });
+            }
+        }
+
+        private static void PatternReadsPrintout()
+        {
+            using (var server = new PosServer.PosServer(18080))
+            {
+                server.Start();
+                ConfigUtil.LoadPersonalizationPosSettings();
+                SQLite db = PosDatabase.Fresh();
+                LoginTests.Register(db, "1234");
+                db.DaoParsePattern.SetParsePatternInfo(LoginTests.Send<SV_RES_47>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSPATTERN, new SV_REQ_47 { checkdate = "" }).ParsePatternList);
+
+                string printout = "[배달의민족] 배달 주문\r\n주문번호: B2612100042\r\n주문일시: 2026-12-10 12:30\r\n연락처: 050-1234-5678\r\n"
+                    + "도로명: 서울 마포구 양화로 45 3층\r\n지번: 서울 마포구 서교동 395-12\r\n------------------------------\r\n"
+                    + "후라이드치킨           1   18,000\r\n콜라 1.25L             2    4,000\r\n------------------------------\r\n"
+                    + "배달팁: 3,000\r\n합계: 25,000\r\n요청사항: 문 앞에 두고 벨 눌러 주세요\r\n";
+                Match m = db.DaoParsePattern.GetAllUseParseInfo()
+                    .Select(p => Regex.Matches(printout, p.Patternstring, RegexOptions.Singleline, TimeSpan.FromMilliseconds(3000)))
+                    .First(matches => matches.Count > 0)[0];
+                Func<string, string> group = name => m.Groups[name].Value.Trim();
+                Assert.Equal(("B2612100042", "050-1234-5678", "서울 마포구 양화로 45 3층", "서울 마포구 서교동 395-12", "3,000", "25,000", "문 앞에 두고 벨 눌러 주세요"),
+                    (group("ordernumber"), group("contact"), group("roadAddress"), group("landAddress"), group("deliveryFee"), group("total"), group("request")));
+                Assert.Equal(new DateTime(2026, 12, 10, 12, 30, 0), DateTime.Parse(group("ordertime")));
+                Assert.Equal(new[] { "후라이드치킨 1 18,000", "콜라 1.25L 2 4,000" }, Enumerable.Range(0, m.Groups["menu"].Captures.Count).Select(i =>
+                    m.Groups["menuname"].Captures[i].Value.Trim() + " " + m.Groups["menuquantity"].Captures[i].Value + " " + m.Groups["menuprice"].Captures[i].Value));
+            }
         }
 
         // T5 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 주소·번지·상세주소로 나눈다
