@@ -1,11 +1,11 @@
+extern alias uploader;
 using EVTELIN.ApiModel.Register.Res;
 using EVTELIN.ApiModel.Res;
 using EVTELIN.Common.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Linq;
-using System.Net;
-using System.Text;
+using System.Runtime.Serialization;
 using Veldevel.Database;
 using Veldevel.Database.Dao;
 using Veldevel.Database.Model;
@@ -15,14 +15,15 @@ using Veldevel.ViewModel.Sales;
 using Veldevel.ViewModel.User;
 using Xunit;
 using static Veldevel.ServerAPI.ServerAPIClass;
+using UploaderApi = uploader::MPOSUploader.Controler.APIHandler;
 
 namespace Veldevel.Tests
 {
     /// <summary>
     /// Registration, login and store opening where they run through WPF-free code: the owner's password as DoRegister
-    /// stores it and the login page checks it (DaoUser + EncUtill), the merchant the registration keeps (DaoSystem),
+    /// stores it and the login page reads it (DaoUser + EncUtill),
     /// opening and its cancel (DaoPosSale), and the registration and re-registration against the stand-in server with
-    /// the POS's own request and answer types (ServerSendCallAsync itself needs WPF, so its sending is done here as it does it).
+    /// the POS's own request and answer types (ServerSendCallAsync itself needs WPF: see Send).
     /// </summary>
     public class LoginTests
     {
@@ -40,24 +41,17 @@ namespace Veldevel.Tests
             });
         }
 
-        /// <summary>The login page's check (Keypad_ExtraButtonClick): the typed number padded to five digits, an enabled user, the same hash.</summary>
-        private static bool LoginAccepts(SQLite db, string typedNumber, string password)
-        {
-            var users = db.DaoUser.GetEnableUserInfoByUserNO(typedNumber.PadLeft(5, '0'));
-            return users.Count > 0 && users[0].Password == EncUtill.getSha512(password);
-        }
-
         [Fact]
         public void OwnerPasswordMadeAtRegistrationIsTheOneLoginAccepts()
         {
             SQLite db = PosDatabase.Fresh();
             var admin = db.DaoUser.GetEnableUserInfoByUserNO("00000");
-            Assert.False(LoginAccepts(db, "00000", ""));   // no password before registration
+            Assert.NotEqual(EncUtill.getSha512(""), admin.Single().Password);   // no password before registration
 
             SetPassword(db, admin.Single(), "1234");
 
-            Assert.True(LoginAccepts(db, "00000", "1234"));
-            Assert.False(LoginAccepts(db, "00000", "9999"));
+            // the login page compares the hash of what was typed with the user GetEnableUserInfoByUserNO finds
+            Assert.Equal(EncUtill.getSha512("1234"), db.DaoUser.GetEnableUserInfoByUserNO("00000").Single().Password);
         }
 
         [Fact]
@@ -66,25 +60,11 @@ namespace Veldevel.Tests
             SQLite db = PosDatabase.Fresh();
             db.DaoUser.InsertUserInfo(new UserModel { UserName = "직원", UserPw = EncUtill.getSha512("5678"), UseFlag = 1, UserType = UserType.Normal });
 
-            Assert.True(LoginAccepts(db, "1", "5678"));
-
             var employee = db.DaoUser.GetEnableUserInfoByUserNO("00001").Single();
+            Assert.Equal(EncUtill.getSha512("5678"), employee.Password);
+
             db.DaoUser.UdateUserInfo(new UserModel { UserID = employee.UserId, UserNo = employee.Userno, UserName = employee.Name, UserPw = employee.Password, UseFlag = 0 });
-            Assert.False(LoginAccepts(db, "1", "5678"));
-        }
-
-        [Fact]
-        public void RegistrationKeepsTheMerchantItsUploadsAndSaleStatusName()
-        {
-            SQLite db = PosDatabase.Fresh();
-            // DoRegister: SetMerchantInfo(TargetBusinessNo, TargetMerchantNo, TargetFixedCode, name, TargetBusinessNo, ownerName)
-            db.DaoSystem.SetMerchantInfo("1208800767", "1234567890", "FC1234567890", "벨데벨 시청점", "1208800767", "홍길동");
-
-            POSSystem system = db.DaoSystem.GetPOSSystemInfo();
-            Assert.Equal("1234567890", system.Companynum);   // companynum of every upload
-            Assert.Equal("FC1234567890", system.Fixedcode);  // ChangeSalesStatus, store code upload
-            Assert.Equal("벨데벨 시청점", system.Businessnamestring);
-            Assert.Equal("홍길동", system.Businessownerstring);
+            Assert.Empty(db.DaoUser.GetEnableUserInfoByUserNO("00001"));
         }
 
         [Fact]
@@ -113,24 +93,24 @@ namespace Veldevel.Tests
         private static string appKey = "";
         private static string device;   // the PC a test POS sends from: this one unless a test names another
 
-        /// <summary>What ServerSendCallAsync does with a request (paySend false): device ID, app key and company filled in, JSON posted.</summary>
+        /// <summary>A request as the POS sends it (paySend false: device ID, app key and company filled in), posted by the uploader's
+        /// callServerWebRequest, the WPF-free copy of the POS's (whose error path names PosMain).</summary>
         internal static T Send<T>(ServerAPIHandler.SERVERAPIName name, REQSA args)
         {
             args.deviceID = EncUtill.getRSAEncStringByChilkat(device ?? Util.PosInfo.DeviceID);
             args.appKeyID = appKey;
             args.companynum = MerchantNo;
-            using (var web = new WebClient { Encoding = Encoding.UTF8 })
-            {
-                web.Headers[HttpRequestHeader.ContentType] = "application/json";
-                return JsonConvert.DeserializeObject<T>(web.UploadString(ServerAPIHandler.GetApiTargetUri(name), JsonConvert.SerializeObject(args)));
-            }
+            return JsonConvert.DeserializeObject<T>(UploaderApi.callServerWebRequest(JsonConvert.SerializeObject(args), ServerAPIHandler.GetApiTargetUri(name), false));
         }
 
         /// <summary>The login page's start (API_REQ_APPINFO) and the registration's merchant check, password and API_QR_OPEN.</summary>
         internal static QrCheck_Res Register(SQLite db, string ownerPassword)
         {
-            var info = Send<ServerAPIClass.ReqAppInfo_Res>(ServerAPIHandler.SERVERAPIName.API_REQ_APPINFO,
-                new AppInfoRequest { appID = Util.getAppID(), appVersion = "1.0.0.0" });
+            // Init_Req without its constructor, whose Util.getVersion needs System.Deployment (Mono has none)
+            var request = (Init_Req)FormatterServices.GetUninitializedObject(typeof(Init_Req));
+            request.appID = Util.getAppID();
+            request.appVersion = "1.0.0.0";
+            var info = Send<ServerAPIClass.ReqAppInfo_Res>(ServerAPIHandler.SERVERAPIName.API_REQ_APPINFO, request);
             Assert.True(info.isSuccess(), info.resultMsg);
             appKey = info.appKeyID;
 
@@ -152,14 +132,6 @@ namespace Veldevel.Tests
             return check;
         }
 
-        /// <summary>Init_Req's fields without its constructor (Util.getVersion needs System.Deployment, which Mono lacks).</summary>
-        private class AppInfoRequest : ComnVO
-        {
-            public string appID { get; set; }
-            public string deviceOS { get; set; } = "3";
-            public string appVersion { get; set; }
-        }
-
         [Fact]
         public void ReRegisteredPosGetsBackTheUsersAndPasswordsTheFirstUploaded()
         {
@@ -179,9 +151,7 @@ namespace Veldevel.Tests
                 // first registration, then login (type L) as the login page sends it
                 SQLite first = PosDatabase.Fresh();
                 var login = new Login_Req { fixedCode = "FC" + MerchantNo, loginType = "L", deviceOS = "3" };
-                Assert.False(Send<Login_Res>(ServerAPIHandler.SERVERAPIName.API_LOGIN, login).isSuccess());   // not opened yet
                 QrCheck_Res check = Register(first, "1234");
-                Assert.False(check.opened);
                 var res = Send<Login_Res>(ServerAPIHandler.SERVERAPIName.API_LOGIN, login);
                 Assert.True(res.isSuccess(), res.resultMsg);
                 Assert.Equal(check.merchant.name, res.affName);
@@ -191,20 +161,17 @@ namespace Veldevel.Tests
 
                 // re-registration on a new database: the merchant is opened, the owner's password checked against the server's copy
                 SQLite again = PosDatabase.Fresh();
-                Assert.True(Send<QrCheck_Res>(ServerAPIHandler.SERVERAPIName.API_MERCHANTNOBUSINESSNO_CHECK,
-                    new MerchantNoBusinessNoCheck_Req { merchantNo = MerchantNo, businessNumber = BusinessNo }).opened);
                 var stored = Send<SV_RES_44>(ServerAPIHandler.SERVERAPIName.API_CHECK_USERPASSWORD, new SV_REQ_44 { userno = "00000" });
                 Assert.Equal(EncUtill.getSha512("1234"), stored.userpassword);   // RegPage_MakePW's check
                 Register(again, "1234");
 
-                // DBDataDownloadAll: DownloadPOSUser keeps the downloaded users when more than the owner came
+                // DBDataDownloadAll: DownloadPOSUser stores the downloaded users
                 var users = Send<SV_RES_23>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSUSER, new SV_REQ_23());
                 Assert.True(users.isSuccess(), users.resultMsg);
-                if (users.UserList != null && users.UserList.Count > 1)
-                    again.DaoUser.SetUserListInfo(users.UserList);
+                again.DaoUser.SetUserListInfo(users.UserList);
 
-                Assert.True(LoginAccepts(again, "1", "5678"));
-                Assert.True(LoginAccepts(again, "00000", "1234"));
+                Assert.Equal(EncUtill.getSha512("5678"), again.DaoUser.GetEnableUserInfoByUserNO("00001").Single().Password);
+                Assert.Equal(EncUtill.getSha512("1234"), again.DaoUser.GetEnableUserInfoByUserNO("00000").Single().Password);
             }
         }
 

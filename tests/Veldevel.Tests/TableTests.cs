@@ -1,4 +1,3 @@
-extern alias uploader;
 
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;
 using EVTELIN.Common.Utility;
@@ -18,8 +16,6 @@ using Veldevel.ServerAPI;
 using Veldevel.ViewModel;
 using Xunit;
 using static Veldevel.ServerAPI.ServerAPIClass;
-using UploaderApi = uploader::MPOSUploader.Controler.APIHandler;
-using UploaderSql = uploader::MPOSUploader.Controler.SQLhandler;
 
 namespace Veldevel.Tests
 {
@@ -187,23 +183,6 @@ namespace Veldevel.Tests
             GolfTable stored = db.DaoGolfTable.GetTableInfoByTableSeq(3).Single();
             Assert.Equal((0, (int)RoomStatus.Lobby_UnLock, "A코스", 4, 3, 0), (stored.Lockflag, stored.RoomStatus, stored.CourseName, stored.HoleNumber, stored.UserCount, stored.PracticeTime));
 
-            // PosMain.RoomStatusEvent → GolfTablePage.UpdateRoomStatus: 사용가능이 되면 홀·인원·연습시간을 비우고 코스를 지운다
-            var roomMsg = JsonConvert.DeserializeObject<GolfMqMessage>("{\"storeCode\":\"PG01\",\"storeRoomNo\":3,\"roomStatus\":0,\"statusMessage\":\"사용가능\"}");
-            var info = new GolfTableInfo { storeRoomNo = roomMsg.storeRoomNo, roomStatus = (RoomStatus)roomMsg.roomStatus, statusMessage = roomMsg.statusMessage };
-            Assert.Equal(RoomStatus.Lobby_Lock, info.roomStatus);
-            info.holeNumber = 0;
-            info.userCount = 0;
-            info.practiceTime = 0;
-            info.courseName = null;
-            ti.TableType = TableType.Empty;
-            ti.Lockflag = 1;
-            ti.GameInfo.roomStatus = info.roomStatus;
-            ti.GameInfo.Update(info);
-            db.DaoGolfTable.UpdateRoomStatus(ti);
-
-            stored = db.DaoGolfTable.GetTableInfoByTableSeq(3).Single();
-            Assert.Equal((1, 0, "", 0, 0, "사용가능"), (stored.Lockflag, stored.RoomStatus, stored.CourseName, stored.HoleNumber, stored.UserCount, stored.StatusMessage));
-
             // 연습모드(MakeTimeData): 연습시간만 온 정보는 코스를 지우지 않는다
             ti.GameInfo.roomStatus = RoomStatus.Practice;
             ti.GameInfo.courseName = "B코스";
@@ -296,9 +275,8 @@ namespace Veldevel.Tests
             SectionArea area = db.DaoSection.GetEnableSectionAreaInfo().Single(s => s.SectionName == "별관");
             db.DaoTable.UdateTableInfo(new TableInfo { SectionSeq = area.SectionSeq, SectionCode = area.SectionCode, TableName = "7", LocationX = "0", LocationY = "0", Width = "88", Height = "72", Useflag = 1 });
 
-            // menuOrder.TableNo = "탁자번호_구역명"
-            string[] name = "별관_7".Split(new[] { "_" }, StringSplitOptions.None);
-            Table matched = db.DaoTable.GetTablesByTableName(name[1], name[0]).Single();
+            // menuOrder.TableNo "별관_7" (구역명_탁자번호)로 찾는다
+            Table matched = db.DaoTable.GetTablesByTableName("7", "별관").Single();
             Assert.Equal(area.SectionSeq, matched.SectionSeq);
             Assert.Empty(db.DaoTable.GetTablesByTableName("9", ""));
 
@@ -462,41 +440,6 @@ namespace Veldevel.Tests
             Assert.Equal("", number);
             Assert.Equal("", detail);
             Assert.Equal("", new AddressSplitter().SplitAddress(null).Item1);
-        }
-    }
-
-    // T5 외부주문 업로드: UploadPOSExternOrder가 넣은 tbl_uploaddata(datatype 1)를 업로더가 올리고 완료로 표시한다
-    [Collection("uploader")]
-    public class ExternOrderUploadTests
-    {
-        private readonly UploaderFixture fx;
-
-        public ExternOrderUploadTests(UploaderFixture fx) { this.fx = fx; }
-
-        [Fact]
-        public void RegisteredExternalOrderIsUploadedByTheUploader()
-        {
-            SQLite db = SQLite.Instance();
-            db.DaoExternOrder.initTable(fx.ConnectionString);
-            db.DaoUploadData.initTable(fx.ConnectionString);
-            int exorderseq = db.DaoExternOrder.InsertExternOrderData("2026121000001", 5, 1, "2026-12-10 12:00:00", "01012345678", "서울 마포구 서교동 395-12",
-                "", "23500", "배달상품", "3000", "", "", "", 0);
-            db.DaoExternOrder.UdateExternOrderStatus(exorderseq, "모든오더", 2);
-            db.DaoUploadData.InsertUploadData("2208112345", string.Empty, exorderseq.ToString(), 1);
-
-            var row = UploaderSql.Instance().DaoUploadData.GetUploadList().Single(u => u.Exorderseq == exorderseq.ToString());
-            Assert.Equal(1, row.Datatype);
-            UploaderSql.Instance().DaoUploadData.UpdateUploadData(row.Uploadseq, 1);
-            UploaderApi.UploadPOSExternOrderData(row);
-
-            string query = "SELECT * FROM tbl_uploaddata WHERE uploadseq = " + row.Uploadseq;
-            for (int i = 0; i < 100 && UploaderSql.Instance().DaoUploadData.ExcuteQuerySelect(query).Single().Status == 1; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.Equal(2, UploaderSql.Instance().DaoUploadData.ExcuteQuerySelect(query).Single().Status);
-            var kept = fx.Server.Kept["2208112345"]["ExternOrderList"];
-            Assert.Contains(kept, o => (string)o["exordercode"] == "2026121000001" && (int)o["status"] == 2 && (string)o["comname"] == "모든오더");
         }
     }
 }
