@@ -100,8 +100,10 @@ namespace Veldevel.Tests
             args.deviceID = EncUtill.getRSAEncStringByChilkat(device ?? Util.PosInfo.DeviceID);
             args.appKeyID = appKey;
             args.companynum = MerchantNo;
-            return JsonConvert.DeserializeObject<T>(UploaderApi.callServerWebRequest(JsonConvert.SerializeObject(args), ServerAPIHandler.GetApiTargetUri(name), false));
+            return JsonConvert.DeserializeObject<T>(Post(JsonConvert.SerializeObject(args), ServerAPIHandler.GetApiTargetUri(name)));
         }
+
+        internal static string Post(string json, string url) => UploaderApi.callServerWebRequest(json, url, false);
 
         /// <summary>The login page's start (API_REQ_APPINFO) and the registration's merchant check, password and API_QR_OPEN.</summary>
         internal static QrCheck_Res Register(SQLite db, string ownerPassword)

@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;
@@ -232,11 +230,8 @@ namespace Veldevel.Tests
 
                 // UnlockRoom(3): { storeCode, storeRoomNo } to Golf_Target_Run + GOLFAPI_UNLOCK; a refusal comes back as HTTP 400
                 string url = ServerAPIHandler.apiSource.GetString(GolfAPI.TargetServer.Golf_Target_Run.ToString()) + ServerAPIHandler.apiSource.GetString(GolfAPI.GolfAPIName.GOLFAPI_UNLOCK.ToString());
-                using (var web = new WebClient { Encoding = Encoding.UTF8 })
-                {
-                    var res = JsonConvert.DeserializeObject<RESSA>(web.UploadString(url, JsonConvert.SerializeObject(new { storeCode, storeRoomNo = 3 })));
-                    Assert.True(res.isSuccess(), res.resultMsg);
-                }
+                var res = JsonConvert.DeserializeObject<RESSA>(LoginTests.Post(JsonConvert.SerializeObject(new { storeCode, storeRoomNo = 3 }), url));
+                Assert.True(res.isSuccess(), res.resultMsg);
             }
         }
 
