@@ -1,15 +1,20 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using Veldevel.Database;
 using Xunit;
 
 namespace Veldevel.Tests
 {
     public class DatabaseTests
     {
-        private static List<string> Names(string type)
+        private static List<string> Names(string connectionString, string type)
         {
             var names = new List<string>();
-            using (var conn = new SQLiteConnection(PosDatabase.ConnectionString))
+            using (var conn = new SQLiteConnection(connectionString))
             {
                 conn.Open();
                 using (var cmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = '" + type + "'", conn))
@@ -21,12 +26,35 @@ namespace Veldevel.Tests
             return names;
         }
 
+        // The start's SQLite.init(): mpos.db in the local data folder named after the program (the entry assembly, here an
+        // empty program made for the test, as a test run has none), with every table and report view.
         [Fact]
         public void InitCreatesEveryTableAndTheReportViews()
         {
-            PosDatabase.Fresh();
+            string data = Path.Combine(Path.GetTempPath(), "vinit-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            AssemblyBuilder program = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PosStart"), AssemblyBuilderAccess.Save, data);
+            TypeBuilder start = program.DefineDynamicModule("PosStart", "PosStart.exe").DefineType("Start");
+            start.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static).GetILGenerator().Emit(OpCodes.Ret);
+            start.CreateType();
+            program.SetEntryPoint(start.GetMethod("Main"));
+            program.Save("PosStart.exe");
+            string localAppData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data); // %LOCALAPPDATA% under Mono
+            try
+            {
+                using (var pos = new PosConfig())
+                {
+                    pos.Start(() => { SQLite.Instance().init(); return null; }, Path.Combine(data, "PosStart.exe"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", localAppData);
+            }
+            string db = "Data Source=" + Path.Combine(data, "PosStart", "mpos.db") + ";";
 
-            var tables = Names("table");
+            var tables = Names(db, "table");
             foreach (var table in new[] { "tbl_system", "tbl_user", "tbl_printer", "tbl_printform", "tbl_cat", "tbl_section", "tbl_table",
                 "tbl_category", "tbl_product", "tbl_option", "tbl_optiondetail", "tbl_productoptionlink", "tbl_possale", "tbl_order",
                 "tbl_order_product", "tbl_order_option", "tbl_order_optiondetail", "tbl_order_payment", "tbl_deposit", "tbl_order_printrow",
@@ -35,11 +63,11 @@ namespace Veldevel.Tests
             {
                 Assert.Contains(table, tables);
             }
-            var views = Names("view");
+            var views = Names(db, "view");
             foreach (var view in new[] { "vw_totalsummary", "vw_receiptsummary", "vw_categorysalessummary", "vw_productsalessummary" })
             {
                 Assert.Contains(view, views);
-                using (var conn = new SQLiteConnection(PosDatabase.ConnectionString))
+                using (var conn = new SQLiteConnection(db))
                 {
                     conn.Open();
                     new SQLiteCommand("SELECT * FROM " + view, conn).ExecuteReader().Close();

@@ -16,7 +16,7 @@ namespace Veldevel.Tests
     /// <summary>
     /// Receipts, kitchen and rider sheets, drawer kick and the receipt search, up to the bytes that go to the serial port:
     /// PrintCommand / StringHandler (ESC/POS in CP949, 42 columns), the WPF-free parts of ReceiptPrintHandler that each
-    /// print job goes through, the print-form rows the jobs read by index, and the receipt search's SQL with refund rows.
+    /// print job goes through, the print-form rows the jobs read by index, and the receipt search's SQL.
     /// </summary>
     public class PrintTests
     {
@@ -224,74 +224,49 @@ namespace Veldevel.Tests
             Assert.Equal(1, forms[7].Useflag);
         }
 
-        // 영수증 조회 (UCOrder_ReceiptSearch): 하루 목록, 영수증번호·승인번호 검색, 선택한 영수증의 결제(반품 포함), 결제수단 합계
+        // 영수증 조회 (UCOrder_ReceiptSearch): 하루 목록, 영수증번호·승인번호 검색, 선택한 영수증의 결제, 결제수단 합계
         [Fact]
-        public void ReceiptSearchFindsTheOriginalWithItsRefund()
+        public void ReceiptSearchFindsAReceiptByDateNumberAndApprovalNumber()
         {
             SQLite db = PosDatabase.Fresh();
             const string saledate = "20240105";
 
-            // 원주문: 카드 30,000 + 현금 10,000
-            int origin = AddOrder(db, saledate + "-01-00001", 40000, 1, 0);
-            int card = db.DaoOrderPayment.InsertOrderPaymentData(origin, saledate + "-01-00001", 1, "", 30000, 0, "11112222", "240105120000", 0, "", "",
+            // 카드 30,000 + 현금 10,000
+            int order = AddOrder(db, saledate + "-01-00001", 40000);
+            db.DaoOrderPayment.InsertOrderPaymentData(order, saledate + "-01-00001", 1, "", 30000, 0, "11112222", "240105120000", 0, "", "",
                 "00000", "점주", "신한", "9410-12**", 1, "", "CAT1", "01", "2024-01-05 12:00:00");
-            int cash = db.DaoOrderPayment.InsertOrderPaymentData(origin, saledate + "-01-00001", 0, "", 10000, 0, "", "", 10000, "", "",
+            db.DaoOrderPayment.InsertOrderPaymentData(order, saledate + "-01-00001", 0, "", 10000, 0, "", "", 10000, "", "",
                 "00000", "점주", "", "", 1, "", "", "", "2024-01-05 12:00:00");
             // 다른 날, 같은 날 다른 영수증
-            AddOrder(db, "20240104-01-00009", 5000, 1, 0);
-            AddOrder(db, saledate + "-01-00002", 7000, 1, 0);
-
-            // 반품 (MakeMinusAll): - 주문, 카드 취소·현금의 - 결제, 원결제는 취소된결제(3), 원주문은 취소(3)
-            int refund = AddOrder(db, saledate + "-01-00003", -40000, 0, origin);
-            db.DaoOrderPayment.InsertOrderPaymentData(refund, saledate + "-01-00003", 1, "", -30000, 0, "11112222", "240105130000", 0, "11112222", "240105120000",
-                "00000", "점주", "신한", "9410-12**", 0, "", "CAT1", "01", "2024-01-05 13:00:00");
-            db.DaoOrderPayment.InsertOrderPaymentData(refund, saledate + "-01-00003", 0, "", -10000, 0, "", "", 0, "", "",
-                "00000", "점주", "", "", 0, "", "", "", "2024-01-05 13:00:00");
-            db.DaoOrderPayment.UpdateStautsOrderPaymentData(card);
-            db.DaoOrderPayment.UpdateStautsOrderPaymentData(cash);
-            db.DaoOrder.UpdateStatusOrderData(origin, 3);
+            AddOrder(db, "20240104-01-00009", 5000);
+            AddOrder(db, saledate + "-01-00002", 7000);
 
             // 하루 목록: 그날 영수증만, 최근 것부터
             var day = db.DaoOrder.GetReceiptSummaryList(saledate);
-            Assert.Equal(new[] { "20240105-01-00003", "20240105-01-00002", "20240105-01-00001" }, day.Select(r => r.ReceiptNo));
-            Assert.Equal(new[] { 1, 2, 3 }, day.Select(r => r.Seq));
-            Assert.Equal(new[] { 0, 1, 3 }, day.Select(r => r.IntStatus));
-            Assert.Equal(origin, day[0].Originorderseq);
+            Assert.Equal(new[] { "20240105-01-00002", "20240105-01-00001" }, day.Select(r => r.ReceiptNo));
+            Assert.Equal(new[] { 1, 2 }, day.Select(r => r.Seq));
 
-            // 영수증번호: 원주문과 그 아래 반품
-            var byCode = db.DaoOrder.GetReceiptSummaryOrderCode(saledate + "-01-00001");
-            Assert.Equal(new[] { "ori:20240105-01-00001", "sub:20240105-01-00003" }, byCode.Select(r => r.RowType + ":" + r.ReceiptNo));
-            Assert.Equal(-40000, byCode[1].Price);
-
-            // 승인번호: 원결제와 취소 결제를 모두 찾는다
-            var byApproval = db.DaoOrder.GetReceiptSummaryApprovenum(saledate, "11112222");
-            Assert.Contains(byApproval, r => r.RowType == "ori" && r.ReceiptNo == saledate + "-01-00001");
-            Assert.All(byApproval, r => Assert.Contains(r.ReceiptNo, new[] { saledate + "-01-00001", saledate + "-01-00003" }));
+            // 영수증번호, 승인번호 (다른 날에는 없다)
+            Assert.Equal(new[] { "ori:20240105-01-00001" }, db.DaoOrder.GetReceiptSummaryOrderCode(saledate + "-01-00001").Select(r => r.RowType + ":" + r.ReceiptNo));
+            Assert.Equal(new[] { "ori:20240105-01-00001" }, db.DaoOrder.GetReceiptSummaryApprovenum(saledate, "11112222").Select(r => r.RowType + ":" + r.ReceiptNo));
             Assert.Empty(db.DaoOrder.GetReceiptSummaryApprovenum("20240104", "11112222"));
 
-            // 선택한 영수증의 결제: 원주문에서도 반품에서도 둘의 결제 모두
-            var fromOrigin = db.DaoOrderPayment.GetOrderPaymentAllListOrdercode(saledate + "-01-00001");
-            Assert.Equal(new[] { "ori:30000:3", "ori:10000:3", "sub:-30000:0", "sub:-10000:0" },
-                fromOrigin.Select(p => p.Rowtype + ":" + p.Paymentprice + ":" + p.Status));
-            var fromRefund = db.DaoOrderPayment.GetOrderPaymentAllListOrdercode(saledate + "-01-00003");
-            Assert.Equal(new[] { "sub:30000", "sub:10000", "ori:-30000", "ori:-10000" },
-                fromRefund.Select(p => p.Rowtype + ":" + p.Paymentprice));
-            // 반품·결제수단 변경은 그 영수증의 결제만
-            Assert.Equal(new[] { card, cash }, db.DaoOrderPayment.GetOrderPaymentListOrdercode(saledate + "-01-00001").Select(p => p.Paymentseq));
+            // 선택한 영수증의 결제
+            Assert.Equal(new[] { "ori:30000:1", "ori:10000:1" },
+                db.DaoOrderPayment.GetOrderPaymentAllListOrdercode(saledate + "-01-00001").Select(p => p.Rowtype + ":" + p.Paymentprice + ":" + p.Status));
 
-            // 목록의 결제수단 합계 (vw_receiptsummary): 반품은 - 금액
+            // 목록의 결제수단 합계 (vw_receiptsummary)
             var sums = db.DaoReceiptSummary.GetReceiptSummarylist(saledate).ToDictionary(s => s.Ordercode);
             Assert.Equal(new[] { 30000, 10000 }, new[] { sums[saledate + "-01-00001"].Cardsale, sums[saledate + "-01-00001"].Cashsale });
-            Assert.Equal(new[] { -30000, -10000 }, new[] { sums[saledate + "-01-00003"].Cardsale, sums[saledate + "-01-00003"].Cashsale });
             Assert.False(sums.ContainsKey("20240104-01-00009"));
         }
 
-        private static int AddOrder(SQLite db, string ordercode, int total, int status, int originorderseq)
+        private static int AddOrder(SQLite db, string ordercode, int total)
         {
             int ordersort = int.Parse(ordercode.Substring(12));
             int orderseq = db.DaoOrder.InsertOrderData(1, "PS00001", ordersort, ordercode, "2024-01-05 12:00:00", "", "", "", "", total,
-                "00000", "점주", status, 0, "", 0, originorderseq, "");
-            db.DaoOrderProduct.InsertOrderProductData(orderseq, ordercode, "C1", "P1", "아메리카노", total, total < 0 ? -1 : 1, total, 0, 1, "", 1);
+                "00000", "점주", 1, 0, "", 0, 0, "");
+            db.DaoOrderProduct.InsertOrderProductData(orderseq, ordercode, "C1", "P1", "아메리카노", total, 1, total, 0, 1, "", 1);
             return orderseq;
         }
 

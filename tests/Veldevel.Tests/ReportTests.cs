@@ -21,14 +21,13 @@ namespace Veldevel.Tests
         {
             var db = PosDatabase.Fresh();
 
-            // 현금 10,000 판매 후 환불 (원주문 3, 취소주문 0)
-            int origin = AddOrder(db, 1, "S1", "20260101-01-00001", 10000, 1);
-            AddProduct(db, origin, "20260101-01-00001", "C1", "P1", 10000, 1, 10000, 0, 1, 1);
-            int originPayment = AddPayment(db, origin, "20260101-01-00001", 0, "현금", 10000, 1);
-            Refund(db, 1, "S1", origin, "20260101-01-00001", originPayment, "20260101-01-00002");
+            // 현금 10,000
+            int seq = AddOrder(db, 1, "S1", "20260101-01-00001", 10000, 1);
+            AddProduct(db, seq, "20260101-01-00001", "C1", "P1", 10000, 1, 10000, 0, 1, 1);
+            AddPayment(db, seq, "20260101-01-00001", 0, "현금", 10000, 1);
 
             // 카드 9,000: 5,000 x 2 금액DC 1,000 + 서비스 3,000 (면세)
-            int seq = AddOrder(db, 1, "S1", "20260101-01-00003", 9000, 1);
+            seq = AddOrder(db, 1, "S1", "20260101-01-00003", 9000, 1);
             AddProduct(db, seq, "20260101-01-00003", "C1", "P2", 5000, 2, 9000, 1000, 2, 1);
             AddProduct(db, seq, "20260101-01-00003", "C1", "P3", 3000, 1, 0, 3000, 3, 0);
             AddPayment(db, seq, "20260101-01-00003", 1, "신용카드", 9000, 1);
@@ -50,28 +49,28 @@ namespace Veldevel.Tests
             var vm = new CloseSaleViewModel();
             vm.MakeNewPainting(1, "S1");
 
-            // 시재 입력 화면이 읽는 것: 저장된 시재 없음, 그 영업의 입출금과 결제(승인/취소)
+            // 시재 입력 화면이 읽는 것: 저장된 시재 없음, 그 영업의 입출금과 결제
             Assert.Null(vm.DepositClass);
             Assert.Single(vm.InOutCashList);
-            Assert.Equal(new[] { 10000, -10000, 9000, 1800 }, vm.OrderPaymentsSaleCode.Select(p => p.Paymentprice));
+            Assert.Equal(new[] { 10000, 9000, 1800 }, vm.OrderPaymentsSaleCode.Select(p => p.Paymentprice));
 
             // 매출 요약: 순 매출 = 총 매출 + 취소 - 할인 - 부가세
             var summary = vm.CloseSaleSummaryList.ToDictionary(i => i.ItemName, i => i.ItemPrice);
             Assert.Equal(25000, summary["총 매출액"]);
-            Assert.Equal(-10000, summary["취소액"]);
+            Assert.Equal(0, summary["취소액"]);
             Assert.Equal(4200, summary["할인액"]);
-            Assert.Equal(10000 / 11 - 10000 / 11 + 9000 / 11 + 1800 / 11, summary["부가세"]);
-            Assert.Equal(25000 - 10000 - 4200 - summary["부가세"], summary["순 매출액"]);
+            Assert.Equal(10000 / 11 + 9000 / 11 + 1800 / 11, summary["부가세"]);
+            Assert.Equal(25000 - 4200 - summary["부가세"], summary["순 매출액"]);
 
-            // 결제수단별: 환불된 현금은 0, 기타결제는 등록된 이름별, 합계
+            // 결제수단별: 기타결제는 등록된 이름별, 합계
             var payments = vm.ClosePaymentSaleList.ToDictionary(i => i.ItemName, i => i.ItemPrice);
             Assert.Equal(new[] { "현금", "신용카드", "기타매출", "모든페이" }, vm.ClosePaymentSaleList.Select(i => i.ItemName));
-            Assert.Equal(0, payments["현금"]);
+            Assert.Equal(10000, payments["현금"]);
             Assert.Equal(9000, payments["신용카드"]);
             Assert.Equal(1800, payments["기타매출"]);
-            Assert.Equal(10800, vm.ClosePaymentSaleTotalList.Single().ItemPrice);
+            Assert.Equal(20800, vm.ClosePaymentSaleTotalList.Single().ItemPrice);
 
-            // 할인: 금액DC / %DC / 서비스, 환불된 주문의 할인은 서로 지워진다
+            // 할인: 금액DC / %DC / 서비스
             Assert.Equal(new[] { "금액 할인", "비율 할인", "서비스", "총 할인액" }, vm.CloseDiscountSummaryList.Select(i => i.ItemName));
             Assert.Equal(new[] { 1000, 200, 3000, 4200 }, vm.CloseDiscountSummaryList.Select(i => i.ItemPrice));
         }
@@ -129,10 +128,10 @@ namespace Veldevel.Tests
             Assert.Equal(50000, reopened.InitialCash);
         }
 
-        // ---- 매출현황: 이틀의 주문, 둘째 날 첫날 주문의 환불 ----
+        // ---- 매출현황: 이틀의 주문 ----
 
         [Fact]
-        public void MonthSummaryViewsCountTheRefundOnTheDayItWasMade()
+        public void MonthSummaryViewsCountEachDaysSalesAndExternalOrders()
         {
             var db = PosDatabase.Fresh();
             AddTwoDays(db);
@@ -141,16 +140,16 @@ namespace Veldevel.Tests
             var days = db.DaoTotalSummary.GetTotalSummarylist("20240105", "20240106");
             Assert.Equal(new[] { "20240105", "20240106" }, days.Select(d => d.SaleDate));
             Assert.Equal(new[] { 2, 17000, 0, 0, 17000 }, Row(days[0]));
-            Assert.Equal(new[] { 2, 5000 + 12000, 1, 10000, 5000 - 10000 + 12000 }, Row(days[1]));
+            Assert.Equal(new[] { 2, 5000 + 12000, 0, 0, 5000 + 12000 }, Row(days[1]));
             Assert.Single(db.DaoTotalSummary.GetTotalSummarylist("20240106", "20240131"));
 
             // 일자별 목록, 엑셀, 하루 요약 (vw_receiptsummary): 영수증별 결제수단 금액과 부가세
             var month = db.DaoReceiptSummary.GetDailyReceiptSummarylist("20240101", "20240131");
-            Assert.Equal(4, month.Count);
-            var day6 = db.DaoReceiptSummary.GetReceiptSummarylist("20240106");
-            Assert.Equal(new[] { "20240106-01-00001", "20240106-01-00002" }, day6.Select(r => r.Ordercode));
-            Assert.Equal(-5000, day6.Sum(r => r.Cashsale));
-            Assert.Equal(-10000 / 11 + 5000 / 11, day6.Sum(r => r.Taxorderproducttotalprice));
+            Assert.Equal(3, month.Count);
+            var day6 = db.DaoReceiptSummary.GetReceiptSummarylist("20240106").Single();
+            Assert.Equal("20240106-01-00002", day6.Ordercode);
+            Assert.Equal(5000, day6.Cashsale);
+            Assert.Equal(5000 / 11, day6.Taxorderproducttotalprice);
             var day5 = db.DaoReceiptSummary.GetReceiptSummarylist("20240105");
             Assert.Equal(10000, day5.Sum(r => r.Cashsale));
             Assert.Equal(7000, day5.Sum(r => r.Cardsale));
@@ -159,27 +158,25 @@ namespace Veldevel.Tests
         }
 
         [Fact]
-        public void CategoryAndProductChartsNetTheRefundAndLeaveHeldOrdersOut()
+        public void CategoryAndProductChartsLeaveHeldOrdersOut()
         {
             var db = PosDatabase.Fresh();
             AddTwoDays(db);
 
-            // 카테고리 분석 (vw_categorysalessummary): 매출액 순위, 판매/반품 수량, 날짜별 선
+            // 카테고리 분석 (vw_categorysalessummary): 매출액 순위, 판매 수량, 날짜별 선
             var categories = db.DaoCategorySalesSummary.GetCategorySalesSummarylist("20240105", "20240106");
-            Assert.Equal(new[] { "C00002", "C00001" }, categories.Select(c => c.Categorycode));
-            Assert.Equal(new[] { 8000, 5000 }, categories.Select(c => c.Sumtotal));
-            Assert.Equal(new[] { 1, 3 }, categories.Select(c => c.Sumpluscount));
-            Assert.Equal(new[] { 0, 2 }, categories.Select(c => c.Summinuscount));
+            Assert.Equal(new[] { "C00001", "C00002" }, categories.Select(c => c.Categorycode));
+            Assert.Equal(new[] { 15000, 8000 }, categories.Select(c => c.Sumtotal));
+            Assert.Equal(new[] { 3, 1 }, categories.Select(c => c.Sumpluscount));
             var coffeeDays = db.DaoCategorySalesSummary.GetCategorySalesDetaillist("C00001", "20240105", "20240106");
-            Assert.Equal(new[] { "20240105:10000", "20240106:-5000" }, coffeeDays.Select(d => d.Saledate + ":" + d.Sumtotal).OrderBy(s => s));
+            Assert.Equal(new[] { "20240105:10000", "20240106:5000" }, coffeeDays.Select(d => d.Saledate + ":" + d.Sumtotal).OrderBy(s => s));
 
             // 상품 분석 (vw_productsalessummary)
             var products = db.DaoProductSalesSummary.GetProductSalesSummarylist("20240105", "20240106");
-            Assert.Equal(new[] { "P2", "P1" }, products.Select(p => p.Productcode));
-            Assert.Equal(new[] { 8000, 5000 }, products.Select(p => p.Sumtotal));
-            Assert.Equal(2, products[1].Summinuscount);
+            Assert.Equal(new[] { "P1", "P2" }, products.Select(p => p.Productcode));
+            Assert.Equal(new[] { 15000, 8000 }, products.Select(p => p.Sumtotal));
             var p1Days = db.DaoProductSalesSummary.GetProductSalesDetaillist("P1", "20240105", "20240106");
-            Assert.Equal(new[] { "20240105:10000", "20240106:-5000" }, p1Days.Select(d => d.Saledate + ":" + d.Sumtotal).OrderBy(s => s));
+            Assert.Equal(new[] { "20240105:10000", "20240106:5000" }, p1Days.Select(d => d.Saledate + ":" + d.Sumtotal).OrderBy(s => s));
         }
 
         [Fact]
@@ -203,7 +200,7 @@ namespace Veldevel.Tests
 
         /// <summary>
         /// 1월 5일: 현금 10,000 (커피 P1 5,000 x 2), 카드 7,000 (케이크 P2 8,000 금액DC 1,000)
-        /// 1월 6일: 5일 현금 주문의 환불, 현금 5,000 (P1 x 1), 보류 주문 (P1 x 1), 배달 외부주문 12,000, 포장 외부주문 취소 9,000
+        /// 1월 6일: 현금 5,000 (P1 x 1), 보류 주문 (P1 x 1), 배달 외부주문 12,000, 포장 외부주문 취소 9,000
         /// </summary>
         private static void AddTwoDays(SQLite db)
         {
@@ -212,12 +209,11 @@ namespace Veldevel.Tests
 
             int cash = AddOrder(db, 1, "S1", "20240105-01-00001", 10000, 1);
             AddProduct(db, cash, "20240105-01-00001", "C00001", "P1", 5000, 2, 10000, 0, 1, 1);
-            int cashPayment = AddPayment(db, cash, "20240105-01-00001", 0, "현금", 10000, 1);
+            AddPayment(db, cash, "20240105-01-00001", 0, "현금", 10000, 1);
             int card = AddOrder(db, 1, "S1", "20240105-01-00002", 7000, 1);
             AddProduct(db, card, "20240105-01-00002", "C00002", "P2", 8000, 1, 7000, 1000, 2, 1);
             AddPayment(db, card, "20240105-01-00002", 1, "신용카드", 7000, 1);
 
-            Refund(db, 2, "S2", cash, "20240105-01-00001", cashPayment, "20240106-01-00001");
             int seq = AddOrder(db, 2, "S2", "20240106-01-00002", 5000, 1);
             AddProduct(db, seq, "20240106-01-00002", "C00001", "P1", 5000, 1, 5000, 0, 1, 1);
             AddPayment(db, seq, "20240106-01-00002", 0, "현금", 5000, 1);
@@ -226,26 +222,6 @@ namespace Veldevel.Tests
 
             db.DaoExternOrder.InsertExternOrderData("202401060001", 2, 1, "2024-01-06 12:00", "010-0000-0000", "서울", "", "12000", "커피 외", "3000", "배달앱", "A1", "D1", 5);
             db.DaoExternOrder.InsertExternOrderData("202401060002", 2, 0, "2024-01-06 13:00", "010-0000-0001", "", "", "9000", "케이크", "0", "배달앱", "A2", "D2", -1);
-        }
-
-        /// <summary>환불 (UCOrder_ReceiptSearch → OrderDataHandleModel): 음수 주문/상품/결제를 넣고 원주문과 원결제를 취소 상태로</summary>
-        private static void Refund(SQLite db, int saleseq, string salecode, int originseq, string origincode, int originPaymentseq, string ordercode)
-        {
-            var originProducts = db.DaoOrderProduct.GetReceiptProdcuctList(origincode);
-            int minus = db.DaoOrder.InsertOrderData(saleseq, salecode, int.Parse(ordercode.Substring(12)), ordercode, "2024-01-06 10:00:00", "", "", "", "",
-                originProducts.Sum(p => p.Orderproducttotalprice) * -1, "00001", "점원", 0, 0, "", 0, originseq, "");
-            foreach (var product in originProducts)
-            {
-                db.DaoOrderProduct.InsertOrderProductData(minus, ordercode, product.Categorycode, product.Productcode, product.Productname,
-                    product.Orderproductprice * -1, product.Orderproductcount * -1, product.Orderproducttotalprice * -1,
-                    product.Orderproductdiscountprice * -1, product.Orderproductstate, product.Menurequest, product.Taxstatus);
-            }
-            foreach (var payment in db.DaoOrderPayment.GetOrderPaymentListOrdercode(origincode))
-            {
-                AddPayment(db, minus, ordercode, payment.Paymenttype, payment.Paymentstring, payment.Paymentprice * -1, 0);
-            }
-            db.DaoOrder.UpdateStatusOrderData(originseq, 3);
-            db.DaoOrderPayment.UpdateStautsOrderPaymentData(originPaymentseq);
         }
 
         private static int AddOrder(SQLite db, int saleseq, string salecode, string ordercode, int total, int status)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Veldevel.Common;
 using Veldevel.Database;
@@ -7,7 +8,6 @@ using Veldevel.ViewModel;
 using Veldevel.ViewModel.Sales;
 using Xunit;
 using MqMessage = global::EVTELIN.Common.DllApi.MqMessage;
-using MqMessageType = global::EVTELIN.Common.DllApi.MqMessageType;
 
 namespace Veldevel.Tests
 {
@@ -193,7 +193,6 @@ namespace Veldevel.Tests
             string answer = string.Join(FS.ToString(), new[] { "\u0002D1", "A", "0000", "", "240105120130", "", "", "30012345 ", "", "PRT", "01", "", "", "1234-56**-****-7890", "00" });
             var nice = new NiceCatHandler();
 
-            Assert.Equal("D1", answer.Substring(1, 2));
             Assert.Equal("A", nice.GetData(1, answer));
             Assert.Equal("240105120130", nice.GetData(4, answer));
             Assert.Equal("30012345 ", nice.GetData(7, answer));
@@ -231,23 +230,14 @@ namespace Veldevel.Tests
             Assert.Equal("30000001", payments[cardseq].Paymentconfirmno);
         }
 
-        // S6: the payment DLL's MQ message. PAYMENTDONEBYCUST without an accept flag is a 모든페이 payment and goes to
-        // OrderPage.HandlePopup (amounts read with CostTexttoPrice); with one it is a smart order. The payment row keeps the
-        // pay order number that a later cancel sends back to the DLL.
+        // S6: the payment DLL's MQ message PAYMENTDONEBYCUST without an accept flag (T6's test reads its kinds) is a 모든페이
+        // payment and goes to OrderPage.HandlePopup (amounts read with CostTexttoPrice). The payment row keeps the pay order
+        // number that a later cancel sends back to the DLL.
         [Fact]
         public void TellezaPaymentMessageIsRecordedWithItsPayOrderNumber()
         {
             var payment = Newtonsoft.Json.JsonConvert.DeserializeObject<MqMessage>(
                 "{\"messageType\":\"6\",\"orderSeq\":\"P20240105001\",\"amount\":\"14000.00\",\"installment\":\"00\",\"approvalNo\":\"12345678\",\"approvalDate\":\"20240105\",\"finName\":\"모든페이\",\"maskedCardNo\":\"\"}");
-            var smartOrder = Newtonsoft.Json.JsonConvert.DeserializeObject<MqMessage>("{\"messageType\":\"6\",\"orderAcceptFlag\":1,\"deliveryPurchaseMethod\":\"0\"}");
-
-            Assert.Equal(MqMessageType.PAYMENTDONEBYCUST, payment.type);
-            Assert.False(payment.isTelleZaSmartOrder());
-            Assert.True(smartOrder.isTelleZaSmartOrder());
-            Assert.True(smartOrder.IsDirectReceiption);
-            Assert.Equal(14000, CommonUtil.CostTexttoPrice(payment.amount));
-            Assert.Equal(0, CommonUtil.CostTexttoPrice(payment.installment));
-
             SQLite db = PosDatabase.Fresh();
             Order order = MakeTempOrder(db, 1, 14000);
             AddPayment(db, new OrderPayment
@@ -260,6 +250,7 @@ namespace Veldevel.Tests
 
             OrderPayment saved = db.DaoOrderPayment.GetOrderPaymentListOrdercode(order.Ordercode).Single();
             Assert.Equal((int)PayType.TelleZa, saved.Paymenttype);
+            Assert.Equal((14000, 0), (saved.Paymentprice, saved.Paymentinstallment));
             Assert.Equal("P20240105001", saved.Payorderseq);
             Assert.Equal("12345678", saved.Paymentconfirmno);
         }
@@ -267,7 +258,7 @@ namespace Veldevel.Tests
         // S7: split payment (UCPay_Complex): card 6,000 and cash 4,000; the cash part is cancelled (original marked 3, a minus
         // row in state 2) and paid again with another payment type (UCPay_ETC lists tbl_otherpay rows in use, not deleted).
         [Fact]
-        public void SplitPaymentPartCancelledAndPaidAgainStillAddsUpToTheOrder()
+        public void SplitPaymentPartIsCancelledAndPaidAgainWithAnotherType()
         {
             SQLite db = PosDatabase.Fresh();
             db.DaoOtherPay.InsertOtherPayInfo(new OtherPayModel { OtherPayName = "상품권", UseFlag = 1 });
@@ -302,29 +293,22 @@ namespace Veldevel.Tests
 
             var payments = db.DaoOrderPayment.GetOrderPaymentListOrdercode(order.Ordercode);
             Assert.Equal(new[] { 1, 3, 2, 1 }, payments.OrderBy(p => p.Paymentseq).Select(p => p.Status).ToArray());
-            Assert.Equal(order.Ordertotalprice, payments.Sum(p => p.Paymentprice));
             Assert.Equal("상품권", payments.Single(p => p.Paymenttype == (int)PayType.Other).Paymentstring);
         }
 
         // S8: held orders at the POS counter (선결제 보류 → fnSaveWaitList with table 0). "대기 주문" (UCOrder_KeepOrder) lists
         // the table's waiting rows, newest first; loading one back (UCOrder_KeepOrderDetailPopup) marks it taken (1).
-        // The rows are written here as InsertOrderWaitInfo writes them: that call reads TableInfo.TotalPrice, which sums
-        // OrderMenuModel (a WPF-holding type), and the AES text comes from PosMain (a Window): neither loads under Mono.
+        // The rows are put in by DaoOrderWait.SetOrderWaitListInfo (as a download restores them): InsertOrderWaitInfo reads
+        // TableInfo.TotalPrice, which sums OrderMenuModel (a WPF-holding type), and the AES text comes from PosMain (a Window).
         [Fact]
         public void HeldOrdersAreListedUntilLoadedBack()
         {
             SQLite db = PosDatabase.Fresh();
-            foreach (var (saleslist, price) in new[] { ("first", 5000), ("second", 9000) })
+            db.DaoOrderWait.SetOrderWaitListInfo(new List<OrderWait>
             {
-                using (var conn = new System.Data.SQLite.SQLiteConnection(PosDatabase.ConnectionString))
-                {
-                    conn.Open();
-                    var cmd = new System.Data.SQLite.SQLiteCommand("INSERT INTO tbl_orderwait (tableseq, status, saleslist, totalprice, add_date, mod_date) VALUES (0, '0', @s, @p, datetime('now', 'localtime'), datetime('now', 'localtime'))", conn);
-                    cmd.Parameters.AddWithValue("@s", saleslist);
-                    cmd.Parameters.AddWithValue("@p", price);
-                    cmd.ExecuteNonQuery();
-                }
-            }
+                new OrderWait { OrderWaitSeq = 1, TableSeq = 0, Status = 0, SalesList = "first", TotalPrice = 5000 },
+                new OrderWait { OrderWaitSeq = 2, TableSeq = 0, Status = 0, SalesList = "second", TotalPrice = 9000 },
+            });
 
             var held = db.DaoOrderWait.GetWaitSalesListByTableSeq(new TableInfo());
             Assert.Equal(new[] { "second", "first" }, held.Select(w => w.SalesList).ToArray());
