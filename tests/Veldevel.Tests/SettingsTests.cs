@@ -14,8 +14,8 @@ namespace Veldevel.Tests
     /// <summary>
     /// Settings and master data (SystemConfig's tabs), where their path runs through the Daos: each test follows the
     /// screen's own sequence of Dao calls on the POS database (PosDatabase.Fresh()) and checks the rows it writes and
-    /// the rows it hands to the upload. The uploads and downloads themselves (ServerAPIHandler) name WPF types and
-    /// can't run under Mono; the download test feeds the server's answer to the Daos as the download callback does.
+    /// the rows it hands to the upload. ServerAPIHandler's senders name WPF types: the uploads and downloads go to the
+    /// stand-in server through LoginTests.Send, and the answers are fed to the Daos as the download callbacks do.
     /// </summary>
     public class ProductSettingTests
     {
@@ -205,8 +205,7 @@ namespace Veldevel.Tests
                 Assert.True(LoginTests.Send<SV_RES_17>(ServerAPIHandler.SERVERAPIName.API_UPLOAD_POSORDER,
                     new SV_REQ_17 { OrderList = db.DaoOrder.GetOrderListAll(), OrderproductList = db.DaoOrderProduct.GetReceiptProdcuctListAll() }).isSuccess());
 
-                string[] date = "2026-12-10 ~ 2026-12-10".Replace(" ", "").Replace("-", "").Split('~');
-                var res = LoginTests.Send<SV_RES_30>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSORDER, new SV_REQ_30 { startdate = date[0], enddate = date[1] });
+                var res = LoginTests.Send<SV_RES_30>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSORDER, new SV_REQ_30 { startdate = "20261210", enddate = "20261210" });
                 db = PosDatabase.Fresh();
                 db.DaoOrder.SetOrderListInfo(res.OrderList);
                 db.DaoOrderProduct.SetOrderProductListInfo(res.OrderproductList);
