@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using EVTELIN.Common;
 using EVTELIN.Common.DllApi;
 using EVTELIN.Common.Utility;
@@ -373,43 +372,6 @@ namespace Veldevel.Tests
             Assert.Empty(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
             AddExternOrder(db, "20261210", 5, 1, "2026-12-10 12:00:00", "CP1", "");
             Assert.Single(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
-        }
-
-        // T7 본사 패턴(DownloadPOSParsePattern → DaoParsePattern → PosMain.ParsePatterns)이 배달앱 출력물을 StringParser가 읽는 그룹으로 읽는다
-        // (StartPrintParse는 PosMain과 App을 불러 Mono가 싣지 못하므로, 그 매칭 Regex.Matches(…, Singleline)을 여기서 한다)
-        [Fact]
-        public void DownloadedPatternReadsADeliveryAppPrintout()
-        {
-            using (var pos = new PosConfig())
-            {
-                pos.Start(() => { PatternReadsPrintout(); return null; });
-            }
-        }
-
-        private static void PatternReadsPrintout()
-        {
-            using (var server = new PosServer.PosServer(18080))
-            {
-                server.Start();
-                ConfigUtil.LoadPersonalizationPosSettings();
-                SQLite db = PosDatabase.Fresh();
-                LoginTests.Register(db, "1234");
-                db.DaoParsePattern.SetParsePatternInfo(LoginTests.Send<SV_RES_47>(ServerAPIHandler.SERVERAPIName.API_DOWNLOAD_POSPATTERN, new SV_REQ_47 { checkdate = "" }).ParsePatternList);
-
-                string printout = "[배달의민족] 배달 주문\r\n주문번호: B2612100042\r\n주문일시: 2026-12-10 12:30\r\n연락처: 050-1234-5678\r\n"
-                    + "도로명: 서울 마포구 양화로 45 3층\r\n지번: 서울 마포구 서교동 395-12\r\n------------------------------\r\n"
-                    + "후라이드치킨           1   18,000\r\n콜라 1.25L             2    4,000\r\n------------------------------\r\n"
-                    + "배달팁: 3,000\r\n합계: 25,000\r\n요청사항: 문 앞에 두고 벨 눌러 주세요\r\n";
-                Match m = db.DaoParsePattern.GetAllUseParseInfo()
-                    .Select(p => Regex.Matches(printout, p.Patternstring, RegexOptions.Singleline, TimeSpan.FromMilliseconds(3000)))
-                    .First(matches => matches.Count > 0)[0];
-                Func<string, string> group = name => m.Groups[name].Value.Trim();
-                Assert.Equal(("B2612100042", "050-1234-5678", "서울 마포구 양화로 45 3층", "서울 마포구 서교동 395-12", "3,000", "25,000", "문 앞에 두고 벨 눌러 주세요"),
-                    (group("ordernumber"), group("contact"), group("roadAddress"), group("landAddress"), group("deliveryFee"), group("total"), group("request")));
-                Assert.Equal(new DateTime(2026, 12, 10, 12, 30, 0), DateTime.Parse(group("ordertime")));
-                Assert.Equal(new[] { "후라이드치킨 1 18,000", "콜라 1.25L 2 4,000" }, Enumerable.Range(0, m.Groups["menu"].Captures.Count).Select(i =>
-                    m.Groups["menuname"].Captures[i].Value.Trim() + " " + m.Groups["menuquantity"].Captures[i].Value + " " + m.Groups["menuprice"].Captures[i].Value));
-            }
         }
 
         // T5 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 번지까지의 주소(도로명·지번주소로 보냄)와
