@@ -51,6 +51,11 @@ namespace Updater
         {
             try
             {
+                if (s.Cancelled)
+                    throw new OperationCanceledException();
+                if (s.Error != null)
+                    throw s.Error;
+
                 var proc = new Process();
                 var info = new ProcessStartInfo();
 
