@@ -80,6 +80,8 @@ namespace Veldevel.Common
                             foundChild = (T)child;
                             break;
                         }
+                        foundChild = FindChildByType<T>(child, type);
+                        if (foundChild != null) break;
                         continue;
                     }
 
@@ -147,6 +149,8 @@ namespace Veldevel.Common
                             foundChild = (T)child;
                             break;
                         }
+                        foundChild = FindChild<T>(child, childName);
+                        if (foundChild != null) break;
                         continue;
                     }
 
