@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 using Veldevel.Database;
+using Veldevel.Database.Model;
 using Xunit;
 
 namespace Veldevel.Tests
@@ -89,6 +90,21 @@ namespace Veldevel.Tests
 
             db.DaoUploadData.UpdateUploadData(receipt);
             Assert.Single(db.DaoUploadData.GetUploadList(), u => u.Uploadseq == externOrder);
+        }
+
+        // A statement that fails (a NOT NULL column left empty) leaves the Dao's shared connection closed, so the
+        // option and product screens' next save still goes through.
+        [Fact]
+        public void AFailedStatementLeavesTheDaosConnectionUsable()
+        {
+            var db = PosDatabase.Fresh();
+            Assert.ThrowsAny<SQLiteException>(() => db.DaoOption.ExcuteNonQuery("INSERT INTO tbl_option (optionname, optionhash) VALUES (NULL, 'h')"));
+            db.DaoOption.SetOptionInfo(new ProductOption { Optionseq = 1, Optioncode = "O00001", Optionname = "샷", Optionhash = "h" });
+            Assert.Single(db.DaoOption.GetAllTableOptionInfo());
+
+            Assert.ThrowsAny<SQLiteException>(() => db.DaoProduct.ExcuteNonQuery("INSERT INTO tbl_product (productname) VALUES (NULL)"));
+            db.DaoProduct.SetProductInfo(new Product { ProductSeq = 1, CategorySeq = 1, CategoryCode = "C00001", ProductCode = "P00001", ProductName = "아메리카노" });
+            Assert.Single(db.DaoProduct.GetAllProductInfo());
         }
     }
 }

@@ -207,6 +207,11 @@ namespace Veldevel.Database.Dao
                 index++;
             }
 
+            if (index == 0)
+            {
+                return;
+            }
+
             string str = strQuery.ToString();
             if(str.Length > 0)
             {
@@ -305,12 +310,18 @@ namespace Veldevel.Database.Dao
             {
                 _connection.Open();
 
-                using (SQLiteCommand cmd = new SQLiteCommand(strQuery, _connection))
+                try
                 {
-                    cmd.Parameters.AddRange(parameters);
-                    result = cmd.ExecuteNonQuery();
+                    using (SQLiteCommand cmd = new SQLiteCommand(strQuery, _connection))
+                    {
+                        cmd.Parameters.AddRange(parameters);
+                        result = cmd.ExecuteNonQuery();
+                    }
                 }
-                _connection.Close();
+                finally
+                {
+                    _connection.Close();
+                }
             }
 
             return result;
@@ -329,6 +340,8 @@ namespace Veldevel.Database.Dao
             {
                 _connection.Open();
 
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(strQuery, _connection))
                 {
                 cmd.Parameters.AddRange(parameters);
@@ -379,8 +392,11 @@ namespace Veldevel.Database.Dao
 
                 }
                 }
-
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
 
 
