@@ -218,6 +218,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     "businessnamestring = @businessnamestring, businessnostring = @businessnostring, businessownerstring = @businessownerstring, businesstelnostring = @businesstelnostring, businessaddressstring = @businessaddressstring, mod_date = DATETIME('now', 'localtime')"
@@ -231,7 +233,11 @@ namespace Veldevel.Database.Dao
                     cmd.Parameters.AddWithValue("@businessaddressstring", businessaddressstring ?? string.Empty);
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
 
@@ -240,6 +246,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     "foodsourcestring = @foodsourcestring, mod_date = DATETIME('now', 'localtime')"
@@ -249,7 +257,11 @@ namespace Veldevel.Database.Dao
                     cmd.Parameters.AddWithValue("@foodsourcestring", foodsourcestring ?? string.Empty);
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
 
@@ -258,6 +270,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     $"autofinishflag = '{posSystem.Autofinishflag}' , mod_date = DATETIME('now', 'localtime')"
@@ -266,7 +280,11 @@ namespace Veldevel.Database.Dao
                 {
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
         public void SetPOSSystemAutoFinishTime(POSSystem posSystem)
@@ -274,6 +292,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     "autofinishtime = @autofinishtime, mod_date = DATETIME('now', 'localtime') "
@@ -283,7 +303,11 @@ namespace Veldevel.Database.Dao
                     cmd.Parameters.AddWithValue("@autofinishtime", posSystem.Autofinishtime ?? string.Empty);
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
 
@@ -292,6 +316,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     $"cashdrawerflag = '{posSystem.Cashdrawerflag}' , cashdrawerport = @cashdrawerport, cashdrawerbaudrate = @cashdrawerbaudrate, mod_date = DATETIME('now', 'localtime') "
@@ -302,7 +328,11 @@ namespace Veldevel.Database.Dao
                     cmd.Parameters.AddWithValue("@cashdrawerbaudrate", posSystem.Cashdrawerbaudrate ?? string.Empty);
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
 
@@ -311,6 +341,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand cmd = new SQLiteCommand(
                     "UPDATE tbl_system SET " +
                     $"shoptype = '{posSystem.Shoptype}' , mod_date = DATETIME('now', 'localtime') "
@@ -319,7 +351,11 @@ namespace Veldevel.Database.Dao
                 {
                     cmd.ExecuteNonQuery();
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
         }
 
