@@ -332,17 +332,36 @@ namespace Veldevel.Common
         [DllImport("SMTVCatAgentDLL.dll", CharSet = CharSet.Ansi)]
         internal static extern int SMTBase64EncDec(int nType, int nDataType, string strInData,int nInputLen, string strPath, StringBuilder strOutData);
 
-        [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
-        internal static extern void Sleep(long dwMilliseconds);
+        [DllImport("kernel32.dll", CharSet = CharSet.Ansi, EntryPoint = "Sleep")]
+        private static extern void NativeSleep(uint dwMilliseconds);
+        internal static void Sleep(long dwMilliseconds)
+        {
+            NativeSleep(unchecked((uint)dwMilliseconds));
+        }
         #endregion
 
             #region API
-            [DllImport("advapi32.dll", CharSet = CharSet.Ansi)]
-            internal static extern long RegCloseKey(long hKey);
+            private static IntPtr ToHKey(long hKey)
+            {
+                return new IntPtr(unchecked((int)hKey));
+            }
+            [DllImport("advapi32.dll", CharSet = CharSet.Ansi, EntryPoint = "RegCloseKey")]
+            private static extern int NativeRegCloseKey(IntPtr hKey);
+            internal static long RegCloseKey(long hKey)
+            {
+                return NativeRegCloseKey(ToHKey(hKey));
+            }
             [DllImport("advapi32.dll", CharSet = CharSet.Ansi)]
             internal static extern long RegOpenKey(long hKey, string lpSubKey, ref long phkResult);
-            [DllImport("advapi32.dll", CharSet = CharSet.Ansi)]
-            internal static extern int RegOpenKeyEx(long hKey, string lpSubKey, long ulOptions, long samDesired, ref long phkResult);
+            [DllImport("advapi32.dll", CharSet = CharSet.Ansi, EntryPoint = "RegOpenKeyEx")]
+            private static extern int NativeRegOpenKeyEx(IntPtr hKey, string lpSubKey, uint ulOptions, uint samDesired, out IntPtr phkResult);
+            internal static int RegOpenKeyEx(long hKey, string lpSubKey, long ulOptions, long samDesired, ref long phkResult)
+            {
+                IntPtr result;
+                int status = NativeRegOpenKeyEx(ToHKey(hKey), lpSubKey, unchecked((uint)ulOptions), unchecked((uint)samDesired), out result);
+                phkResult = result.ToInt64();
+                return status;
+            }
             [DllImport("advapi32.dll", CharSet= CharSet.Ansi)]
             internal static extern int RegEnumValue(long hKey, long dwIndex, string lpValueName, ref long lpcbValueName, long lpReserved, ref long lpType, ref byte[] lpData, ref long lpcbData);
         #endregion
