@@ -185,6 +185,10 @@ namespace Veldevel.Tests
             Assert.Contains("일회용 수저, 포크" + new string(' ', 17) + "필요해요", lines);
             Assert.Contains("배달원 요청사항" + new string(' ', 12) + "조심히 와주세요", lines);
             Assert.DoesNotContain(lines, l => l.StartsWith("사장님 요청사항"));
+
+            // 라이더 정보가 없는 주문도 찍히고, 수저는 "괜찮아요"
+            menuOrder.Rider = null;
+            Assert.Contains("일회용 수저, 포크" + new string(' ', 17) + "괜찮아요", Printed(new ReceiptPrintHandler().MakeRiderSheetPrint(menuOrder, new PrinterItem { PrinterCommand = "EPSON" }).data));
         }
 
         // 돈통: 프린터에 연결된 돈통(TestDrawerKick)과 돈통 포트(CashDrawerKick) 모두 ESC p 0 (2번 핀), 올림·절단 없이

@@ -275,7 +275,7 @@ namespace Veldevel.Common
                 builder.PrintLine(StringHandler.CenterPadPrintString("사장님 요청사항", menuOrder.ToOwner));
                 builder.PrintLine("------------------------------------------");
             }
-            builder.PrintLine(StringHandler.CenterPadPrintString("일회용 수저, 포크",menuOrder.Rider.SpoonFlag == 1 ? "필요해요" : "괜찮아요"));
+            builder.PrintLine(StringHandler.CenterPadPrintString("일회용 수저, 포크",menuOrder.Rider != null && menuOrder.Rider.SpoonFlag == 1 ? "필요해요" : "괜찮아요"));
             builder.PrintLine("------------------------------------------");
             if (menuOrder.Rider != null && menuOrder.Rider.ToRider != null && menuOrder.Rider.ToRider != "")
             {
@@ -1857,7 +1857,7 @@ namespace Veldevel.Common
                         builder.FontNormal();
                         builder.PrintLine("------------------------------------------");
                     }
-                    builder.PrintLine(StringHandler.CenterPadPrintString("일회용 수저, 포크", rider.SpoonFlag == 1 ? "필요해요" : "괜찮아요"));
+                    builder.PrintLine(StringHandler.CenterPadPrintString("일회용 수저, 포크", rider != null && rider.SpoonFlag == 1 ? "필요해요" : "괜찮아요"));
                     builder.FontNormal();
                     builder.PrintLine("==========================================");
                 }
@@ -2215,6 +2215,8 @@ namespace Veldevel.Common
 
         public void timer_Elapsed(Object sender, ElapsedEventArgs e)
         {
+            lock (this.PrintJobs)
+            {
             if (this.PrintJobs.Count > 0)
             {
                 foreach (PrintJob job in this.PrintJobs.Keys.ToList())
@@ -2230,6 +2232,7 @@ namespace Veldevel.Common
                     this.timer.Stop();
                     this.istimerstart = false;
                 }
+            }
             }
         }
 
@@ -2249,16 +2252,21 @@ namespace Veldevel.Common
         {
             PrintJob printJob = new PrintJob(prints, item);
 
-            if (!this.PrintJobs.ContainsKey(printJob))
+            lock (this.PrintJobs)
             {
-                this.PrintJobs.Add(printJob, 0);
-            }
+                if (!this.PrintJobs.ContainsKey(printJob))
+                {
+                    this.PrintJobs.Add(printJob, 0);
+                }
 
-            TimerStart();
+                TimerStart();
+            }
         }
 
         public void DoPrintJob(byte[] prints, PrinterItem item)
         {
+            lock (this.PrintJobs)
+            {
             bool isAdded = false;
             foreach (PrintJob job in this.PrintJobs.Keys)
             {
@@ -2320,18 +2328,22 @@ namespace Veldevel.Common
             {
                 AddPrintJob(prints, item);
             }
+            }
         }
 
         public void RemovePrintJob(byte[] prints, PrinterItem item)
         {
-            if (this.PrintJobs.Count > 0)
+            lock (this.PrintJobs)
             {
-                foreach (PrintJob job in this.PrintJobs.Keys)
+                if (this.PrintJobs.Count > 0)
                 {
-                    if (job.printdata == prints && job.printitem == item)
+                    foreach (PrintJob job in this.PrintJobs.Keys)
                     {
-                        this.PrintJobs.Remove(job);
-                        break;
+                        if (job.printdata == prints && job.printitem == item)
+                        {
+                            this.PrintJobs.Remove(job);
+                            break;
+                        }
                     }
                 }
             }
