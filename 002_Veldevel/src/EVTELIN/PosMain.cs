@@ -1371,7 +1371,7 @@ namespace Veldevel
                 }
                 else if (!res.menuOrder.IsDelivery)
                 {
-                    Veldevel.Database.Model.Table needmatchtable = SQLite.Instance().DaoNeedMatchOrder.GetTablesByPayOrderSeq(res.menuOrder.OrderSeq).FirstOrDefault();
+                    Veldevel.Database.Model.Table needmatchtable = SQLite.Instance().DaoNeedMatchOrder.GetTablesByPayOrderSeq(res.menuOrder.OrderSeq)?.FirstOrDefault();
 
                     if (needmatchtable != null)
                     {
@@ -1468,6 +1468,7 @@ namespace Veldevel
                 }
 
                 ObservableCollection<OrderMenuModel> OrderOptionDetailList = new ObservableCollection<OrderMenuModel>();
+                optionprice = 0;
 
                 foreach (global::EVTELIN.Dto.Option option in menu.Options)
                 {
@@ -2279,7 +2280,8 @@ namespace Veldevel
             if (UploadFailQueue.Count > 0)
             {
                 int processed = 0;
-                while (UploadFailQueue.Any() && processed < UploadFailQueue.Count)
+                int total = UploadFailQueue.Count;
+                while (UploadFailQueue.Any() && processed < total)
                 {
                     processed++;
 
