@@ -18,17 +18,17 @@ namespace EVTELIN.ApiModel.Res
         private string _couponUseAmt;
         public string totalOrderAmt
         {
-            get { return _totalOrderAmt.Split('.').First(); }
+            get { return _totalOrderAmt?.Split('.').First(); }
             set { _totalOrderAmt = value; }
         }
         public string usableAmt
         {
-            get { return _usableAmt.Split('.').First(); }
+            get { return _usableAmt?.Split('.').First(); }
             set { _usableAmt = value; }
         }
         public string useAmt
         {
-            get { return _useAmt.Split('.').First(); }
+            get { return _useAmt?.Split('.').First(); }
             set { _useAmt = value; }
         }
         public string saveCnt { get; set; }
@@ -46,7 +46,7 @@ namespace EVTELIN.ApiModel.Res
         public string couponName { get; set; }
         public string couponUseAmt
         {
-            get { return _couponUseAmt.Split('.').First(); }
+            get { return _couponUseAmt?.Split('.').First(); }
             set { _couponUseAmt = value; }
         }
 
