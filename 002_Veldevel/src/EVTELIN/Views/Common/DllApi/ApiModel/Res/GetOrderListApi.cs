@@ -10,7 +10,7 @@ namespace EVTELIN.ApiModel.Res
         private string _totalPayAmt;
         public string totalPayAmt
         {
-            get { return _totalPayAmt.Split('.').First(); }
+            get { return _totalPayAmt?.Split('.').First(); }
             set { _totalPayAmt = value; }
         }
         public int totalPayCnt
