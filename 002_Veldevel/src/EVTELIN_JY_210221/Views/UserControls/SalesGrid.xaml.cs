@@ -36,7 +36,7 @@ namespace Veldevel.Views.UserControls
 
             SalesGrid grd = obj as SalesGrid;
 
-            string[] arrRows = grd.Rows.Split(new char[] { ',', ' ' });
+            string[] arrRows = grd.Rows.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string strRow in arrRows)
             {
@@ -60,7 +60,7 @@ namespace Veldevel.Views.UserControls
 
             SalesGrid grd = obj as SalesGrid;
 
-            string[] strCols = grd.Cols.Split(new char[] { ',', ' ' });
+            string[] strCols = grd.Cols.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (string sCol in strCols)
             {
