@@ -252,7 +252,7 @@ namespace Veldevel.Views.UserControls
         {
             //HasFocus 프로퍼티로 설정한 셋팅 할당
             if (HasFocus == true) SetInputFocus();
-            else Keyboard.ClearFocus();
+            else if (tbInput.IsKeyboardFocused) Keyboard.ClearFocus();
         }
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
