@@ -110,7 +110,7 @@ namespace Veldevel.ViewModel.Config
             {
                 this._PrinterPort = value;
 
-                if (value.Contains("COM"))
+                if (value != null && value.Contains("COM"))
                 {
                     if (BaudRate == null)
                         BaudRate = "9600";
