@@ -438,6 +438,12 @@ namespace Veldevel.Views.Popups
             catch (Exception ex)
             {
                 MakeLog.consoleLog(ex.ToString());
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    CommonPopup cp = new CommonPopup("경고", "카드 취소는 완료되었으나 취소 내역 저장에 실패하였습니다.");
+                    cp.Owner = Window.GetWindow(this);
+                    cp.ShowDialog();
+                }));
             }
         }
 
