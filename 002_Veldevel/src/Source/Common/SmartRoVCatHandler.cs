@@ -276,13 +276,13 @@ namespace Veldevel.Common
             string fileName = "SmartroVCatSetup.exe";
 
             Process proc = new Process();
-            proc.StartInfo.UseShellExecute = false;
+            proc.StartInfo.UseShellExecute = true;
             proc.StartInfo.CreateNoWindow = true;
             proc.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
             proc.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\exe\\" + fileName;
             proc.StartInfo.Verb = "runas";
-            proc.StartInfo.RedirectStandardOutput = true;
-            proc.StartInfo.RedirectStandardError = true;
+            proc.StartInfo.RedirectStandardOutput = false;
+            proc.StartInfo.RedirectStandardError = false;
             proc.Start();
         }
 
@@ -304,6 +304,9 @@ namespace Veldevel.Common
                 installvalue = install;
                 origincashnum = "";
                 sCashData = "";
+                cashnum = "";
+                originapprovenum = "";
+                originapprovedate = "";
 
                 int iRv = TransMain(1, item);
                 string str = string.Format("iRv = {0}", iRv);
@@ -330,6 +333,7 @@ namespace Veldevel.Common
                 originapprovedate = saledate;
                 origincashnum = "";
                 sCashData = "";
+                cashnum = "";
 
                 int iRv = TransMain(2, item);
                 string str = string.Format("iRv = {0}", iRv);
@@ -783,6 +787,8 @@ namespace Veldevel.Common
                     {
                         var STR = string.Format("MAKE FAIL !!! ({0})", iRv);
                         LOG(STR);
+                        item.ConnectFlag = false;
+                        SmartroVCommon.SMTDisconnect((String)peername);
                         return iRv;
                     }
 
@@ -798,6 +804,8 @@ namespace Veldevel.Common
 
                             if (nTradeType == 5)
                             {
+                                item.ConnectFlag = false;
+                                SmartroVCommon.SMTDisconnect((String)peername);
                                 return -1;
                             }
 
