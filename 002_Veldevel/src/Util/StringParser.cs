@@ -190,7 +190,7 @@ namespace Veldevel.Common
                                     int sep = roadAddress.IndexOf("\r\n");
                                     if (sep > 0)
                                     {
-                                        roadAddress = roadAddress.Substring(0, sep - 1);
+                                        roadAddress = roadAddress.Substring(0, sep);
                                     }
                                 }
                                 if (!string.IsNullOrEmpty(match.Groups["landAddress"].Value))
@@ -199,7 +199,7 @@ namespace Veldevel.Common
                                     int sep = landAddress.IndexOf("\r\n");
                                     if (sep > 0)
                                     {
-                                        landAddress = landAddress.Substring(0, sep - 1);
+                                        landAddress = landAddress.Substring(0, sep);
                                     }
                                 }
                                 if (!string.IsNullOrEmpty(match.Groups["contact"].Value))
@@ -306,6 +306,7 @@ namespace Veldevel.Common
                             }
                             if ( string.IsNullOrEmpty(orderTime) )
                             {
+                                isChange = false;
                                 break;
                             }
                             if( App.OrderPage.IsDuplicatedExternOrder( orderTime, ordernumber ) == false )
