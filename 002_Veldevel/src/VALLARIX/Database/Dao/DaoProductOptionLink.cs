@@ -187,6 +187,8 @@ namespace Veldevel.Database.Dao
 
         public void SetProductOptionLinkListInfo(List<ProductOptionLink> productOptionLinkList)
         {
+            if (productOptionLinkList.Count == 0)
+                return;
             string query = @"INSERT OR REPLACE INTO tbl_productoptionlink (poseq, productseq, optionseq) VALUES  ";
             foreach (ProductOptionLink productOptionLink in productOptionLinkList)
             {
@@ -203,11 +205,15 @@ namespace Veldevel.Database.Dao
             if (this._connection != null)
             {
                 _connection.Open();
-
-                using (var command = new SQLiteCommand(strQuery, this._connection))
-                    Id = command.ExecuteNonQuery();
-
-                _connection.Close();
+                try
+                {
+                    using (var command = new SQLiteCommand(strQuery, this._connection))
+                        Id = command.ExecuteNonQuery();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
             return Id;
         }
