@@ -338,9 +338,9 @@ namespace Veldevel.Database
                 DaoGolfTable.initTable(connectionString);
                 DaoGolfGameList.initTable(connectionString);
             }
-            catch
+            catch (Exception e)
             {
-
+                Log.Error(e);
             }
         }
 
@@ -427,7 +427,8 @@ namespace Veldevel.Database
 
                     using (SQLiteCommand cmd = new SQLiteCommand(query, _SQLite))
                     {
-                        result = (long)cmd.ExecuteScalar();
+                        object scalar = cmd.ExecuteScalar();
+                        result = scalar == null ? 0 : (long)scalar;
                     }
                     _SQLite.Close();
                 }
