@@ -88,6 +88,15 @@ namespace Veldevel.DeliveryAPI
 
             responseData = callWebRequest(responseData);
 
+            if (string.IsNullOrEmpty(responseData))
+            {
+                if (errCallback != null)
+                {
+                    errCallback(args);
+                }
+                return;
+            }
+
             if (apiCallBack != null)
             {
                 apiCallBack(Newtonsoft.Json.JsonConvert.DeserializeObject<T>(responseData));
