@@ -28,7 +28,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _saveAmt.Split('.').First();
+                return _saveAmt == null ? null : _saveAmt.Split('.').First();
             }
             set
             {
@@ -39,7 +39,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _useAmt.Split('.').First();
+                return _useAmt == null ? null : _useAmt.Split('.').First();
             }
             set
             {
@@ -136,7 +136,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _payReqAmt.Split('.').First();
+                return _payReqAmt == null ? null : _payReqAmt.Split('.').First();
             }
             set
             {
@@ -243,7 +243,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _amount.Split('.').First();
+                return _amount == null ? null : _amount.Split('.').First();
             }
             set 
             {
@@ -257,7 +257,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _saveAmt.Split('.').First();
+                return _saveAmt == null ? null : _saveAmt.Split('.').First();
             }
             set
             {
@@ -268,7 +268,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return _useAmt.Split('.').First();
+                return _useAmt == null ? null : _useAmt.Split('.').First();
             }
             set
             {
@@ -283,7 +283,7 @@ namespace EVTELIN.Items
         {
             get
             {
-                return Util.InsertComma(_payReqAmt.Split('.').First());
+                return Util.InsertComma(_payReqAmt == null ? null : _payReqAmt.Split('.').First());
             }
             set
             {
