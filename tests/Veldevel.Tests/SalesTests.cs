@@ -319,6 +319,20 @@ namespace Veldevel.Tests
             Assert.Equal(new[] { "first" }, db.DaoOrderWait.GetWaitSalesListByTableSeq(new TableInfo()).Select(w => w.SalesList).ToArray());
         }
 
+        // Paying a table that has no open wait row (OrderPage → CallUpdateStatusWaitOrderRow(table, "1", "", 0)) leaves the
+        // table's finished rows as they were uploaded.
+        [Fact]
+        public void ClosingATableLeavesItsFinishedWaitRowsAlone()
+        {
+            SQLite db = PosDatabase.Fresh();
+            db.DaoOrderWait.SetOrderWaitListInfo(new List<OrderWait> { new OrderWait { OrderWaitSeq = 1, TableSeq = 2, Status = 1, SalesList = "paid", TotalPrice = 7000 } });
+
+            db.DaoOrderWait.UpdateOrderWaitStatusByOrderWaitSeq(2, "1", "", 0);
+
+            OrderWait finished = db.DaoOrderWait.GetOrderWaitAll().Single();
+            Assert.Equal(("paid", 7000), (finished.SalesList, finished.TotalPrice));
+        }
+
         // S9: UCSoldoutSelect marks a product and an option detail sold out with the models it read, keeping every other
         // column; the order screen then reads them sold out (ActionItemClick ignores a sold-out product, the option panel
         // disables the detail) and the returned rows are what UploadPOSProductTable / UploadPOSOptiondetailTable send.

@@ -136,7 +136,7 @@ namespace Veldevel.Database.Dao
         // 사전예약 정보를 갱신하는   쿼리
         public int UpdateOrderWaitInfo(TableInfo ti, string strStatus, string strSalesList)
         {
-            string strQuery = @"UPDATE tbl_orderwait SET status = @status, saleslist = @saleslist, totalprice = @totalprice, mod_date = datetime('now', 'localtime') WHERE tableseq = @tableseq;";
+            string strQuery = @"UPDATE tbl_orderwait SET status = @status, saleslist = @saleslist, totalprice = @totalprice, mod_date = datetime('now', 'localtime') WHERE status = '0' AND tableseq = @tableseq;";
 
             return ExcuteNonQuery(strQuery,
                                   new SQLiteParameter("@status", strStatus),
@@ -158,7 +158,7 @@ namespace Veldevel.Database.Dao
         // 사전예약 상태 및 상품 주문목록 모두 갱신하는  정보를 수정하는   쿼리
         public int UpdateOrderWaitStatusByOrderWaitSeq(int tableseq, string strStatus, string strSalesList, int totalprice)
         {
-            string strQuery = @"UPDATE tbl_orderwait SET status = @status, saleslist = @saleslist, totalprice = @totalprice, mod_date = datetime('now', 'localtime') WHERE tableseq = @tableseq;";
+            string strQuery = @"UPDATE tbl_orderwait SET status = @status, saleslist = @saleslist, totalprice = @totalprice, mod_date = datetime('now', 'localtime') WHERE status = '0' AND tableseq = @tableseq;";
 
             return ExcuteNonQuery(strQuery,
                                   new SQLiteParameter("@status", strStatus),
@@ -171,6 +171,9 @@ namespace Veldevel.Database.Dao
         // 서버에서 내려받은 사전예약 정보를 저장하는 쿼리
         public void SetOrderWaitListInfo(List<OrderWait> orderWaitList)
         {
+            if (orderWaitList.Count == 0)
+                return;
+
             string strQuery = "INSERT OR REPLACE INTO tbl_orderwait (orderwaitseq, tableseq, status, saleslist, totalprice, add_date, mod_date) VALUES ";
             List<SQLiteParameter> parameters = new List<SQLiteParameter>();
             int index = 0;
