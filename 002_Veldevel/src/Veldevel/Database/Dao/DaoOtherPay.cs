@@ -229,11 +229,11 @@ namespace Veldevel.Database.Dao
                 AddOtherPayParameters(parameters, otherpay, index);
                 index++;
             }
-            if (sql.Length > 0)
+            if (index > 0)
             {
                 sql = sql.Remove(sql.Length - 1);
+                ExcuteNonQuery(sql, parameters);
             }
-            ExcuteNonQuery(sql, parameters);
         }
 
         private void AddOtherPayParameters(List<SQLiteParameter> parameters, OtherPay otherpay, int index)
