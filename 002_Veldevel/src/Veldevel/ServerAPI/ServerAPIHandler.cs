@@ -1442,7 +1442,7 @@ namespace Veldevel.ServerAPI
             ServerSendCallAsync<SV_RES_23>(SERVERAPIName.API_DOWNLOAD_POSUSER, reqdata, res =>
             {
                 returnstring += res.resultMsg + "\n";
-                if (res.UserList != null && res.UserList.Count > 1)
+                if (res.UserList != null && res.UserList.Count > 0)
                 {
                     Database.SQLite.Instance().DaoUser.SetUserListInfo(res.UserList);
                 }
