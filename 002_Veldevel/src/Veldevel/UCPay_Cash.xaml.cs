@@ -225,7 +225,7 @@ namespace Veldevel.Views.Pages.Sales
             var win = Window.GetWindow(this);
             commonRegistPopup.Owner = win;
             commonRegistPopup.PayPrice = CommonUtil.CostTexttoPrice(ucTotalGetPrice.InputText);
-            commonRegistPopup.ChargePrice = ChangeCash;
+            commonRegistPopup.ChargePrice = CommonUtil.ChangeEmptytoZero(ucReturnPrice.InputText);
 
 
             commonRegistPopup.FunctionSucessed +=
