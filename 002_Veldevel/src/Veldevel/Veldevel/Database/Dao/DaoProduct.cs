@@ -319,6 +319,8 @@ namespace Veldevel.Database.Dao
             {
                 _connection.Open();
 
+                try
+                {
                 using (SQLiteCommand command = new SQLiteCommand(strQuery, _connection))
                 {
                     if (parameters != null)
@@ -355,7 +357,11 @@ namespace Veldevel.Database.Dao
                     }
 
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
             return productList;
         }
@@ -371,6 +377,8 @@ namespace Veldevel.Database.Dao
             if (_connection != null)
             {
                 _connection.Open();
+                try
+                {
                 using (SQLiteCommand command = new SQLiteCommand(strQuery, _connection))
                 {
                     if (parameters != null)
@@ -380,7 +388,11 @@ namespace Veldevel.Database.Dao
                     command.ExecuteNonQuery(); // 쿼리문을 실행합니다.
                     lastInsertRowId = (int)_connection.LastInsertRowId;
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
             return lastInsertRowId;
 
@@ -394,6 +406,8 @@ namespace Veldevel.Database.Dao
             {
                 _connection.Open();
 
+                try
+                {
                 using (SQLiteCommand command = new SQLiteCommand(strQuery, _connection))
                 {
                     using (SQLiteDataReader reader = command.ExecuteReader())
@@ -469,7 +483,11 @@ namespace Veldevel.Database.Dao
                         }
                     }
                 }
-                _connection.Close();
+                }
+                finally
+                {
+                    _connection.Close();
+                }
             }
 
             return productList;
