@@ -534,13 +534,13 @@ namespace Veldevel.Views.Popups
                     MakeCardData(receiptPaymentModel.Price);
                     break;
                 case 2:
-                    MakeCardData(receiptPaymentModel.Price);
+                    MakeETCData(receiptPaymentModel.Price);
                     break;
                 case 3:
                     MakeCardData(receiptPaymentModel.Price);
                     break;
                 case 4:
-                    MakeCardData(receiptPaymentModel.Price);
+                    MakeTelleZaData(receiptPaymentModel.Price);
                     break;
                 case 5:
                     MakeETCData(receiptPaymentModel.Price);
