@@ -785,6 +785,7 @@ namespace Veldevel.Views.Pages.Configs
             cup.rootGrid.Children.Add(_UCTableEditPopup);
             _UCTableEditPopup.SaveClicked += (s, args) =>
             {
+                _areacomboSelected = cbTableSection.SelectedIndex;
                 GetSectionAreaList();
                 GetSectionTableList(selectedSection);
                 TableLayout.InvalidateArrange();
