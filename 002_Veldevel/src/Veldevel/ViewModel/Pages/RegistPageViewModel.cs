@@ -95,6 +95,7 @@ namespace Veldevel.ViewModel.Pages
         }
         public RegistPageViewModel(UIElement modalParent, bool isPaswordReset) : base(modalParent)
         {
+            IsPaswordReset = isPaswordReset;
             _currentViewIndex = 0;
             viewList = RegisterViewList;
             CurrentSubPage = viewList[_currentViewIndex];
