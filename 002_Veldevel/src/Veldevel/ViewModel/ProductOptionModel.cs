@@ -39,6 +39,7 @@ namespace Veldevel.ViewModel
                 OptionDetailName = OptionDetailName,  // optiondetailname varchar(40) null
                 OptionDetailPrice = OptionDetailPrice,  // optiondetailprice int null
                 OptionDetailSort = OptionDetailSort,  // optiondetailsort int null
+                OptiondetailSoldoutFlag = OptiondetailSoldoutFlag,  // optiondetailoption_soldoutflag int null
                 AddDate = AddDate,  // add_date varchar(16) null
                 ModDate = ModDate,  // mod_date varchar(16) null
             };
@@ -141,6 +142,7 @@ namespace Veldevel.ViewModel
                 OptionName = OptionName,  // optionname varchar(40) null
                 OptionType = OptionType,  // optiontype int null
                 OptionHash = OptionHash,  // option_hash varchar(40) null
+                OptionSoldoutFlag = OptionSoldoutFlag,  // optionsoldoutflag int null
                 AddDate = AddDate,  // add_date varchar(16) null
                 ModDate = ModDate,  // mod_date varchar(16) null
                 IsChecked = IsChecked,
