@@ -43,7 +43,7 @@ namespace Veldevel.Views.Item.Sales
             if (string.IsNullOrEmpty(e.NewValue.ToString())) return;
             UCMenuCategory panel = (obj as UCMenuCategory);
 
-            var rows = panel.Rows.Split(',', ' ');
+            var rows = panel.Rows.Split(new[] { ',', ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             foreach (string row in rows)
             {
 
@@ -72,7 +72,7 @@ namespace Veldevel.Views.Item.Sales
             if (string.IsNullOrEmpty(e.NewValue.ToString())) return;
             UCMenuCategory panel = (obj as UCMenuCategory);
 
-            var cols = panel.Cols.Split(',', ' ');
+            var cols = panel.Cols.Split(new[] { ',', ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             foreach (string col in cols)
             {
 
