@@ -398,6 +398,7 @@ namespace Veldevel.Views.Pages
                                 if (exists != null) 
                                 { 
                                     exists.Quantity += SalesItem.Quantity;
+                                    exists.Discount += SalesItem.Discount;
                                     exists.Price = exists.Cost * exists.Quantity - exists.Discount;
                                     exists.TotalPrice = exists.Quantity * exists.Cost;
                                     ti.OnPropertyChanged("TotalPrice");
