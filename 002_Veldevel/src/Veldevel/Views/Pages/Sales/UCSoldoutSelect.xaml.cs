@@ -294,7 +294,7 @@ namespace Veldevel.Views.Pages.Sales
         /// </summary>
         private void btnSoldout_Click(object sender, RoutedEventArgs e)
         {
-            if (lbProduct.SelectedItems.Count > 0)
+            if (lbProduct.SelectedItems.Count > 0 && (sender as Button).Name.StartsWith("btnProduct"))
             {
                 Button button = sender as Button;
                 List<Database.Model.Product> prodcutUploadList = new List<Database.Model.Product>();
@@ -337,7 +337,7 @@ namespace Veldevel.Views.Pages.Sales
                 lbProduct.SelectedItems.Clear();
             }
 
-            if (lbOption.SelectedItems.Count > 0)
+            if (lbOption.SelectedItems.Count > 0 && (sender as Button).Name.StartsWith("btnOption"))
             {
                 Button button = sender as Button;
                 List<Database.Model.ProductOptionDetail> optionUploadList = new List<Database.Model.ProductOptionDetail>();
