@@ -118,11 +118,8 @@ namespace Veldevel.Views.Pages.Sales
 				// マウス移動量を位置に設定
 				translateTransform.X = position.X - ClickPosition.X;
 				translateTransform.Y = position.Y - ClickPosition.Y;
-				if (PrevX > 0)
-				{
-					translateTransform.X += PrevX;
-					translateTransform.Y += PrevY;
-				}
+				translateTransform.X += PrevX;
+				translateTransform.Y += PrevY;
 			}
 		}
 		private void ValidateTransform(TranslateTransform transform)
