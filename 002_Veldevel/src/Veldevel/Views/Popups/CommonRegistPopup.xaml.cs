@@ -712,7 +712,7 @@ namespace Veldevel.Views.Popups
                     {
                         if (ActCatlist[key] == 0)
                         {
-                            String key2 = getstringvalue.Trim() + appprovenum.Trim() + originsaledate.Trim();
+                            String key2 = appprovenum.Trim() + originsaledate.Trim();
                             // 키가 있는지 확인후
                             if (paymentdic.ContainsKey(key2))
                             {
