@@ -122,7 +122,7 @@ namespace Veldevel.Views.Popups
         /// <returns></returns>
         public static MessageBoxResult Show(string message, Window parent, Action afterClose = null)
         {
-            var msBox = new CommonPopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.None, MessageBoxButton.OK);
+            var msBox = new CommonTitlePopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.None, MessageBoxButton.OK);
             msBox.ShowDialog();
 
             if (afterClose != null) afterClose();
@@ -138,7 +138,7 @@ namespace Veldevel.Views.Popups
         /// <returns></returns>
         public static MessageBoxResult Show(string message, Window parent, MessageBoxImage image, MessageBoxButton button, Action afterClose = null)
         {
-            var msBox = new CommonPopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, image, button);
+            var msBox = new CommonTitlePopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, image, button);
             msBox.ShowDialog();
 
             if (afterClose != null) afterClose();
@@ -153,7 +153,7 @@ namespace Veldevel.Views.Popups
         /// <returns></returns>
         public static MessageBoxResult ShowSucc(string message, Window parent, Action afterClose = null)
         {
-            var msBox = new CommonPopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.Asterisk, MessageBoxButton.OK);
+            var msBox = new CommonTitlePopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.Asterisk, MessageBoxButton.OK);
             msBox.ShowDialog();
 
             if (afterClose != null) afterClose();
@@ -169,7 +169,7 @@ namespace Veldevel.Views.Popups
         /// <returns></returns>
         public static MessageBoxResult ShowFail(string message, Window parent, Action afterClose = null)
         {
-            var msBox = new CommonPopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.Hand, MessageBoxButton.OK);
+            var msBox = new CommonTitlePopup(Assembly.GetEntryAssembly().GetName().Name, message, parent, MessageBoxImage.Hand, MessageBoxButton.OK);
             msBox.ShowDialog();
 
             if (afterClose != null) afterClose();
