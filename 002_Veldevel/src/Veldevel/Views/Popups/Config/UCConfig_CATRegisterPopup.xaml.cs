@@ -440,7 +440,7 @@ namespace Veldevel.Views.Popups
                         this.commontestPopup = null;
                     }
 
-                    if (commonPopup == null)
+                    if (commonPopup == null || !commonPopup.IsLoaded)
                     {
                         this.commonPopup = new CommonPopup("프린터 등록", "연결확인 되었습니다.");
                         this.commonPopup.Owner = Window.GetWindow(PosMain.Instance());
@@ -470,7 +470,7 @@ namespace Veldevel.Views.Popups
                 this.Dispatcher.Invoke(delegate
                 {
                     var parentwindow = System.Windows.Window.GetWindow(this);
-                    if (commonPopup == null)
+                    if (commonPopup == null || !commonPopup.IsLoaded)
                     {
                         this.commonPopup = new CommonPopup("프린터 등록", "프린터 이름이나 포트 번호는\n 공백일 수 없습니다.");
                         this.commonPopup.Owner = parentwindow;
@@ -493,7 +493,7 @@ namespace Veldevel.Views.Popups
                 this.Dispatcher.Invoke(delegate
                 {
                     var parentwindow = System.Windows.Window.GetWindow(this);
-                    if (commonPopup == null)
+                    if (commonPopup == null || !commonPopup.IsLoaded)
                     {
                         this.commonPopup = new CommonPopup("프린터 등록", "중복된 V-CAT 정보는\n 등록할 수 없습니다.");
                         this.commonPopup.Owner = parentwindow;
@@ -558,6 +558,7 @@ namespace Veldevel.Views.Popups
                 this.CATitemmodel = new CatItem()
                 {
                     CATName = "TEST",
+                    TID = this.CATitemmodel != null ? this.CATitemmodel.TID : null,
                     CATType = this.CATType,
                     VANType = this.VANType,
 
@@ -608,7 +609,7 @@ namespace Veldevel.Views.Popups
             try
             {
                 var parentwindow = Window.GetWindow(this);
-                if (this.commonPopup == null)
+                if (this.commonPopup == null || !this.commonPopup.IsLoaded)
                 {
                     this.commonPopup = new CommonPopup("프린터 등록", "연결 테스트 실패");
                     this.commonPopup.Owner = parentwindow;
