@@ -137,7 +137,8 @@ namespace Veldevel.Views.Popups
                 }
                 else
                 {
-                    if (Convert.ToInt32(this.ucPayAmount.tbInput.Text) == 0)
+                    int payAmount;
+                    if (!int.TryParse(this.ucPayAmount.tbInput.Text, out payAmount) || payAmount == 0)
                     {
                         var win = Window.GetWindow(this);
                         var popup = new CommonPopup("확인",
@@ -236,7 +237,8 @@ namespace Veldevel.Views.Popups
                 }
                 else
                 {
-                    if (Convert.ToInt32(this.ucPayAmount.tbInput.Text) == 0)
+                    int payAmount;
+                    if (!int.TryParse(this.ucPayAmount.tbInput.Text, out payAmount) || payAmount == 0)
                     {
                         var win = Window.GetWindow(this);
                         var popup = new CommonPopup("확인",
