@@ -83,7 +83,7 @@ namespace Veldevel.Views.Popups
                 CardCpNameList.Add(dr);
                 if (receiptPaymentModel.CardName == dr.Cardcpname)
                 {
-                    CardCpNameSelectedIndex = CardCpNameindex;
+                    CardCpNameSelectedIndex = CardCpNameindex - 1;
                 }
             }
 
