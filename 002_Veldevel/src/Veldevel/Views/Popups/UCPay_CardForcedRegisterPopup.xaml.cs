@@ -95,6 +95,13 @@ namespace Veldevel.Views.Popups
             if (DataContext is OrderPage orderpage)
             {
                 CardCpname tempcardcpnameitem = (CardCpname)dlcb_cardcpname.cbInput.SelectedItem;
+                if (tempcardcpnameitem == null)
+                {
+                    CommonPopup selectPopup = new CommonPopup("경고", "카드사를 선택해 주세요.");
+                    selectPopup.Owner = Window.GetWindow(this);
+                    selectPopup.ShowDialog();
+                    return;
+                }
                 orderpage.MakeOrderPayMentCardForced(CommonUtil.CostTexttoPrice(ucReceivedPrice.InputText), tempcardcpnameitem.Cardcpname, _paymentinstallment,ucConfirmNo.InputText.ToString(),PosMain.Instance().Saledate);
             }
 
