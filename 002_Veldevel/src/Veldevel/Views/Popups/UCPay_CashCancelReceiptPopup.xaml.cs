@@ -140,6 +140,7 @@ namespace Veldevel.Views.Popups
             catch (Exception ex)
             {
                 MakeLog.consoleLog(ex.ToString());
+                ShowMessage(Dispatcher.Invoke(() => Window.GetWindow(this)), "현금영수증 취소는 승인되었으나 결제 반영에 실패하였습니다.\n승인번호: " + paymentconfirmno + "\n" + ex.Message);
             }
         }
     }
