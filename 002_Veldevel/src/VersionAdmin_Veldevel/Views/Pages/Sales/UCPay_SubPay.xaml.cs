@@ -165,6 +165,25 @@ namespace Veldevel.Views.Pages.Sales
         {
             if ((e.Key == Key.Back) || (e.Key == Key.Delete) || (e.Key == Key.Left) || (e.Key == Key.Right) || (e.Key == Key.Tab))
             {
+                if ((e.Key == Key.Back) || (e.Key == Key.Delete))
+                {
+                    TextBox textbox = sender as TextBox;
+                    string text = textbox.Text;
+                    if (textbox.SelectionLength > 0)
+                        text = text.Remove(textbox.SelectionStart, textbox.SelectionLength);
+                    else if ((e.Key == Key.Back) && (textbox.SelectionStart > 0))
+                        text = text.Remove(textbox.SelectionStart - 1, 1);
+                    else if ((e.Key == Key.Delete) && (textbox.SelectionStart < text.Length))
+                        text = text.Remove(textbox.SelectionStart, 1);
+
+                    int newQty = CommonUtil.ChangeEmptytoZero(text);
+                    if ((newQty < 0) || (newQty > MenuModel.Quantity))
+                    {
+                        e.Handled = true;
+                        return;
+                    }
+                    ChangeListData(CreateQuantityMenuModel(newQty));
+                }
                 e.Handled = false;
                 return;
             }
@@ -191,11 +210,21 @@ namespace Veldevel.Views.Pages.Sales
                 return;
             }
 
-            int newQty = CommonUtil.ChangeEmptytoZero(textbox.Text.Insert(textbox.SelectionStart, e.Text));
+            int newQty = CommonUtil.ChangeEmptytoZero(textbox.Text.Remove(textbox.SelectionStart, textbox.SelectionLength).Insert(textbox.SelectionStart, e.Text));
             int oldPrice = MenuModel.OptionTotalPrice;
             if ((newQty >= 0) && (newQty <= MenuModel.Quantity))
             {
-                OrderMenuModel menuModel = new OrderMenuModel
+                OrderMenuModel menuModel = CreateQuantityMenuModel(newQty);
+
+                ChangeListData(menuModel);
+            }
+            else
+                e.Handled = true;
+        }
+
+        private OrderMenuModel CreateQuantityMenuModel(int newQty)
+        {
+            return new OrderMenuModel
                 {
                     PrintRowSeq = MenuModel.PrintRowSeq,
                     ItemID = MenuModel.ItemID,
@@ -215,11 +244,6 @@ namespace Veldevel.Views.Pages.Sales
                     Payorderseq = MenuModel.Payorderseq,
                     MenuRequest = MenuModel.MenuRequest
                 };
-
-                ChangeListData(menuModel);
-            }
-            else
-                e.Handled = true;
         }
 
         private void PayCash_Click(object sender, RoutedEventArgs e)
@@ -337,6 +361,9 @@ namespace Veldevel.Views.Pages.Sales
                         selected = false;
                     }
 
+
+                    if (option.OptionItems == null)
+                        option.OptionItems = new ObservableCollection<OrderMenuModel>();
 
                     int emptyIndex = 0;
 
