@@ -23,7 +23,7 @@ namespace EVTELIN.ApiModel.Res
         /// </summary>
         public string totalSaveAmt
         {
-            get { return _totalSaveAmt.Split('.').First(); }
+            get { return _totalSaveAmt?.Split('.').First(); }
             set { _totalSaveAmt = value; }
         }
 
@@ -38,7 +38,7 @@ namespace EVTELIN.ApiModel.Res
         /// </summary>
         public string totalUseAmt
         {
-            get { return _totalUseAmt.Split('.').First(); }
+            get { return _totalUseAmt?.Split('.').First(); }
             set { _totalUseAmt = value; }
         }
 
