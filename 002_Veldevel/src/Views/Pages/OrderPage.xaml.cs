@@ -1339,6 +1339,10 @@ namespace Veldevel.Views.Pages
                     }
 
                     // Fill empty slots
+                    if (ProductOption.OptionItems == null)
+                    {
+                        ProductOption.OptionItems = new ObservableCollection<OrderMenuModel>();
+                    }
                     for (int i = colIndex + 1; i < maxCol; i++)
                     {
                         var emptyMenu = new OrderMenuModel()
@@ -1778,7 +1782,7 @@ namespace Veldevel.Views.Pages
         /// </summary>
         public void MakeTempWaitOrderDataAll() //보류중
         {
-            if (SalesList.Count == 0) return;
+            if (SalesList.Count == 0 || order == null) return;
             CallUpdateOrderRowStatusWait();
             MakeTempData();
         }
@@ -2055,7 +2059,8 @@ namespace Veldevel.Views.Pages
             {
                 SalesList = ChangeToSaleList(order.Ordercode);
             }
-            CallUpdateOrderRowStatusNormal();
+            if (order != null)
+                CallUpdateOrderRowStatusNormal();
             SaleListDataChange();
             _oldIsVertButtonsEnable = IsVertButtonsEnable = true;
             _oldIsHorzButtonsEnable = IsHorzButtonsEnable = true;
@@ -2383,15 +2388,15 @@ namespace Veldevel.Views.Pages
                 {
                     Orderseq = order.Orderseq,
                     Ordercode = order.Ordercode,
-                    Productcode = omm.ProductItem.ProductCode,
-                    Productname = omm.ProductItem.ProductName,
-                    Categorycode = omm.ProductItem.CategoryCode,
+                    Productcode = omm.ProductItem?.ProductCode ?? "",
+                    Productname = omm.ProductItem?.ProductName ?? omm.ItemName,
+                    Categorycode = omm.ProductItem?.CategoryCode ?? "",
                     Orderproductprice = omm.Cost,
                     Orderproductcount = omm.Quantity,
                     Orderproducttotalprice = omm.Price,
                     Orderproductdiscountprice = omm.Discount,
                     Orderproductstate = CommonUtil.RemarkStringToInt(omm.Remark),
-                    Taxstatus = omm.ProductItem.TaxStatus,
+                    Taxstatus = omm.ProductItem?.TaxStatus ?? 0,
                     Menurequest = omm.MenuRequest,
                 };
                 orderProduct.Orderproductseq = CallMakeOrderProductRow(orderProduct);
@@ -2429,7 +2434,7 @@ namespace Veldevel.Views.Pages
                             };
 
                             if (Orderoptiondetailitems == null) Orderoptiondetailitems = new List<OrderOptionDetail>();
-                            orderOptionDetail.Orderoptionseq = CallMakeOrderOptionDetailRow(orderOptionDetail);
+                            CallMakeOrderOptionDetailRow(orderOptionDetail);
                             Orderoptiondetailitems.Add(orderOptionDetail);
                         }
                     }
@@ -2501,7 +2506,7 @@ namespace Veldevel.Views.Pages
                             };
 
                             if (Orderoptiondetailitems == null) Orderoptiondetailitems = new List<OrderOptionDetail>();
-                            orderOptionDetail.Orderoptionseq = CallMakeOrderOptionDetailRow(orderOptionDetail);
+                            CallMakeOrderOptionDetailRow(orderOptionDetail);
                             Orderoptiondetailitems.Add(orderOptionDetail);
                         }
                     }
@@ -3090,6 +3095,9 @@ namespace Veldevel.Views.Pages
                 Userno = currentusercode,
                 Username = currentusername,
                 Status = 1, // 결제 완료했으니까.
+                OrderType = order.OrderType,
+                ExternalType = order.ExternalType,
+                Payorderseq = order.Payorderseq,
                 Originorderseq = order.Originorderseq,
                 Deliveryrequest = order.Deliveryrequest
             };
@@ -3144,6 +3152,9 @@ namespace Veldevel.Views.Pages
                 Userno = currentusercode,
                 Username = currentusername,
                 Status = 1, // 결제 완료했으니까.
+                OrderType = order.OrderType,
+                ExternalType = order.ExternalType,
+                Payorderseq = order.Payorderseq,
                 Originorderseq = order.Originorderseq,
                 Deliveryrequest = order.Deliveryrequest
             };
@@ -3257,6 +3268,9 @@ namespace Veldevel.Views.Pages
                 Userno = currentusercode,
                 Username = currentusername,
                 Status = 2, // 보류 상태
+                OrderType = order.OrderType,
+                ExternalType = order.ExternalType,
+                Payorderseq = order.Payorderseq,
                 Originorderseq = order.Originorderseq,
                 Deliveryrequest = order.Deliveryrequest
             };
