@@ -96,7 +96,7 @@ namespace Veldevel.Views.Pages.Sales
                     {
                         if (omm.Quantity > 1)
                         {
-                            if((omm.Quantity - 1) * omm.Cost < omm.Discount)
+                            if(omm.DiscountPer <= 0 && omm.Remark != "서비스" && (omm.Quantity - 1) * omm.Cost < omm.Discount)
                             {
                                 ShowErrorPopup("할인금액이 더 커지므로\n 수량 변경이 불가능 합니다");
                                 return;
@@ -276,7 +276,7 @@ namespace Veldevel.Views.Pages.Sales
 
                         if (qty > 0)
                         {
-                            if(qty * omm.Cost < omm.Discount)
+                            if(omm.DiscountPer <= 0 && omm.Remark != "서비스" && qty * omm.Cost < omm.Discount)
                             {
                                 ShowErrorPopup("할인금액이 더 커지므로\n 수량 변경이 불가능 합니다");
                                 return;
@@ -295,6 +295,12 @@ namespace Veldevel.Views.Pages.Sales
                                 omm.Discount = (int)(omm.TotalPrice * (omm.DiscountPer / 100.0));
                             }
                             omm.Price = omm.Quantity * omm.Cost - omm.Discount;
+                            if (omm.Remark == "서비스")
+                            {
+                                omm.TotalPrice = omm.Quantity * omm.Cost;
+                                omm.Discount = omm.Quantity * (omm.Cost + omm.OptionTotalPrice);
+                                omm.Price = omm.Cost * omm.Quantity - omm.Discount;
+                            }
 
                             omm.OnPropertyChanged(nameof(OrderMenuModel.PriceText));
                             if (omm.Remark == "취소")
