@@ -145,7 +145,7 @@ namespace Veldevel.Views.Pages
                 iMon++;
             }
 
-            int endIndex =  iMon % 7;//지난달 마지막 요일
+            int endIndex =  (iMon + (int)new DateTime(year, 1, 1).DayOfWeek) % 7;//지난달 마지막 요일
 
             //이번달 마지막 날
             int ed = (month != 2 || !isMyLeapYear(year)) ? lastDay[month - 1] : 29;
