@@ -330,6 +330,7 @@ namespace Veldevel.Views.Pages.SalesConditions
 
         public void SetRefresh()
         {
+            _currentPage = 0;
             NowType = -1;
             NowStatus = -2;
             tiAll.IsSelected = true;
@@ -422,26 +423,31 @@ namespace Veldevel.Views.Pages.SalesConditions
 
         public void RadioButton1_Click(object sender, RoutedEventArgs e)
         {
+            _currentPage = 0;
             NowStatus = -2;
             GetExternOrderList();
         }
         public void RadioButton2_Click(object sender, RoutedEventArgs e)
         {
+            _currentPage = 0;
             NowStatus = 0;
             GetExternOrderList();
         }
         public void RadioButton3_Click(object sender, RoutedEventArgs e)
         {
+            _currentPage = 0;
             NowStatus = 2;
             GetExternOrderList();
         }
         public void RadioButton4_Click(object sender, RoutedEventArgs e)
         {
+            _currentPage = 0;
             NowStatus = 5;
             GetExternOrderList();
         }
         public void RadioButton5_Click(object sender, RoutedEventArgs e)
         {
+            _currentPage = 0;
             NowStatus = -1;
             GetExternOrderList();
         }
