@@ -103,7 +103,8 @@ namespace Veldevel.Views.Pages.Configs
                     string[] time = PosSystemConfig.Autofinishtime.Split(':');
                     if(time.Length == 2)
                     {
-                        if (int.Parse(time[0]) < 12) {
+                        int.TryParse(time[0], out int parsedHour);
+                        if (parsedHour < 12) {
                             // morning
                             try
                             {
@@ -134,8 +135,10 @@ namespace Veldevel.Views.Pages.Configs
                             }
                             time[0] = (int.Parse(time[0]) - 12).ToString();
                         }
-                        this.AutoFinishHour = int.Parse(time[0]);
-                        this.AutoFinishMinute = int.Parse(time[1]);
+                        int.TryParse(time[0], out int finishHour);
+                        int.TryParse(time[1], out int finishMinute);
+                        this.AutoFinishHour = finishHour;
+                        this.AutoFinishMinute = finishMinute;
                     }
                 }   
             }
@@ -164,7 +167,7 @@ namespace Veldevel.Views.Pages.Configs
                 hour += 12;
             }
 
-            PosSystemConfig.Autofinishtime = string.Format("{0}:{1}", hour.ToString(), tbMinute.Text);
+            PosSystemConfig.Autofinishtime = string.Format("{0}:{1}", hour.ToString(), this.AutoFinishMinute.ToString("D2"));
             SQLite.Instance().DaoSystem.SetPOSSystemAutoFinishTime(PosSystemConfig);
             PosMain.Instance().system = SQLite.Instance().DaoSystem.GetPOSSystemInfo();
             ServerAPIHandler.UploadPOSSystem();
