@@ -130,6 +130,7 @@ namespace Veldevel.Views.Popups
 
         private void btnCardCancelForcedRegister_Click(object sender, RoutedEventArgs e)
         {
+            if (paymentModel == null) return;
             UCPay_CardCancelForcedRegisterPopup cardCancelForcedRegisterPopup = new UCPay_CardCancelForcedRegisterPopup();
             cup = new ControlPopup(null);
 
