@@ -237,6 +237,14 @@ namespace Veldevel.Views.UserControls
                     this.tbInput.Text = masked;
                     this.tbInput.CaretIndex = masked.Length;
                 }
+                else
+                {
+                    TextChanged?.Invoke(this, e);
+                }
+            }
+            else
+            {
+                TextChanged?.Invoke(this, e);
             }
         }
         private void TextBox_GotFocus(object sender, System.Windows.RoutedEventArgs e)
