@@ -78,7 +78,7 @@ namespace Veldevel.Views.UserControls
 
         public static readonly DependencyProperty menuOrderUrlProperty = DependencyProperty.Register(
             "menuOrderUrl", typeof(string), typeof(Main_MenuOrderBrowser),
-            new FrameworkPropertyMetadata(string.Empty)
+            new FrameworkPropertyMetadata(string.Empty, (d, e) => ((Main_MenuOrderBrowser)d).browser.Address = (string)e.NewValue)
         );
         public string menuOrderUrl
         {
