@@ -30,7 +30,12 @@ namespace Veldevel.Views.UserControls
             }
         }
         public static readonly DependencyProperty HasFocusProperty =
-            DependencyProperty.Register("HasFocus", typeof(bool), typeof(UnderBarLine), new PropertyMetadata(false));
+            DependencyProperty.Register("HasFocus", typeof(bool), typeof(UnderBarLine), new PropertyMetadata(false, OnHasFocusChanged));
+
+        private static void OnHasFocusChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((UnderBarLine)d).IsFocusChanged = (bool)e.NewValue;
+        }
 
 
         public UnderBarLine()
