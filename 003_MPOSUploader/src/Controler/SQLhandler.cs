@@ -63,8 +63,10 @@ namespace MPOSUploader.Controler
                 DaoUploadData.init(connStr);
                 
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Error("DB init failed: " + fullPath, ex);
+                throw;
             }
         }
     }
