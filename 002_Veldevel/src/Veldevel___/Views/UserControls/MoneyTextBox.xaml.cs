@@ -138,7 +138,7 @@ namespace Veldevel.Views.UserControls
             {
                 SetInputFocus();
             }
-            else
+            else if (tbInput.IsKeyboardFocused)
             {
                 Keyboard.ClearFocus();
             }
