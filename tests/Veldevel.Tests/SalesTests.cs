@@ -84,7 +84,7 @@ namespace Veldevel.Tests
             };
         }
 
-        // S1: OrderPage_Loaded builds the category and product grids from these two reads; a product with options opens
+        // OrderPage_Loaded builds the category and product grids from these two reads; a product with options opens
         // the option panel (ActionItemOptionClick), one without goes straight into the cart (ActionItemClick).
         [Fact]
         public void OrderScreenReadsCategoriesInUseAndProductsWithTheirOptions()
@@ -108,7 +108,7 @@ namespace Veldevel.Tests
             Assert.Empty(products[1].Options);
         }
 
-        // S3: a cash sale of 아메리카노 x2 with 2샷 (4,000 + 500 each) and 라떼 x1, 14,000 paid with 20,000.
+        // A cash sale of 아메리카노 x2 with 2샷 (4,000 + 500 each) and 라떼 x1, 14,000 paid with 20,000.
         // OnPay_CashClick → CallMakeTempOrderData; btnPay → MakeOrderPayMentDefaultCash → payment row;
         // CallCustomerPrintFuction → MakeOrderSubDataAll → print, product, option and option detail rows;
         // CheckPayFinished → CallUpdateOrderRow (paid); ClearDataObjects → UploadPOSOrderPart queues the order for the uploader.
@@ -167,7 +167,7 @@ namespace Veldevel.Tests
             Assert.Equal(0, queued.Status);
         }
 
-        // S3, leaving the payment screen unpaid (BackCommand): the temp order is deleted and its receipt number given back;
+        // Leaving the payment screen unpaid (BackCommand): the temp order is deleted and its receipt number given back;
         // DeleteTempOrderData only ever deletes an order still in the hold state.
         [Fact]
         public void LeavingPaymentUnpaidDeletesOnlyTheTempOrder()
@@ -184,7 +184,7 @@ namespace Veldevel.Tests
             Assert.Equal(1, db.DaoOrder.ReceiptnoOrderData(Saledate));
         }
 
-        // S4: NiceCatHandler.ReqParser reads each field of the terminal's answer by its place between FS separators;
+        // NiceCatHandler.ReqParser reads each field of the terminal's answer by its place between FS separators;
         // an answer shorter than the field asked for gives "" (ReqParser then shows the error instead of saving).
         [Fact]
         public void NiceAnswerFieldsAreReadByTheirPlace()
@@ -201,7 +201,7 @@ namespace Veldevel.Tests
             Assert.Equal("", nice.GetData(17, answer));
         }
 
-        // S5: a cash receipt added afterwards (UCPay_CashReceiptPopup.UpdateData) lands on the sale's cash payment only:
+        // A cash receipt added afterwards (UCPay_CashReceiptPopup.UpdateData) lands on the sale's cash payment only:
         // not on a card payment, nor on a cash payment already cancelled.
         [Fact]
         public void CashReceiptAddedLaterGoesOnlyOnAnActiveCashPayment()
@@ -230,7 +230,7 @@ namespace Veldevel.Tests
             Assert.Equal("30000001", payments[cardseq].Paymentconfirmno);
         }
 
-        // S6: the payment DLL's MQ message PAYMENTDONEBYCUST without an accept flag (T6's test reads its kinds) is a 모든페이
+        // The payment DLL's MQ message PAYMENTDONEBYCUST without an accept flag (MqMessageJsonDecidesHowAWebOrderIsHandled reads its kinds) is a 모든페이
         // payment and goes to OrderPage.HandlePopup (amounts read with CostTexttoPrice). The payment row keeps the pay order
         // number that a later cancel sends back to the DLL.
         [Fact]
@@ -255,7 +255,7 @@ namespace Veldevel.Tests
             Assert.Equal("12345678", saved.Paymentconfirmno);
         }
 
-        // S7: split payment (UCPay_Complex): card 6,000 and cash 4,000; the cash part is cancelled (original marked 3, a minus
+        // Split payment (UCPay_Complex): card 6,000 and cash 4,000; the cash part is cancelled (original marked 3, a minus
         // row in state 2) and paid again with another payment type (UCPay_ETC lists tbl_otherpay rows in use, not deleted).
         [Fact]
         public void SplitPaymentPartIsCancelledAndPaidAgainWithAnotherType()
@@ -296,7 +296,7 @@ namespace Veldevel.Tests
             Assert.Equal("상품권", payments.Single(p => p.Paymenttype == (int)PayType.Other).Paymentstring);
         }
 
-        // S8: held orders at the POS counter (선결제 보류 → fnSaveWaitList with table 0). "대기 주문" (UCOrder_KeepOrder) lists
+        // Held orders at the POS counter (선결제 보류 → fnSaveWaitList with table 0). "대기 주문" (UCOrder_KeepOrder) lists
         // the table's waiting rows, newest first; loading one back (UCOrder_KeepOrderDetailPopup) marks it taken (1).
         // The rows are put in by DaoOrderWait.SetOrderWaitListInfo (as a download restores them): InsertOrderWaitInfo reads
         // TableInfo.TotalPrice, which sums OrderMenuModel (a WPF-holding type), and the AES text comes from PosMain (a Window).
@@ -333,7 +333,7 @@ namespace Veldevel.Tests
             Assert.Equal(("paid", 7000), (finished.SalesList, finished.TotalPrice));
         }
 
-        // S9: UCSoldoutSelect marks a product and an option detail sold out with the models it read, keeping every other
+        // UCSoldoutSelect marks a product and an option detail sold out with the models it read, keeping every other
         // column; the order screen then reads them sold out (ActionItemClick ignores a sold-out product, the option panel
         // disables the detail) and the returned rows are what UploadPOSProductTable / UploadPOSOptiondetailTable send.
         [Fact]

@@ -19,7 +19,7 @@ namespace Veldevel.Tests
     /// </summary>
     public class ProductSettingTests
     {
-        // C1 상품 등록(UCProductAddPopup.btnSave → fnOptionSave): 상품과 옵션·옵션상세·링크가 코드를 받아 저장되고, 수정 화면
+        // 상품 등록(UCProductAddPopup.btnSave → fnOptionSave): 상품과 옵션·옵션상세·링크가 코드를 받아 저장되고, 수정 화면
         // (GetProductOptionInfo)이 그 옵션을 다시 읽는다. 같은 옵션(같은 해시)을 쓰는 두 번째 상품은 해시로 찾은 옵션에 링크만 더한다.
         // (fnOptionSave는 화면의 옵션 항목(WPF)을 돌며 갈래를 정하므로, 여기서는 그 갈래마다 부르는 Dao를 차례로 부른다.)
         [Fact]
@@ -55,7 +55,7 @@ namespace Veldevel.Tests
 
     public class SalesSettingTests
     {
-        // C2 마감시간·돈통·매장유형, C3 머리말·꼬리말: 화면마다 자기 열만 쓰므로, 먼저 열어 둔 다른 화면의 저장이 앞선 저장을 되돌리지 않는다.
+        // 마감시간·돈통·매장유형, 머리말·꼬리말: 화면마다 자기 열만 쓰므로, 먼저 열어 둔 다른 화면의 저장이 앞선 저장을 되돌리지 않는다.
         [Fact]
         public void EachSettingsScreenSavesItsOwnColumnsOfTheSystemRow()
         {
@@ -103,7 +103,7 @@ namespace Veldevel.Tests
 
     public class PrintFormSettingTests
     {
-        // C3 본문: 영수증·주문서 양식은 각자의 항목을 순번 순으로 보이고, 저장은 그 양식의 그 항목만 바꾼다(PosMain.PrintformListSetting이 읽는 전체 목록).
+        // 출력물 본문: 영수증·주문서 양식은 각자의 항목을 순번 순으로 보이고, 저장은 그 양식의 그 항목만 바꾼다(PosMain.PrintformListSetting이 읽는 전체 목록).
         [Fact]
         public void PrintBodyListsEachFormsItemsInOrderAndSavingChangesOnlyThatItem()
         {
@@ -130,7 +130,7 @@ namespace Veldevel.Tests
 
     public class PosDownloadTests
     {
-        // C7 상품 다운로드: 업로드가 보낸 상품 테이블들을 서버가 그대로 돌려줄 때, DownloadPOSProduct의 콜백이 다른 POS의 Dao에 넣은 결과가
+        // 상품 다운로드: 업로드가 보낸 상품 테이블들을 서버가 그대로 돌려줄 때, DownloadPOSProduct의 콜백이 다른 POS의 Dao에 넣은 결과가
         // 판매 화면의 상품·옵션과 같다. 다시 받아도 행이 늘지 않는다(INSERT OR REPLACE).
         [Fact]
         public void ProductDownloadLandsWhatTheUploadSentInTheDaos()

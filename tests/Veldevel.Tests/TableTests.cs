@@ -37,7 +37,7 @@ namespace Veldevel.Tests
             };
         }
 
-        // T1 테이블 배치 설정(UCTableSetting): 구역 추가, 테이블 일괄 추가·저장, 끌어 옮기기, 삭제, 구역 삭제, 닫을 때 올릴 변경분
+        // 테이블 배치 설정(UCTableSetting): 구역 추가, 테이블 일괄 추가·저장, 끌어 옮기기, 삭제, 구역 삭제, 닫을 때 올릴 변경분
         [Fact]
         public void TableEditorWritesAreasAndTablesAndTheChangesToUpload()
         {
@@ -88,7 +88,7 @@ namespace Veldevel.Tests
             Assert.Empty(db.DaoTable.GetTableInfoBySectionSeq(area.SectionSeq.ToString()));
         }
 
-        // T1 저장 전에 끌어 옮긴 새 테이블(UCTableLayout.Control_MouseLeftButtonUp → UdateTableInfo, TableSeq 0)은 한 번 들어가고
+        // 저장 전에 끌어 옮긴 새 테이블(UCTableLayout.Control_MouseLeftButtonUp → UdateTableInfo, TableSeq 0)은 한 번 들어가고
         // 매겨진 순번·코드가 남아, 다음 끌기와 저장(fnTableSave)은 그 테이블을 고친다
         [Fact]
         public void NewTableDraggedBeforeSaveIsStoredOnce()
@@ -127,7 +127,7 @@ namespace Veldevel.Tests
             };
         }
 
-        // T2 골프룸 설정: 룸 번호를 비어 있는 번호로 바꾸면(UCTableEditPopup.btnSave_Click) 룸이 그 번호로 옮겨 가고 사라지지 않는다
+        // 골프룸 설정: 룸 번호를 비어 있는 번호로 바꾸면(UCTableEditPopup.btnSave_Click) 룸이 그 번호로 옮겨 가고 사라지지 않는다
         [Fact]
         public void RenumberedGolfRoomMovesToItsNewNumber()
         {
@@ -150,7 +150,7 @@ namespace Veldevel.Tests
             Assert.Equal(("7", "G00002", "184"), (renamed.TableName, renamed.TableCode, renamed.Width));
         }
 
-        // T4 골프룸 현황: MQ 룸·게임 상태가 룸에 저장되고, 사용가능(Lobby_Lock)이 되면 코스가 지워지며, 없는 값은 0으로 남는다
+        // 골프룸 현황: MQ 룸·게임 상태가 룸에 저장되고, 사용가능(Lobby_Lock)이 되면 코스가 지워지며, 없는 값은 0으로 남는다
         [Fact]
         public void GolfRoomAndGameStatusMessagesAreStoredOnTheRoom()
         {
@@ -189,7 +189,7 @@ namespace Veldevel.Tests
             Assert.Equal(((int)RoomStatus.Practice, "B코스", 30), (stored.RoomStatus, stored.CourseName, stored.PracticeTime));
         }
 
-        // T4 골프 매장코드(DownloadGolfStoreInfo → DaoGolfStore): 처음은 넣고, 다른 매장은 바꾸고, 같은 정보가 다시 와도 그대로
+        // 골프 매장코드(DownloadGolfStoreInfo → DaoGolfStore): 처음은 넣고, 다른 매장은 바꾸고, 같은 정보가 다시 와도 그대로
         [Fact]
         public void DownloadedGolfStoreInfoKeepsOneStore()
         {
@@ -202,7 +202,7 @@ namespace Veldevel.Tests
             Assert.Equal(("PG02", 8), (store.StoreCode, store.StoreRoomNbr));
         }
 
-        // T4 골프 룸 요청: DownloadGolfStoreInfo가 넣은 매장코드(MainPage가 GolfStoreCode로 읽는다)로 GolfAPIHandler.UnlockRoom이 올린 룸을 푼다
+        // 골프 룸 요청: DownloadGolfStoreInfo가 넣은 매장코드(MainPage가 GolfStoreCode로 읽는다)로 GolfAPIHandler.UnlockRoom이 올린 룸을 푼다
         [Fact]
         public void DownloadedGolfStoreCodeUnlocksAnUploadedRoom()
         {
@@ -234,7 +234,7 @@ namespace Veldevel.Tests
             }
         }
 
-        // T3 후불 테이블(OrderDeferPage): 이동·합석·분리 뒤 ChangeNeedMatchOrderData가 선결제 주문을 새 테이블로 옮겨,
+        // 후불 테이블(OrderDeferPage): 이동·합석·분리 뒤 ChangeNeedMatchOrderData가 선결제 주문을 새 테이블로 옮겨,
         // 취소(SetMinusOrderData)가 그 테이블을 찾는다. (tbl_orderwait 쓰기는 TableInfo.TotalPrice로 WPF 스타일을 든
         // OrderMenuModel을 거치므로 Mono에서 돌 수 없다)
         [Fact]
@@ -259,7 +259,7 @@ namespace Veldevel.Tests
             Assert.Equal("3", db.DaoNeedMatchOrder.GetTablesByPayOrderSeq("901").Single().TableName);
         }
 
-        // T6 웹 메뉴오더: 결제된 주문(PAYMENTDONEBYCUST)은 "테이블_구역" 이름으로 테이블을 찾고(SetOrderData),
+        // 웹 메뉴오더: 결제된 주문(PAYMENTDONEBYCUST)은 "테이블_구역" 이름으로 테이블을 찾고(SetOrderData),
         // 못 찾으면 매칭 대기(tbl_needmatchorder)로 남았다가 테이블을 고르면(RemoveMatchData) 그 테이블의 것이 된다
         [Fact]
         public void PaidWebOrderIsMatchedToItsTableOrWaitsForOne()
@@ -288,7 +288,7 @@ namespace Veldevel.Tests
             Assert.Equal((matched.TableCode, "7"), (done.Tablecode, done.TableName));
         }
 
-        // T6 MQ 메시지(DllHandler.HandleDllMsg): 종류 번호와 접수 방식이 PaymentDoneByCustomer의 갈래를 정한다
+        // MQ 메시지(DllHandler.HandleDllMsg): 종류 번호와 접수 방식이 PaymentDoneByCustomer의 갈래를 정한다
         [Fact]
         public void MqMessageJsonDecidesHowAWebOrderIsHandled()
         {
@@ -319,7 +319,7 @@ namespace Veldevel.Tests
                 "서울 마포구 서교동 395-12", "문 앞", CommonUtil.PriceStringtoText("23,500"), "배달상품", CommonUtil.PriceStringtoText("3,000"), "", ordernumber, deliverynumber, 0);
         }
 
-        // T5 외부주문: 등록·수정, 상태 버튼과 배달대행 MQ(RELOADORDER)의 상태, 유형·상태별 목록, 번호 이어 매기기
+        // 외부주문: 등록·수정, 상태 버튼과 배달대행 MQ(RELOADORDER)의 상태, 유형·상태별 목록, 번호 이어 매기기
         [Fact]
         public void ExternalOrdersKeepTheirNumbersEditsAndStatuses()
         {
@@ -347,7 +347,7 @@ namespace Veldevel.Tests
             Assert.Equal(-1, db.DaoExternOrder.GetAllExOrderInfoBySaleSeq(5, 1, -2).Single().Status);
         }
 
-        // T7 배달앱 영수증: 내려받은 분석 패턴(API_DOWNLOAD_POSPATTERN) 가운데 쓰는 것만 새것부터 읽고, 같은 영수증은 두 번 넣지 않는다
+        // 배달앱 영수증: 내려받은 분석 패턴(API_DOWNLOAD_POSPATTERN) 가운데 쓰는 것만 새것부터 읽고, 같은 영수증은 두 번 넣지 않는다
         [Fact]
         public void DownloadedPatternsAndTheDuplicateCheckOfCapturedReceipts()
         {
@@ -374,7 +374,7 @@ namespace Veldevel.Tests
             Assert.Single(db.DaoExternOrder.CheckDuplicate("2026-12-10 12:00:00", "CP1"));
         }
 
-        // T5 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 번지까지의 주소(도로명·지번주소로 보냄)와
+        // 배달요청(ExternOrderListPage.btnOrderDeliveryRequest_Click): 주문 주소를 번지까지의 주소(도로명·지번주소로 보냄)와
         // 상세주소로 나눈다
         [Fact]
         public void DeliveryAddressIsSentThroughItsNumberWithTheRestAsDetail()
