@@ -14,7 +14,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DFERRO = System.Drawing;
 
 
 namespace Veldevel.Views.Popups
