@@ -594,7 +594,7 @@ namespace Veldevel.Common
                 strKey = stKeyType[nKey].strName;
             }
 
-            int iRv = SmartroVCommon.SMTSetData((String)peername, (String)strKey, (String)strValue);
+            int iRv = SmartroVCommon.SMTSetData(peername, strKey, strValue);
         }
 
         private string DATAGet(int nKey, string peername)
@@ -606,7 +606,7 @@ namespace Veldevel.Common
             if (nKey == -1)
             {
                 strKey = stKeyType[101].strName;
-                if ((iRv = SmartroVCommon.SMTGetData((String)peername, (String)strKey, strBuf, -1)) > 0)
+                if ((iRv = SmartroVCommon.SMTGetData(peername, strKey, strBuf, -1)) > 0)
                 {
                     string str = string.Format("[{0}] <{1}>", strKey, strBuf);
                 }
@@ -614,7 +614,7 @@ namespace Veldevel.Common
             else if (m_rdKeyType == 3)
             {
                 strKey = stKeyType[nKey].strKEY;
-                if ((iRv = SmartroVCommon.SMTGetData((String)peername, (String)strKey, strBuf, 0)) > 0)
+                if ((iRv = SmartroVCommon.SMTGetData(peername, strKey, strBuf, 0)) > 0)
                 {
                     string str = string.Format("[{0}][{1}] <{2}>", strKey, stKeyType[nKey].strName, strBuf);
                 }
@@ -622,7 +622,7 @@ namespace Veldevel.Common
             else if (m_rdKeyType == 4)
             {
                 strKey = stKeyType[nKey].strName;
-                if ((iRv = SmartroVCommon.SMTGetData((String)peername, (String)strKey, strBuf, 0)) > 0)
+                if ((iRv = SmartroVCommon.SMTGetData(peername, strKey, strBuf, 0)) > 0)
                 {
                     string str = string.Format("[{0}] <{1}>", strKey, strBuf);
                 }
@@ -771,7 +771,7 @@ namespace Veldevel.Common
 
                 if (item.ConnectFlag == false)
                 {
-                    iRv = SmartroVCommon.SMTConnect((String)peername, 0, straddress, m_nHwnd);
+                    iRv = SmartroVCommon.SMTConnect(peername, 0, straddress, m_nHwnd);
                 }
                 else if (item.ConnectFlag == true && nTradeType == 5)
                 {
@@ -788,13 +788,13 @@ namespace Veldevel.Common
                         var STR = string.Format("MAKE FAIL !!! ({0})", iRv);
                         LOG(STR);
                         item.ConnectFlag = false;
-                        SmartroVCommon.SMTDisconnect((String)peername);
+                        SmartroVCommon.SMTDisconnect(peername);
                         return iRv;
                     }
 
                     if (m_ckIsSync == true)
                     {
-                        iRv = SmartroVCommon.SMTTrade((String)peername, m_rdKeyType, retcode);
+                        iRv = SmartroVCommon.SMTTrade(peername, m_rdKeyType, retcode);
                         string str = string.Format("[{0}] Retcode ({1}) ({2})", "SYNC", retcode, iRv);
                         LOG(str);
 
@@ -805,7 +805,7 @@ namespace Veldevel.Common
                             if (nTradeType == 5)
                             {
                                 item.ConnectFlag = false;
-                                SmartroVCommon.SMTDisconnect((String)peername);
+                                SmartroVCommon.SMTDisconnect(peername);
                                 return -1;
                             }
 
@@ -861,12 +861,12 @@ namespace Veldevel.Common
                         if(item.ConnectFlag == true)
                         {
                             item.ConnectFlag = false;
-                            SmartroVCommon.SMTDisconnect((String)peername);
+                            SmartroVCommon.SMTDisconnect(peername);
                         }
                     }
                     else
                     {
-                        iRv = SmartroVCommon.SMTTradeAsyn((String)peername, m_rdKeyType);
+                        iRv = SmartroVCommon.SMTTradeAsyn(peername, m_rdKeyType);
                     }
                 }
                 else
@@ -929,8 +929,7 @@ namespace Veldevel.Common
             string pKeyData = "";
             string pPurchase = "";
 
-            string ServiceCode = "";
-            ServiceCode = (string)DATAGet(61, peername);
+            string ServiceCode = DATAGet(61, peername);
             sPrint = " 전문 Size : " + DATAGet(78, peername);
             sPrint += "\r\n 서비스 유형 : " + ServiceCode;
 
@@ -963,16 +962,12 @@ namespace Veldevel.Common
                 sPrint += "\r\n 서명이미지정보 : " + DATAGet(58, peername);
                 sPrint += "\r\n 사인이미지데이터 : " + DATAGet(54, peername);
 
-                string trinstall = DATAGet(93, peername);
-                installvalue = trinstall;
-                string tgrdNum = DATAGet(64, peername);
-                approvenum = tgrdNum;
-                string tgrdDt = DATAGet(35, peername);
-                approvedate = tgrdDt;
+                installvalue = DATAGet(93, peername);
+                approvenum = DATAGet(64, peername);
+                approvedate = DATAGet(35, peername);
                 string tgCardNo = DATAGet(90, peername);
                 pKeyData = tgCardNo;
-                string tgPurchase = DATAGet(32, peername);
-                pPurchase = tgPurchase;
+                pPurchase = DATAGet(32, peername);
 
                 string tgDataCheck = DATAGet(100, peername);
 

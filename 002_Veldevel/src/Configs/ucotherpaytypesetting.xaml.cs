@@ -129,7 +129,7 @@ namespace Veldevel.Views.Pages.Configs
                 return;
             }
 
-            var parentWindow = Window.GetWindow(this) as Window;
+            var parentWindow = Window.GetWindow(this);
 
             CommonPopup popup = new CommonPopup("결제수단 삭제", "삭제 하시겠습니까?", MessageBoxButton.YesNo)
             {
@@ -306,7 +306,7 @@ namespace Veldevel.Views.Pages.Configs
         public void ShowErrorPopup()
         {
             CommonPopup c = new CommonPopup("경고", "현재 개점 중인 경우\n 변경이 불가능합니다.\n 마감 후 변경해주세요.");
-            var parentWindow = Window.GetWindow(this) as Window;
+            var parentWindow = Window.GetWindow(this);
             c.Owner = parentWindow;
             c.ShowDialog();
          

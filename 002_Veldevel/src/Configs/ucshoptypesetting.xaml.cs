@@ -128,7 +128,7 @@ namespace Veldevel.Views.Pages.Configs
         public void ShowErrorPopup()
         {
             CommonPopup c = new CommonPopup("경고", "현재 개점 중인 경우\n 변경이 불가능합니다.\n 마감 후 변경해주세요.");
-            var parentWindow = Window.GetWindow(this) as Window;
+            var parentWindow = Window.GetWindow(this);
             c.Owner = parentWindow;
             c.ShowDialog();
         

@@ -411,9 +411,9 @@ namespace Veldevel.ViewModel
                     Rowseq = model.ItemID,
                     Rowcode = model.ItemID.ToString(),
                     Rowname = model.ItemName,
-                    Rowcost = (int)model.Cost,
+                    Rowcost = model.Cost,
                     Rowcount = model.Quantity,
-                    Rowprice = (int)model.Price,
+                    Rowprice = model.Price,
                     Status = 1
                 };
 
@@ -437,7 +437,7 @@ namespace Veldevel.ViewModel
                         Typeflag = 0,
                         Rowseq = optionitem.ItemID,
                         Rowname = optionitem.ItemName,
-                        Rowcost = (int)optionitem.Cost,
+                        Rowcost = optionitem.Cost,
                         Rowcount = 0,
                         Rowprice = 0,
                         Status = 1
@@ -864,9 +864,9 @@ namespace Veldevel.ViewModel
                     Rowseq = model.ItemID,
                     Rowcode = model.ItemID.ToString(),
                     Rowname = model.ItemName,
-                    Rowcost = (int)model.Cost,
+                    Rowcost = model.Cost,
                     Rowcount = model.Quantity,
-                    Rowprice = (int)model.Price,
+                    Rowprice = model.Price,
                     Status = 1
                 };
 
@@ -897,7 +897,7 @@ namespace Veldevel.ViewModel
                         Typeflag = 0,
                         Rowseq = optionitem.ItemID,
                         Rowname = optionitem.ItemName,
-                        Rowcost = (int)optionitem.Cost,
+                        Rowcost = optionitem.Cost,
                         Rowcount = 0,
                         Rowprice = 0,
                         Status = 1

@@ -141,10 +141,10 @@ namespace Veldevel.Database.Dao
 
             var parameters = new Dictionary<string, object>
             {
-                { "@saledate", Convert.ToString(posSaleModel.SaleDate) },
+                { "@saledate", posSaleModel.SaleDate },
                 { "@initialcash", Convert.ToString(posSaleModel.InitialCash) },
-                { "@startuserid", Convert.ToString(posSaleModel.StartUserid) },
-                { "@startusername", Convert.ToString(posSaleModel.StartUsername) },
+                { "@startuserid", posSaleModel.StartUserid },
+                { "@startusername", posSaleModel.StartUsername },
                 { "@postype", Convert.ToString(posSaleModel.Postype) },
             };
 
@@ -169,10 +169,10 @@ namespace Veldevel.Database.Dao
 
                 using (var cmd = new SQLiteCommand(updateQuery, connection))
                 {
-                    cmd.Parameters.AddWithValue("@enduserid", Convert.ToString(enduserno));
-                    cmd.Parameters.AddWithValue("@endusername", Convert.ToString(endusername));
+                    cmd.Parameters.AddWithValue("@enduserid", enduserno);
+                    cmd.Parameters.AddWithValue("@endusername", endusername);
                     cmd.Parameters.AddWithValue("@saleseq", Convert.ToString(saleseq));
-                    cmd.Parameters.AddWithValue("@salecode", Convert.ToString(salecode));
+                    cmd.Parameters.AddWithValue("@salecode", salecode);
                     cmd.ExecuteNonQuery();
                 }
 
@@ -195,10 +195,10 @@ namespace Veldevel.Database.Dao
 
                 using (var cmd = new SQLiteCommand(updateQuery, connection))
                 {
-                    cmd.Parameters.AddWithValue("@enduserid", Convert.ToString(enduserno));
-                    cmd.Parameters.AddWithValue("@endusername", Convert.ToString(endusername));
+                    cmd.Parameters.AddWithValue("@enduserid", enduserno);
+                    cmd.Parameters.AddWithValue("@endusername", endusername);
                     cmd.Parameters.AddWithValue("@saleseq", Convert.ToString(saleseq));
-                    cmd.Parameters.AddWithValue("@salecode", Convert.ToString(salecode));
+                    cmd.Parameters.AddWithValue("@salecode", salecode);
                     cmd.ExecuteNonQuery();
                 }
 
@@ -221,10 +221,10 @@ namespace Veldevel.Database.Dao
 
                 using (var cmd = new SQLiteCommand(updateQuery, connection))
                 {
-                    cmd.Parameters.AddWithValue("@enduserid", Convert.ToString(enduserno));
-                    cmd.Parameters.AddWithValue("@endusername", Convert.ToString(endusername));
+                    cmd.Parameters.AddWithValue("@enduserid", enduserno);
+                    cmd.Parameters.AddWithValue("@endusername", endusername);
                     cmd.Parameters.AddWithValue("@saleseq", Convert.ToString(saleseq));
-                    cmd.Parameters.AddWithValue("@salecode", Convert.ToString(salecode));
+                    cmd.Parameters.AddWithValue("@salecode", salecode);
                     cmd.ExecuteNonQuery();
                 }
 

@@ -379,7 +379,7 @@ namespace Veldevel.Views.Popups
 
             if (Regex.IsMatch(e.Text, pattern))
             {
-                string resultAmountstr = this.ucPayAmount.tbInput.Text.ToString() + e.Text;
+                string resultAmountstr = this.ucPayAmount.tbInput.Text + e.Text;
                 int resultAmounint = 0;
                 int.TryParse(resultAmountstr,out resultAmounint);
 
@@ -417,7 +417,7 @@ namespace Veldevel.Views.Popups
             {
                 if (this.ucPayAmount.tbInput.Text.Length > 0)
                 {
-                    string resultAmountstr = this.ucPayAmount.tbInput.Text.ToString();
+                    string resultAmountstr = this.ucPayAmount.tbInput.Text;
                     string tmpStr = resultAmountstr.Substring(0, resultAmountstr.Length - 1);
                     int resultAmounint = 0;
                     int.TryParse(tmpStr, out resultAmounint);

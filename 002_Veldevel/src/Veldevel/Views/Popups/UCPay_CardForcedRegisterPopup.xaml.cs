@@ -102,7 +102,7 @@ namespace Veldevel.Views.Popups
                     selectPopup.ShowDialog();
                     return;
                 }
-                orderpage.MakeOrderPayMentCardForced(CommonUtil.CostTexttoPrice(ucReceivedPrice.InputText), tempcardcpnameitem.Cardcpname, _paymentinstallment,ucConfirmNo.InputText.ToString(),PosMain.Instance().Saledate);
+                orderpage.MakeOrderPayMentCardForced(CommonUtil.CostTexttoPrice(ucReceivedPrice.InputText), tempcardcpnameitem.Cardcpname, _paymentinstallment,ucConfirmNo.InputText,PosMain.Instance().Saledate);
             }
 
             (DataContext as OrderPage)?.BackCommand();

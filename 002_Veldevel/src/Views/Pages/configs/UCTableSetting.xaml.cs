@@ -650,7 +650,7 @@ namespace Veldevel.Views.Pages.Configs
 
         private void AreaDel_Click(object sender, RoutedEventArgs e)
         {
-            Window owner = Window.GetWindow(this) as Window;
+            Window owner = Window.GetWindow(this);
             if (SectionAreaList.Count == 1)
             {
                 new CommonPopup("테이블 구역 삭제", "마지막 구역입니다.\n 삭제할 수 없습니다.")
@@ -831,7 +831,7 @@ namespace Veldevel.Views.Pages.Configs
                 return;
             }
 
-            Window owner = Window.GetWindow(this) as Window;
+            Window owner = Window.GetWindow(this);
             CommonPopup dialog = new CommonPopup("테이블 삭제", "삭제 하시겠습니까?", MessageBoxButton.YesNo)
             {
                 Owner = owner
