@@ -1,6 +1,7 @@
 using Veldevel.Common;
 using Veldevel.Database;
 using Veldevel.Database.Model;
+using Veldevel.Enums;
 using Veldevel.Globalization;
 using Veldevel.ServerAPI;
 using Veldevel.ViewModel;
@@ -602,7 +603,7 @@ namespace Veldevel.Views.Pages
 
         private void OrderPage_Loaded(object sender, RoutedEventArgs e)
         {
-            if (Shoptype == 0)
+            if (Shoptype == (int)enumShopType.POS_Store)
             {
                 SelectTableInfo = new TableInfo(); //스크린 샷 방식으로 변경 
                 if (SalesList.Count > 0)
@@ -1251,7 +1252,7 @@ namespace Veldevel.Views.Pages
             }
 
             // 출발지의 데이터도 데이터 정리 (SelectTableInfo.SalesList로 변경)
-            if (Shoptype == 0)
+            if (Shoptype == (int)enumShopType.POS_Store)
             {
                 SelectTableInfo.SalesList = SalesList;
             }
@@ -1849,11 +1850,11 @@ namespace Veldevel.Views.Pages
             if (SelectTableInfo != null)
             {
                 TableInfo originselectTableInfo = null;
-                if (Shoptype == 1)
+                if (Shoptype == (int)enumShopType.Reserve_Table)
                 {
                     originselectTableInfo = App.OrderDeferPage.Items.FirstOrDefault(x => x.TableSeq == SelectTableInfo.TableSeq);
                 }
-                else if (Shoptype == 2)
+                else if (Shoptype == (int)enumShopType.Golf_Table)
                 {
                     originselectTableInfo = App.GolfTablePage.Items.FirstOrDefault(x => x.TableSeq == SelectTableInfo.TableSeq);
                 }
@@ -1904,7 +1905,7 @@ namespace Veldevel.Views.Pages
                         // Add or update in SalesList
                         originselectTableInfo.SalesList = new ObservableCollection<OrderMenuModel>(SalesList);
                         originselectTableInfo.order = order;
-                        if (Shoptype == 1)
+                        if (Shoptype == (int)enumShopType.Reserve_Table)
                         {
                             if (originselectTableInfo.TableType == TableType.Empty | kitchenPrintFlag) // Check timestamp in
                             {
@@ -1912,7 +1913,7 @@ namespace Veldevel.Views.Pages
                             }
                             originselectTableInfo.TableType = TableType.Order;
                         }
-                        else if (Shoptype == 2)
+                        else if (Shoptype == (int)enumShopType.Golf_Table)
                         {
                             originselectTableInfo.GameInfo.isPaid = 0;
                             SQLite.Instance().DaoGolfTable.UpdateRoomStatus(originselectTableInfo);
@@ -1925,7 +1926,7 @@ namespace Veldevel.Views.Pages
                         originselectTableInfo.SalesList = new ObservableCollection<OrderMenuModel>(SalesList);
                         originselectTableInfo.order = order;
 
-                        if (Shoptype == 1)
+                        if (Shoptype == (int)enumShopType.Reserve_Table)
                         {
                             originselectTableInfo.TableType = TableType.Empty;
                         }
@@ -1948,7 +1949,7 @@ namespace Veldevel.Views.Pages
                     Dispatcher.Invoke(new Action(() =>
                     {
                         NavigationService.GoBack();
-                        if (Shoptype == 2)
+                        if (Shoptype == (int)enumShopType.Golf_Table)
                         {
                             App.GolfTablePage.SectionReSetting();
                         }
@@ -2698,7 +2699,7 @@ namespace Veldevel.Views.Pages
                         isnormal = true;
                         ChangedOrderListForUpload.Add(order);
                         CallEndPrint();
-                        if (Shoptype == 1)
+                        if (Shoptype == (int)enumShopType.Reserve_Table)
                         {
                             SQLite.Instance().DaoOrderWait.UpdateOrderWaitInfo(SelectTableInfo, "1", "");
                             ClearTableInfo();
@@ -2715,7 +2716,7 @@ namespace Veldevel.Views.Pages
                                 Console.WriteLine(e.ToString());
                             }
                         }
-                        if (Shoptype == 2)
+                        if (Shoptype == (int)enumShopType.Golf_Table)
                         {
                             SQLite.Instance().DaoOrderWait.UpdateOrderWaitInfo(SelectTableInfo, "1", "");
                             ClearTableInfo();
@@ -4180,12 +4181,12 @@ namespace Veldevel.Views.Pages
             {
                 TableInfo originselectTableInfo = null;
 
-                if (Shoptype == 1)
+                if (Shoptype == (int)enumShopType.Reserve_Table)
                 {
                     if (App.OrderDeferPage.Items == null) return;
                     originselectTableInfo = App.OrderDeferPage.Items.FirstOrDefault(x => x.TableSeq == SelectTableInfo.TableSeq);
                 }
-                else if (Shoptype == 2)
+                else if (Shoptype == (int)enumShopType.Golf_Table)
                 {
                     if (App.GolfTablePage.Items == null) return;
                     originselectTableInfo = App.GolfTablePage.Items.FirstOrDefault(x => x.TableSeq == SelectTableInfo.TableSeq);

@@ -203,7 +203,7 @@ namespace Veldevel.Views.Popups
         private void SaveCAT()
         {
             CATType = (rbCAT.IsChecked == true) ? 0 : 1;
-            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
+            if (this.CATType == (int)CATTypeCode.CAT && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -247,7 +247,7 @@ namespace Veldevel.Views.Popups
         }
         private void TestCAT()
         {
-            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
+            if (this.CATType == (int)CATTypeCode.CAT && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -297,7 +297,7 @@ namespace Veldevel.Views.Popups
         private void EditCAT()
         {
             CATType = (rbCAT.IsChecked == true) ? 0 : 1;
-            if (this.CATType == 0 && this._connectorType == ConnectorType.COM)
+            if (this.CATType == (int)CATTypeCode.CAT && this._connectorType == ConnectorType.COM)
             {
                 if (string.IsNullOrEmpty(this.ucCATName.InputText) || string.IsNullOrEmpty(this.CATPort))
                 {
@@ -515,7 +515,7 @@ namespace Veldevel.Views.Popups
             {
                 var parentwindow = Window.GetWindow(this);
 
-                if(this.CATType == 1 && this.VANType == 1)
+                if(this.CATType == (int)CATTypeCode.VCAT && this.VANType == (int)VANTypeCode.SMARTRO)
                 {
                     if (PosMain.Instance().smartRoVCATHandler.CheckVCATInstalled() == false)
                     {
@@ -635,7 +635,7 @@ namespace Veldevel.Views.Popups
         {
             foreach (CatItem citem in PosMain.Instance().CATList)
             {
-                if(this.CATType == 1 && citem.CATType == 1 && citem.VANType == this.VANType && citem.CATSeq != this.CATSeq)
+                if(this.CATType == (int)CATTypeCode.VCAT && citem.CATType == (int)CATTypeCode.VCAT && citem.VANType == this.VANType && citem.CATSeq != this.CATSeq)
                 {
                     return true;
                 }
