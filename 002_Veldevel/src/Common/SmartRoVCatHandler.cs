@@ -541,14 +541,14 @@ namespace Veldevel.Common
 
                 if (TransMain(7, item) == 1)
                 {
-                    DATAGet(53, peername);
-                    DATAGet(13, peername);
-                    DATAGet(31, peername);
-                    DATAGet(15, peername);
-                    DATAGet(16, peername);
-                    DATAGet(29, peername);
-                    DATAGet(3, peername);
-                    DATAGet(4, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_BUSINESS_NUMBER, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_NAME, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_REPRESENTATIVE_PERSON, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_TELEPHONE, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_ADDRESS, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_TERMINAL_VERSION, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_FILLER1, peername);
+                    DATAGet((int)MSG_ITME_ENUM.TELE_FILLER2, peername);
 
                     if (Owner != null)
                     {
@@ -638,122 +638,122 @@ namespace Veldevel.Common
 
             if (nTradeType == 1 || nTradeType == 3)  // 신용승인, 현금승인
             {
-                DATASet(61, "0101", peername);          // 전문종류
-                DATASet(63, temp, peername);            // 승인금액
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "0101", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, temp, peername);            // 승인금액
 
                 if (nTradeType == 1)  // 신용승인
                 {
-                    DATASet(20, "01", peername);        // 거래구분코드
+                    DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "01", peername);        // 거래구분코드
                     temp = installvalue;
-                    DATASet(93, temp, peername);        // 할부개월
+                    DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, temp, peername);        // 할부개월
 
-                    DATASet(57, m_rdSignGb, peername);  // 서명
+                    DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, m_rdSignGb, peername);  // 서명
                 }
                 else  // 현금승인
                 {
-                    DATASet(20, "02", peername);        // 거래구분코드
-                    DATASet(93, m_rdCashGb, peername);  // 현금영수증 취소사유
-                    DATASet(57, m_rdCashInput, peername);      // 카드번호 입력방식 : 수동입력
+                    DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "02", peername);        // 거래구분코드
+                    DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, m_rdCashGb, peername);  // 현금영수증 취소사유
+                    DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, m_rdCashInput, peername);      // 카드번호 입력방식 : 수동입력
                 }
             }
             else if (nTradeType == 2)  // 신용승인취소
             {
-                DATASet(61, "2101", peername);          // 전문종류
-                DATASet(20, "01", peername);            // 거래구분코드
-                DATASet(63, temp, peername);            // 승인금액
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "2101", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "01", peername);            // 거래구분코드
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, temp, peername);            // 승인금액
                 temp = installvalue;
-                DATASet(93, temp, peername);            // 할부개월
+                DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, temp, peername);            // 할부개월
                 temp = approvenum;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("승인번호가 없습니다");
                     return -1;
                 }
-                DATASet(64, temp, peername);            // 원거래승인번호
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_ID, temp, peername);            // 원거래승인번호
                 temp = approvedate;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("원거래 일자가 없습니다");
                     return -1;
                 }
-                DATASet(70, temp, peername);            // 원거래일자
-                DATASet(57, m_rdSignGb, peername);      // 서명
+                DATASet((int)MSG_ITME_ENUM.TELE_BASE_TRADE_DATE, temp, peername);            // 원거래일자
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, m_rdSignGb, peername);      // 서명
             }
             else if (nTradeType == 4)  // 현금승인취소
             {
-                DATASet(61, "2101", peername);          // 전문종류
-                DATASet(20, "02", peername);            // 거래구분코드
-                DATASet(63, temp, peername);            // 승인금액
-                DATASet(93, m_rdCashGb, peername);      // 현금영수증 취소사유
-                DATASet(57, m_rdCashInput, peername);   // 카드번호 입력방식 : 수동입력
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "2101", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "02", peername);            // 거래구분코드
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, temp, peername);            // 승인금액
+                DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, m_rdCashGb, peername);      // 현금영수증 취소사유
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, m_rdCashInput, peername);   // 카드번호 입력방식 : 수동입력
                 temp = approvenum;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("승인번호가 없습니다");
                     return -1;
                 }
-                DATASet(64, temp, peername);            // 원거래승인번호
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_ID, temp, peername);            // 원거래승인번호
                 temp = approvedate;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("원거래 일자가 없습니다");
                     return -2;
                 }
-                DATASet(70, temp, peername);            // 원거래일자
-                DATASet(89, m_rdCashCancelGb, peername);  // 승인취소시 현금영수증 발행여부
+                DATASet((int)MSG_ITME_ENUM.TELE_BASE_TRADE_DATE, temp, peername);            // 원거래일자
+                DATASet((int)MSG_ITME_ENUM.TELE_CASH_CANCEL_REASON, m_rdCashCancelGb, peername);  // 승인취소시 현금영수증 발행여부
             }
             else if (nTradeType == 5)  // 최종거래취소
             {
-                DATASet(61, "9901", peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "9901", peername);
             }
             else if (nTradeType == 6)
             {
-                DATASet(61, "0910", peername);          // 전문종류
-                DATASet(147, m_cbTermPort, peername);
-                DATASet(148, m_cbTermBaud, peername);
-                DATASet(149, m_rdEnvSign, peername);
-                DATASet(150, m_cbSignPort, peername);
-                DATASet(151, m_cbSignBaud, peername);
-                DATASet(152, m_rdExec, peername);
-                DATASet(153, sDisExeMode, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "0910", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_CAT_PORT, m_cbTermPort, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_CAT_BPS, m_cbTermBaud, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGNPAD_TYPE, m_rdEnvSign, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGNPAD_PORT, m_cbSignPort, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGNPAD_BPS, m_cbSignBaud, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_OPERATION_METHOD, m_rdExec, peername);
+                DATASet((int)MSG_ITME_ENUM.TELE_LINKED_TRADE_DISPLAY, sDisExeMode, peername);
             }
             else if (nTradeType == 7)
             {
-                DATASet(61, "5201", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "5201", peername);          // 전문종류
             }
 
             if (nTradeType == 11)   // 현금영수증발행(자진발급)
             {
-                DATASet(61, "0111", peername);          // 전문종류
-                DATASet(63, temp, peername);            // 승인금액
-                DATASet(20, "02", peername);            // 거래구분코드
-                DATASet(93, m_rdCashGb, peername);      // 현금영수증 취소사유
-                DATASet(57, "3", peername);             // 카드번호입력방식
-                DATASet(54, sCashData, peername);       //식별번호
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "0111", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, temp, peername);            // 승인금액
+                DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "02", peername);            // 거래구분코드
+                DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, m_rdCashGb, peername);      // 현금영수증 취소사유
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, "3", peername);             // 카드번호입력방식
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, sCashData, peername);       //식별번호
             }
             else if (nTradeType == 12)  // 현금영수증취소(자진발급)
             {
-                DATASet(61, "2111", peername);          // 전문종류
-                DATASet(20, "02", peername);            // 거래구분코드
-                DATASet(63, temp, peername);            // 승인금액
-                DATASet(93, m_rdCashGb, peername);      // 현금영수증 취소사유
-                DATASet(57, "3", peername);   // 카드번호 입력방식 : 수동입력
-                DATASet(54, sCashData, peername);        //식별번호
+                DATASet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, "2111", peername);          // 전문종류
+                DATASet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, "02", peername);            // 거래구분코드
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, temp, peername);            // 승인금액
+                DATASet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, m_rdCashGb, peername);      // 현금영수증 취소사유
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_SET, "3", peername);   // 카드번호 입력방식 : 수동입력
+                DATASet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, sCashData, peername);        //식별번호
                 temp = approvenum;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("승인번호가 없습니다");
                     return -1;
                 }
-                DATASet(64, temp, peername);            // 원거래승인번호
+                DATASet((int)MSG_ITME_ENUM.TELE_APPROVAL_ID, temp, peername);            // 원거래승인번호
                 temp = approvedate;
                 if (temp.Length == 0)
                 {
                     MakeLog.consoleLog("원거래 일자가 없습니다");
                     return -2;
                 }
-                DATASet(70, temp, peername);            // 원거래일자
-                DATASet(89, m_rdCashCancelGb, peername);  // 승인취소시 현금영수증 발행여부
+                DATASet((int)MSG_ITME_ENUM.TELE_BASE_TRADE_DATE, temp, peername);            // 원거래일자
+                DATASet((int)MSG_ITME_ENUM.TELE_CASH_CANCEL_REASON, m_rdCashCancelGb, peername);  // 승인취소시 현금영수증 발행여부
             }
 
             return 1;
@@ -929,47 +929,47 @@ namespace Veldevel.Common
             string pKeyData = "";
             string pPurchase = "";
 
-            string ServiceCode = DATAGet(61, peername);
-            sPrint = " 전문 Size : " + DATAGet(78, peername);
+            string ServiceCode = DATAGet((int)MSG_ITME_ENUM.TELE_SERVICE_TYPE, peername);
+            sPrint = " 전문 Size : " + DATAGet((int)MSG_ITME_ENUM.TELE_TELEGRAM_SIZE, peername);
             sPrint += "\r\n 서비스 유형 : " + ServiceCode;
 
 
             if (ServiceCode == "0102" || ServiceCode == "2102" || ServiceCode == "0112" || ServiceCode == "2112")
             {
-                string trgb = DATAGet(20, peername);    //거래구분코드
+                string trgb = DATAGet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, peername);    //거래구분코드
 
-                sPrint += "\r\n 거래구분코드 : " + DATAGet(20, peername);
-                sPrint += "\r\n 카드번호 : " + DATAGet(90, peername);
-                sPrint += "\r\n 승인금액 : " + DATAGet(63, peername);
-                sPrint += "\r\n 세금 : " + DATAGet(62, peername);
-                sPrint += "\r\n 봉사료 : " + DATAGet(50, peername);
-                sPrint += "\r\n 할부개월 및 사용구분 : " + DATAGet(93, peername);
-                sPrint += "\r\n 승인번호 : " + DATAGet(64, peername);
-                sPrint += "\r\n 매출일자 : " + DATAGet(35, peername);
-                sPrint += "\r\n 매출시간 : " + DATAGet(34, peername);
-                sPrint += "\r\n 거래고유번호 : " + DATAGet(18, peername);
-                sPrint += "\r\n 가맹점번호 : " + DATAGet(14, peername);
-                sPrint += "\r\n 단말기 번호 : " + DATAGet(28, peername);
-                sPrint += "\r\n 발급사 : " + DATAGet(38, peername);
-                sPrint += "\r\n 매입사 : " + DATAGet(32, peername);
-                sPrint += "\r\n DDC 코드 : " + DATAGet(1, peername);
-                sPrint += "\r\n 응답코드 : " + DATAGet(72, peername);
-                sPrint += "\r\n 화면메세지 : " + DATAGet(100, peername);
-                sPrint += "\r\n 전표타이틀 : " + DATAGet(79, peername);
-                sPrint += "\r\n 출력메세지 : " + DATAGet(88, peername);
-                sPrint += "\r\n MASTERKEY INDEX : " + DATAGet(6, peername);
-                sPrint += "\r\n WORKING KEY : " + DATAGet(11, peername);
-                sPrint += "\r\n 서명이미지정보 : " + DATAGet(58, peername);
-                sPrint += "\r\n 사인이미지데이터 : " + DATAGet(54, peername);
+                sPrint += "\r\n 거래구분코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TRADE_SEPARATE_CODE, peername);
+                sPrint += "\r\n 카드번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_CARD_NUMBER, peername);
+                sPrint += "\r\n 승인금액 : " + DATAGet((int)MSG_ITME_ENUM.TELE_APPROVAL_AMOUNT, peername);
+                sPrint += "\r\n 세금 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TAX, peername);
+                sPrint += "\r\n 봉사료 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SERVICE_CHARGE, peername);
+                sPrint += "\r\n 할부개월 및 사용구분 : " + DATAGet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, peername);
+                sPrint += "\r\n 승인번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_APPROVAL_ID, peername);
+                sPrint += "\r\n 매출일자 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SALES_DATE, peername);
+                sPrint += "\r\n 매출시간 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SALES_TIME, peername);
+                sPrint += "\r\n 거래고유번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TRADE_UNIQUE_ID, peername);
+                sPrint += "\r\n 가맹점번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_ID, peername);
+                sPrint += "\r\n 단말기 번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TERMINAL_NUMBER, peername);
+                sPrint += "\r\n 발급사 : " + DATAGet((int)MSG_ITME_ENUM.TELE_ISSUE, peername);
+                sPrint += "\r\n 매입사 : " + DATAGet((int)MSG_ITME_ENUM.TELE_PURCHASE, peername);
+                sPrint += "\r\n DDC 코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DDC_CODE, peername);
+                sPrint += "\r\n 응답코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RESPONSE_CODE, peername);
+                sPrint += "\r\n 화면메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
+                sPrint += "\r\n 전표타이틀 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RECEIPT_TITLE, peername);
+                sPrint += "\r\n 출력메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_OUTPUT_MSG, peername);
+                sPrint += "\r\n MASTERKEY INDEX : " + DATAGet((int)MSG_ITME_ENUM.TELE_MASTERKEY_IDX, peername);
+                sPrint += "\r\n WORKING KEY : " + DATAGet((int)MSG_ITME_ENUM.TELE_WORKING_KEY, peername);
+                sPrint += "\r\n 서명이미지정보 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_INFO, peername);
+                sPrint += "\r\n 사인이미지데이터 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, peername);
 
-                installvalue = DATAGet(93, peername);
-                approvenum = DATAGet(64, peername);
-                approvedate = DATAGet(35, peername);
-                string tgCardNo = DATAGet(90, peername);
+                installvalue = DATAGet((int)MSG_ITME_ENUM.TELE_INSTALLMENT_PERIOD_USED_CHECK, peername);
+                approvenum = DATAGet((int)MSG_ITME_ENUM.TELE_APPROVAL_ID, peername);
+                approvedate = DATAGet((int)MSG_ITME_ENUM.TELE_SALES_DATE, peername);
+                string tgCardNo = DATAGet((int)MSG_ITME_ENUM.TELE_CARD_NUMBER, peername);
                 pKeyData = tgCardNo;
-                pPurchase = DATAGet(32, peername);
+                pPurchase = DATAGet((int)MSG_ITME_ENUM.TELE_PURCHASE, peername);
 
-                string tgDataCheck = DATAGet(100, peername);
+                string tgDataCheck = DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
 
                 if (!string.IsNullOrEmpty(approvenum))
                     approvenum = approvenum.Trim();
@@ -1029,7 +1029,7 @@ namespace Veldevel.Common
                         {
                             StringBuilder purchasename = new StringBuilder(new string('\0', 4096));
 
-                            string base64string = DATAGet(54, peername);  //이미지 바이너리 스트링
+                            string base64string = DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, peername);  //이미지 바이너리 스트링
                             if (base64string != null && base64string != "")
                             {
                                 string encdecvalue = base64string.Substring(4);
@@ -1087,7 +1087,7 @@ namespace Veldevel.Common
                         {
                             StringBuilder purchasename = new StringBuilder(new string('\0', 4096));
 
-                            string base64string = DATAGet(54, peername);  //이미지 바이너리 스트링
+                            string base64string = DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, peername);  //이미지 바이너리 스트링
                             if (base64string != null && base64string != "")
                             {
                                 string encdecvalue = base64string.Substring(4);
@@ -1172,48 +1172,48 @@ namespace Veldevel.Common
             }
             else if (ServiceCode == "0911")
             {
-                sPrint += "\r\n 응답코드 : " + DATAGet(72, peername);
+                sPrint += "\r\n 응답코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RESPONSE_CODE, peername);
             }
             else if (ServiceCode == "5102")
             {
-                sPrint += "\r\n 응답코드 : " + DATAGet(72, peername);
-                sPrint += "\r\n MASTERKEY INDEX : " + DATAGet(6, peername);
-                sPrint += "\r\n WORKING KEY : " + DATAGet(11, peername);
-                sPrint += "\r\n 서명이미지정보 : " + DATAGet(58, peername);
-                sPrint += "\r\n 사인이미지데이터 : " + DATAGet(54, peername);
-                sPrint += "\r\n 사인패드기기정보 : " + DATAGet(55, peername);
-                sPrint += "\r\n 해쉬코드 : " + DATAGet(95, peername);
-                sPrint += "\r\n 화면메세지 : " + DATAGet(100, peername);
+                sPrint += "\r\n 응답코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RESPONSE_CODE, peername);
+                sPrint += "\r\n MASTERKEY INDEX : " + DATAGet((int)MSG_ITME_ENUM.TELE_MASTERKEY_IDX, peername);
+                sPrint += "\r\n WORKING KEY : " + DATAGet((int)MSG_ITME_ENUM.TELE_WORKING_KEY, peername);
+                sPrint += "\r\n 서명이미지정보 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_INFO, peername);
+                sPrint += "\r\n 사인이미지데이터 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SIGN_IMAGE_DATA, peername);
+                sPrint += "\r\n 사인패드기기정보 : " + DATAGet((int)MSG_ITME_ENUM.TELE_SIGNPAD_ID, peername);
+                sPrint += "\r\n 해쉬코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_HASH_CODE, peername);
+                sPrint += "\r\n 화면메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
             }
             else if (ServiceCode == "5104")
             {
-                sPrint += "\r\n 응답코드 : " + DATAGet(72, peername);
-                sPrint += "\r\n 요청번호 : " + DATAGet(68, peername);
-                sPrint += "\r\n 화면메세지 : " + DATAGet(100, peername);
+                sPrint += "\r\n 응답코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RESPONSE_CODE, peername);
+                sPrint += "\r\n 요청번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_REQUEST_NUMBER, peername);
+                sPrint += "\r\n 화면메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
             }
             else if (ServiceCode == "5202")
             {
-                sPrint += "\r\n 단말기 번호 : " + DATAGet(28, peername);
-                sPrint += "\r\n 사업자번호 : " + DATAGet(53, peername);
-                sPrint += "\r\n 가맹점명 : " + DATAGet(13, peername);
-                sPrint += "\r\n 대표자명 : " + DATAGet(31, peername);
-                sPrint += "\r\n 가맹점전화 : " + DATAGet(15, peername);
-                sPrint += "\r\n 가맹점주소 : " + DATAGet(16, peername);
-                sPrint += "\r\n 단말기버젼 : " + DATAGet(29, peername);
+                sPrint += "\r\n 단말기 번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TERMINAL_NUMBER, peername);
+                sPrint += "\r\n 사업자번호 : " + DATAGet((int)MSG_ITME_ENUM.TELE_BUSINESS_NUMBER, peername);
+                sPrint += "\r\n 가맹점명 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_NAME, peername);
+                sPrint += "\r\n 대표자명 : " + DATAGet((int)MSG_ITME_ENUM.TELE_REPRESENTATIVE_PERSON, peername);
+                sPrint += "\r\n 가맹점전화 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_TELEPHONE, peername);
+                sPrint += "\r\n 가맹점주소 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FRANCHISE_ADDRESS, peername);
+                sPrint += "\r\n 단말기버젼 : " + DATAGet((int)MSG_ITME_ENUM.TELE_TERMINAL_VERSION, peername);
             }
             else if (ServiceCode == "9002" || ServiceCode == "9902")
             {
-                sPrint += "\r\n 응답코드 : " + DATAGet(72, peername);
-                sPrint += "\r\n 화면메세지 : " + DATAGet(100, peername);
+                sPrint += "\r\n 응답코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_RESPONSE_CODE, peername);
+                sPrint += "\r\n 화면메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
             }
             else if (ServiceCode == "9998")
             {
-                sPrint += "\r\n 상태코드 : " + DATAGet(101, peername);
-                sPrint += "\r\n 화면메세지 : " + DATAGet(100, peername);
+                sPrint += "\r\n 상태코드 : " + DATAGet((int)MSG_ITME_ENUM.TELE_STATE_CODE, peername);
+                sPrint += "\r\n 화면메세지 : " + DATAGet((int)MSG_ITME_ENUM.TELE_DISPLAY_MSG, peername);
             }
 
-            sPrint += "\r\n FILLER1 : " + DATAGet(3, peername);
-            sPrint += "\r\n FILLER2 : " + DATAGet(4, peername);
+            sPrint += "\r\n FILLER1 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FILLER1, peername);
+            sPrint += "\r\n FILLER2 : " + DATAGet((int)MSG_ITME_ENUM.TELE_FILLER2, peername);
 
             LOG(sPrint);
         }
