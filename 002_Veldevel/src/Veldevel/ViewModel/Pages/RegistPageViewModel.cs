@@ -367,10 +367,10 @@ namespace Veldevel.ViewModel.Pages
         private ICommand _BackCallCommand;
         public ICommand BackCallCommand => _BackCallCommand ?? (_BackCallCommand = new RelayCommand2(SendPreviousView));
 
-        public void SendkMerchantNoBusinessNoCommand(Object tempvalue, Object tempvalue1)
+        public void SendkMerchantNoBusinessNoCommand(Object merchantNo, Object businessNo)
         {
-            TargetMerchantNo = tempvalue.ToString().Replace(" ", "");
-            TargetBusinessNo = tempvalue1.ToString().Replace(" ", "");
+            TargetMerchantNo = merchantNo.ToString().Replace(" ", "");
+            TargetBusinessNo = businessNo.ToString().Replace(" ", "");
 
             PosMain.Instance().system.Companynum = TargetMerchantNo;
 
