@@ -170,15 +170,15 @@ namespace Veldevel.Database.Dao
 
         public void SetOrderOptionDetailListInfo(List<ProductOptionDetail> optiondetailList)
         {
+            if (optiondetailList.Count == 0)
+            {
+                return;
+            }
             StringBuilder sb = new StringBuilder();
             sb.Append("INSERT OR REPLACE INTO tbl_optiondetail (optiondetailseq, optionseq, optioncode,  optiondetailcode,  optiondetailname, optiondetailprice, optiondetailsort,  optiondetailsoldoutflag, add_date, mod_date ) VALUES  ");
             foreach (ProductOptionDetail option in optiondetailList)
             {
                 sb.AppendFormat("('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}'),", Escape(option.Optiondetailseq), Escape(option.Optionseq), Escape(option.Optioncode), Escape(option.Optiondetailcode), Escape(option.Optiondetailname), Escape(option.Optiondetailprice), Escape(option.Optiondetailsort), Escape(option.Optiondetailsoldoutflag), Escape(option.Add_date), Escape(option.Mod_date));
-            }
-            if (optiondetailList.Count == 0)
-            {
-                return;
             }
             string strQuery = sb.ToString();
             if (strQuery.Length > 0)
