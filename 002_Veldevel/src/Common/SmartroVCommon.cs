@@ -362,8 +362,17 @@ namespace Veldevel.Common
                 phkResult = result.ToInt64();
                 return status;
             }
-            [DllImport("advapi32.dll", CharSet= CharSet.Ansi)]
-            internal static extern int RegEnumValue(long hKey, long dwIndex, string lpValueName, ref long lpcbValueName, long lpReserved, ref long lpType, ref byte[] lpData, ref long lpcbData);
+            [DllImport("advapi32.dll", CharSet= CharSet.Ansi, EntryPoint = "RegEnumValue")]
+            private static extern int NativeRegEnumValue(IntPtr hKey, uint dwIndex, StringBuilder lpValueName, ref uint lpcbValueName, IntPtr lpReserved, out uint lpType, byte[] lpData, ref uint lpcbData);
+            internal static int RegEnumValue(long hKey, long dwIndex, StringBuilder lpValueName, ref long lpcbValueName, long lpReserved, ref long lpType, byte[] lpData, ref long lpcbData)
+            {
+                uint cbValueName = unchecked((uint)lpcbValueName), cbData = unchecked((uint)lpcbData), type;
+                int status = NativeRegEnumValue(ToHKey(hKey), unchecked((uint)dwIndex), lpValueName, ref cbValueName, ToHKey(lpReserved), out type, lpData, ref cbData);
+                lpcbValueName = cbValueName;
+                lpType = type;
+                lpcbData = cbData;
+                return status;
+            }
         #endregion
 
     }

@@ -229,17 +229,23 @@ namespace Veldevel.Common
             {
                 try
                 {
+                    int busycount = 0;
                     while (true)
                     {
                         int result = ReqApprove(servicetype, item);
 
                         bool retryFlag = (result == 1 && trycount == 1);
-                        bool retryflag2 = (result == -3);
+                        // -3 : 같은 CAT 최대 20회 재시도 (현금은 CallDll 에서 이미 다음 CAT 으로 넘김)
+                        bool retryflag2 = (result == -3 && string.IsNullOrEmpty(cashnum) && ++busycount < 20);
                         bool gdisflag = (servicetype == 7);
 
                         
                         if (!retryFlag && !retryflag2 || gdisflag)
                         {
+                            if (busycount == 20)
+                            {
+                                (Owner as CommonRegistPopup)?.ChangeActCatList(item.CATName, 2);
+                            }
                             break;
                         }
 
